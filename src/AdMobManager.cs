@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class AdMobManager
+{
+    public static void ShowAdMob()
+    {
+    }	
+
+    public static void HideAdMob()
+    {
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ReduceCdPassiveSkill : PassiveSkill {
+
+	public float m_coolDownPercentAdjust;
+
+
+
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SelfBuffWithHitBuffSkill : SelfBuffSkill {
+	
+	
+	public GameObject m_buffPrefabByHit;
+		
+	
+
+}

@@ -1,0 +1,842 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+
+public class DataTables : MonoBehaviour
+{
+	private static CharacterData[] CharacterTable;
+
+	private static WeaponData[] WeaponTable;
+
+	private static DirectorData[] TextTable;
+
+	private static DirectorData[] OtherTextTable;
+
+	private static SkillData[] SkillTable;
+
+	private static BufferData[] BufferTable;
+
+	private static ItemData[] ItemTable;
+
+	private static WaveData[] WaveTable;
+
+	private static FacilitiesData[] FacilitiesTable;
+
+	private static WaveData[] MissionWaveTable;
+
+	private static ComponentData[] ComponentTable;
+
+	private string CharacterTablePath = "Txt/CharacterDatabase";
+
+	private string WeaponTablePath = "Txt/WeaponDatabase";
+
+	private string TextTablePath = "Txt/TextDatabase";
+
+	private string OtherTextTablePath = "Txt/OtherDatabase";
+
+	private string SkillTablePath = "Txt/SkillDatabase";
+
+	private string BufferTablePath = "Txt/BuffDatabase";
+
+	private string ItemTablePath = "Txt/ItemDatabase";
+
+	private string WaveTablePath = "Txt/WaveData";
+
+	private string FacilitiesTablePath = "Txt/FacilitiesData";
+
+	private string MissionWaveTablePath = "Txt/MissionWaveData";
+
+	private string ComponentTablePath = "Txt/ComponentDatabase";
+
+	private static int IndexOffSet = 2;
+
+	private void Awake()
+	{
+		if (DataTables.CharacterTable == null)
+		{
+			ReadCharacterTable();
+		}
+		if (DataTables.WeaponTable == null)
+		{
+			ReadEquipmentTable();
+		}
+		if (DataTables.ItemTable == null)
+		{
+			ReadItemTable();
+		}
+		if (DataTables.WaveTable == null)
+		{
+			ReadWaveTable();
+		}
+		if (DataTables.MissionWaveTable == null)
+		{
+			ReadMissionWaveTable();
+		}
+		if (DataTables.SkillTable == null)
+		{
+			ReadSkillTable();
+		}
+		if (DataTables.FacilitiesTable == null)
+		{
+			ReadFacilitiesTable();
+		}
+		if (DataTables.TextTable == null)
+		{
+			ReadTextTable();
+		}
+		if (DataTables.ComponentTable == null)
+		{
+			ReadComponentTable();
+		}
+		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+	}
+
+	private void ReadCharacterTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(CharacterTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				CharacterTable = new CharacterData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					CharacterTable[i] = new CharacterData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					CharacterTable[i].m_ID = int.Parse(array2[0]);
+					CharacterTable[i].m_characterType = int.Parse(array2[1]);
+					CharacterTable[i].m_level = int.Parse(array2[2]);
+					CharacterTable[i].m_unlockWaveLevel = int.Parse(array2[3]);
+					CharacterTable[i].m_hp = float.Parse(array2[4]);
+					CharacterTable[i].m_cost = int.Parse(array2[5]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static CharacterData GetCharacterData(Global.CharIndex type, int level)
+	{
+		if (CharacterTable != null)
+		{
+			int num = (int)type;
+			for (int i = 0; i < CharacterTable.Length; i++)
+			{
+				if (CharacterTable[i].m_characterType == num && CharacterTable[i].m_level == level)
+				{
+					return CharacterTable[i];
+				}
+			}
+		}
+		return null;
+	}
+
+	private void ReadWaveTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(WaveTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				WaveTable = new WaveData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					WaveTable[i] = new WaveData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					WaveTable[i].m_ID = int.Parse(array2[0]);
+					WaveTable[i].m_Level = int.Parse(array2[1]);
+					WaveTable[i].m_GainMoney = int.Parse(array2[2]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	private void ReadMissionWaveTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(MissionWaveTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				MissionWaveTable = new WaveData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					MissionWaveTable[i] = new WaveData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					MissionWaveTable[i].m_ID = int.Parse(array2[0]);
+					MissionWaveTable[i].m_Level = int.Parse(array2[1]);
+					MissionWaveTable[i].m_GainMoney = int.Parse(array2[2]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static WaveData GetWaveData(int level)
+	{
+		if (WaveTable != null)
+		{
+			for (int i = 0; i < WaveTable.Length; i++)
+			{
+				if (WaveTable[i].m_Level == level)
+				{
+					return WaveTable[i];
+				}
+			}
+		}
+		return null;
+	}
+
+	public static WaveData GetMissionWaveData(int level)
+	{
+		if (MissionWaveTable != null)
+		{
+			for (int i = 0; i < MissionWaveTable.Length; i++)
+			{
+				if (MissionWaveTable[i].m_Level == level)
+				{
+					return MissionWaveTable[i];
+				}
+			}
+		}
+		return null;
+	}
+
+	private void ReadEquipmentTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(WeaponTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				WeaponTable = new WeaponData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					WeaponTable[i] = new WeaponData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					WeaponTable[i].m_ID = int.Parse(array2[0]);
+					WeaponTable[i].m_characterType = int.Parse(array2[1]);
+					WeaponTable[i].m_weaponType = int.Parse(array2[2]);
+					WeaponTable[i].m_level = int.Parse(array2[3]);
+					WeaponTable[i].m_unlockWaveLevel = int.Parse(array2[4]);
+					WeaponTable[i].m_cost = int.Parse(array2[5]);
+					WeaponTable[i].m_icon = array2[6];
+					WeaponTable[i].m_atkPow = float.Parse(array2[7]);
+					WeaponTable[i].m_atkInterval = float.Parse(array2[8]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static WeaponData GetWeaponData(Global.CharIndex type, Global.WeaponType weaponType, int level)
+	{
+		if (WeaponTable != null)
+		{
+			int num = (int)type;
+			int num2 = (int)weaponType;
+			for (int i = 0; i < WeaponTable.Length; i++)
+			{
+				if (WeaponTable[i].m_characterType == num && WeaponTable[i].m_level == level && WeaponTable[i].m_weaponType == num2)
+				{
+					return WeaponTable[i];
+				}
+			}
+		}
+		return null;
+	}
+
+	private void ReadTextTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(TextTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				TextTable = new DirectorData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					TextTable[i] = new DirectorData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					TextTable[i].m_ID = int.Parse(array2[0]);
+					TextTable[i].m_English = array2[1];
+					TextTable[i].m_Chinese = array2[2];
+					TextTable[i].m_Korea = array2[3];
+					TextTable[i].m_Turkey = array2[4];
+					TextTable[i].m_Arabic = array2[5];
+					TextTable[i].m_ChineseTra = array2[6];
+					TextTable[i].m_Japanese = array2[7];
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static string GetTextDataByID(int Id, TextDataEnum type)
+	{
+		if (TextTable != null && Id >= 0 && Id < TextTable.Length)
+		{
+			if (type == TextDataEnum.CHINESE)
+			{
+				return TextTable[Id].m_Chinese;
+			}
+			if (type == TextDataEnum.KOREAN)
+			{
+				return TextTable[Id].m_Korea;
+			}
+			if (type == TextDataEnum.TURKEY)
+			{
+				return TextTable[Id].m_Turkey;
+			}
+			if (type == TextDataEnum.ARABIC)
+			{
+				return TextTable[Id].m_Arabic;
+			}
+			if (type == TextDataEnum.CHINESETRA)
+			{
+				return TextTable[Id].m_ChineseTra;
+			}
+			if (type == TextDataEnum.JAPANESE)
+			{
+				return TextTable[Id].m_Japanese;
+			}
+			return TextTable[Id].m_English;
+		}
+		return string.Empty;
+	}
+
+	private void ReadSkillTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(SkillTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				SkillTable = new SkillData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					SkillTable[i] = new SkillData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					SkillTable[i].m_id = int.Parse(array2[0]);
+					SkillTable[i].m_type = int.Parse(array2[1]);
+					SkillTable[i].m_level = int.Parse(array2[2]);
+					SkillTable[i].m_unlock_level = int.Parse(array2[3]);
+					SkillTable[i].m_upgrade_cost = int.Parse(array2[4]);
+					SkillTable[i].m_duration = float.Parse(array2[5]);
+					SkillTable[i].m_energy_orb_number = int.Parse(array2[6]);
+					SkillTable[i].m_valkyrie_number = int.Parse(array2[7]);
+					SkillTable[i].m_attack_power = int.Parse(array2[8]);
+					SkillTable[i].m_attack_interval = float.Parse(array2[9]);
+					SkillTable[i].m_radius = float.Parse(array2[10]);
+					SkillTable[i].m_slowTime = float.Parse(array2[11]);
+					SkillTable[i].m_shieldHp = int.Parse(array2[12]);
+					SkillTable[i].m_skillCd = float.Parse(array2[13]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static SkillData GetSkillData(int type, int level)
+	{
+		if (SkillTable != null)
+		{
+			for (int i = 0; i < SkillTable.Length; i++)
+			{
+				if (SkillTable[i].m_type == type && SkillTable[i].m_level == level)
+				{
+					return SkillTable[i];
+				}
+			}
+		}
+		return null;
+	}
+
+	private void ReadComponentTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(ComponentTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				if (array.Length == 1)
+				{
+					array = textAsset.text.Split('\r');
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				ComponentTable = new ComponentData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					ComponentTable[i] = new ComponentData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					ComponentTable[i].m_id = int.Parse(array2[0]);
+					ComponentTable[i].m_type = int.Parse(array2[1]);
+					ComponentTable[i].m_level = int.Parse(array2[2]);
+					ComponentTable[i].m_equipCoinCost = int.Parse(array2[3]);
+					ComponentTable[i].m_upgradeCoinCost = int.Parse(array2[4]);
+					ComponentTable[i].m_equipGemCost = int.Parse(array2[5]);
+					ComponentTable[i].m_upgradeGemCost = int.Parse(array2[6]);
+					ComponentTable[i].m_hpPercent = float.Parse(array2[7]);
+					ComponentTable[i].m_atkPercent = float.Parse(array2[8]);
+					ComponentTable[i].m_atkValue = float.Parse(array2[9]);
+					ComponentTable[i].m_upgradePossibility = float.Parse(array2[10]);
+					ComponentTable[i].m_dizzyPossibility = float.Parse(array2[11]);
+					ComponentTable[i].m_dizzyTime = float.Parse(array2[12]);
+					ComponentTable[i].m_damagePossibility = float.Parse(array2[13]);
+					ComponentTable[i].m_damagePercent = float.Parse(array2[14]);
+					ComponentTable[i].m_damageTime = float.Parse(array2[15]);
+					ComponentTable[i].m_damageIntervel = float.Parse(array2[16]);
+					ComponentTable[i].m_immunityPossibility = float.Parse(array2[17]);
+					ComponentTable[i].m_immunityPercent = float.Parse(array2[18]);
+					ComponentTable[i].m_revivePercent = float.Parse(array2[19]);
+					ComponentTable[i].m_reviveDizzyTime = float.Parse(array2[20]);
+					ComponentTable[i].m_speedPercent = float.Parse(array2[21]);
+					ComponentTable[i].m_radiusPercent = float.Parse(array2[22]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static ComponentData GetComponentData(int componentType, int level)
+	{
+		if (ComponentTable != null)
+		{
+			for (int i = 0; i < ComponentTable.Length; i++)
+			{
+				if (ComponentTable[i].m_type == componentType && ComponentTable[i].m_level == level)
+				{
+					return ComponentTable[i];
+				}
+			}
+		}
+		return null;
+	}
+
+	private void ReadFacilitiesTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(FacilitiesTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				FacilitiesTable = new FacilitiesData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					FacilitiesTable[i] = new FacilitiesData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					FacilitiesTable[i].m_id = int.Parse(array2[0]);
+					FacilitiesTable[i].m_type = int.Parse(array2[1]);
+					FacilitiesTable[i].m_level = int.Parse(array2[2]);
+					FacilitiesTable[i].m_unlockLevel = int.Parse(array2[3]);
+					FacilitiesTable[i].m_upgradeCost = int.Parse(array2[4]);
+					FacilitiesTable[i].m_hp = int.Parse(array2[5]);
+					FacilitiesTable[i].m_radius = float.Parse(array2[6]);
+					FacilitiesTable[i].m_attackPow = int.Parse(array2[7]);
+					FacilitiesTable[i].m_attackInterval = float.Parse(array2[8]);
+					FacilitiesTable[i].m_attackNum = int.Parse(array2[9]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static FacilitiesData GetFacilitiesData(int type, int level)
+	{
+		if (FacilitiesTable != null)
+		{
+			for (int i = 0; i < FacilitiesTable.Length; i++)
+			{
+				if (FacilitiesTable[i].m_type == type && FacilitiesTable[i].m_level == level)
+				{
+					return FacilitiesTable[i];
+				}
+			}
+		}
+		return null;
+	}
+
+	private void ReadBufferTable()
+	{
+		try
+		{
+			using (StreamReader streamReader = new StreamReader(BufferTablePath))
+			{
+				string text;
+				ArrayList arrayList = new ArrayList();
+				int num = 0;
+				while ((text = streamReader.ReadLine()) != null)
+				{
+					if (num > 1)
+					{
+						arrayList.Add(text);
+					}
+					num++;
+				}
+				string[] array = arrayList.ToArray(typeof(string)) as string[];
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num2 = array.Length;
+				BufferTable = new BufferData[num2];
+				for (int i = 0; i < num2; i++)
+				{
+					BufferTable[i] = new BufferData();
+					string[] array2 = array[i].Split('\t');
+					BufferTable[i].m_ID = int.Parse(array2[0]);
+					BufferTable[i].m_nameID = int.Parse(array2[1]);
+					BufferTable[i].m_Type = int.Parse(array2[2]);
+					BufferTable[i].m_perfab = int.Parse(array2[3]);
+					BufferTable[i].m_param1 = float.Parse(array2[4]);
+					BufferTable[i].m_param2 = float.Parse(array2[5]);
+					BufferTable[i].m_param3 = float.Parse(array2[6]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static BufferData GetBufferTableByID(int Id)
+	{
+		if (BufferTable != null && Id >= 0 && Id < BufferTable.Length)
+		{
+			return BufferTable[Id];
+		}
+		return null;
+	}
+
+	private void ReadItemTable()
+	{
+		try
+		{
+			TextAsset textAsset = Resources.Load(ItemTablePath) as TextAsset;
+			if ((bool)textAsset)
+			{
+				string[] array = textAsset.text.Split('\n');
+				if (array == null)
+				{
+					throw new Exception();
+				}
+				int num = array.Length - DataTables.IndexOffSet;
+				ItemTable = new ItemData[num];
+				for (int i = 0; i < num; i++)
+				{
+					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					ItemTable[i] = new ItemData();
+					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
+					ItemTable[i].m_ID = int.Parse(array2[0]);
+					ItemTable[i].m_Type = int.Parse(array2[1]);
+					ItemTable[i].m_Level = int.Parse(array2[2]);
+					ItemTable[i].m_UnLockWaveLevel = int.Parse(array2[3]);
+					ItemTable[i].m_UpgradeMoney = int.Parse(array2[4]);
+					ItemTable[i].m_Duration = float.Parse(array2[6]);
+					ItemTable[i].m_Radius = float.Parse(array2[8]);
+					ItemTable[i].m_Recovery = int.Parse(array2[5]);
+					ItemTable[i].m_shieldHp = float.Parse(array2[7]);
+					ItemTable[i].m_attackPower = int.Parse(array2[9]);
+					ItemTable[i].m_slowTime = float.Parse(array2[10]);
+					ItemTable[i].m_attackInterval = float.Parse(array2[11]);
+					ItemTable[i].m_skillCd = float.Parse(array2[12]);
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static ItemData GetItemData(int itemType, int itemLevel)
+	{
+		if (ItemTable != null)
+		{
+			for (int i = 0; i < ItemTable.Length; i++)
+			{
+				if (ItemTable[i].m_Type == itemType && ItemTable[i].m_Level == itemLevel)
+				{
+					return ItemTable[i];
+				}
+			}
+		}
+		return null;
+	}
+}
+public class CharacterData
+{
+	public int m_ID;
+
+	public int m_characterType;
+
+	public int m_level;
+
+	public int m_unlockWaveLevel;
+
+	public float m_hp;
+
+	public int m_cost;
+}
+public class SkillData
+{
+	public int m_id;
+
+	public int m_type;
+
+	public int m_level;
+
+	public int m_unlock_level;
+
+	public int m_upgrade_cost;
+
+	public float m_duration;
+
+	public int m_energy_orb_number;
+
+	public int m_attack_power;
+
+	public float m_attack_interval;
+
+	public float m_radius;
+
+	public float m_slowTime;
+
+	public int m_shieldHp;
+
+	public float m_skillCd;
+
+	public int m_valkyrie_number;
+}
+public class ComponentData
+{
+	public int m_id;
+
+	public int m_type;
+
+	public int m_level;
+
+	public int m_equipCoinCost;
+
+	public int m_upgradeCoinCost;
+
+	public int m_equipGemCost;
+
+	public int m_upgradeGemCost;
+
+	public float m_hpPercent;
+
+	public float m_atkPercent;
+
+	public float m_atkValue;
+
+	public float m_upgradePossibility;
+
+	public float m_dizzyPossibility;
+
+	public float m_dizzyTime;
+
+	public float m_damagePossibility;
+
+	public float m_damagePercent;
+
+	public float m_damageTime;
+
+	public float m_damageIntervel;
+
+	public float m_immunityPossibility;
+
+	public float m_immunityPercent;
+
+	public float m_revivePercent;
+
+	public float m_reviveDizzyTime;
+
+	public float m_speedPercent;
+
+	public float m_radiusPercent;
+}
+public class BufferData
+{
+	public int m_ID;
+
+	public int m_nameID;
+
+	public int m_Type;
+
+	public int m_perfab;
+
+	public float m_param1;
+
+	public float m_param2;
+
+	public float m_param3;
+}
+public class ItemData
+{
+	public int m_ID;
+
+	public int m_Type;
+
+	public int m_Level;
+
+	public int m_UnLockWaveLevel;
+
+	public int m_UpgradeMoney;
+
+	public int m_Recovery;
+
+	public float m_Duration;
+
+	public float m_shieldHp;
+
+	public float m_Radius;
+
+	public int m_attackPower;
+
+	public float m_slowTime;
+
+	public float m_attackInterval;
+
+	public float m_skillCd;
+}
+public class WaveData
+{
+	public int m_ID;
+
+	public int m_Level;
+
+	public int m_GainMoney;
+}
+public class FacilitiesData
+{
+	public int m_id;
+
+	public int m_type;
+
+	public int m_level;
+
+	public int m_unlockLevel;
+
+	public int m_upgradeCost;
+
+	public int m_hp;
+
+	public float m_radius;
+
+	public int m_attackPow;
+
+	public float m_attackInterval;
+
+	public int m_attackNum;
+}
+public class DirectorData
+{
+	public int m_ID;
+
+	public string m_English;
+
+	public string m_Chinese;
+
+	public string m_Korea;
+
+	public string m_Turkey;
+
+	public string m_Arabic;
+
+	public string m_ChineseTra;
+
+	public string m_Japanese;
+}
+public class WeaponData
+{
+	public int m_ID;
+
+	public int m_characterType;
+
+	public int m_weaponType;
+
+	public int m_level;
+
+	public string m_icon;
+
+	public int m_unlockWaveLevel;
+
+	public float m_atkPow;
+
+	public float m_atkInterval;
+
+	public int m_cost;
+}
