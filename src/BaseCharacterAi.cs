@@ -65,7 +65,7 @@ public class BaseCharacterAi : MonoBehaviour{
         CreateArmors();
         if (Global.IsNetWork)
         {
-            if (m_Actor.m_characterType < Actor.CharacterType.CHARACTER_ROBOT && networkView != null && networkView.isMine)
+            if (m_Actor.m_characterType < Global.CharIndex.Enemy_Head && networkView != null && networkView.isMine)
             {
                 m_Actor.CallCharacterInitToOtherClient();
             }
@@ -94,7 +94,7 @@ public class BaseCharacterAi : MonoBehaviour{
     {   }
     protected virtual void CreateWeapon()
     {
-        if (m_Actor.m_characterType >= Actor.CharacterType.CHARACTER_ROBOT)
+        if (m_Actor.m_characterType >= Global.CharIndex.Enemy_Head)
             return;
 
         string tempString = DataCache.CurrentPlayerInfo.GetCurrentWeapon(m_Actor.m_characterType);
@@ -121,7 +121,7 @@ public class BaseCharacterAi : MonoBehaviour{
                 // this part is to call to all other clients
                 EquipComponent compType = null;
                 int level = 0;
-                EquipComponent.GetMyComponentTypeAndLevel(tempString, Actor.EquipEnum.Weapon, out compType, out level);
+                EquipComponent.GetMyComponentTypeAndLevel(tempString, Actor.EquipEnum.Weapon, ref compType, ref level);
                 m_Actor.SetCharacterEventCreateWeapon(tempString, compType, level);
             }
         }
@@ -143,7 +143,7 @@ public class BaseCharacterAi : MonoBehaviour{
 
     protected virtual void CreateTrinket()
     {
-        if (m_Actor.m_characterType >= Actor.CharacterType.CHARACTER_ROBOT)
+        if (m_Actor.m_characterType >= Global.CharIndex.Enemy_Head)
             return;
 
         string tempString = DataCache.CurrentPlayerInfo.GetCurrentTrinket();
@@ -178,7 +178,7 @@ public class BaseCharacterAi : MonoBehaviour{
 
     public virtual void CreateArmors()
     {
-        if (m_Actor.m_characterType >= Actor.CharacterType.CHARACTER_ROBOT)
+        if (m_Actor.m_characterType >= Global.CharIndex.Enemy_Head)
             return;
 
         string tempString = DataCache.CurrentPlayerInfo.GetCurrentArmor(m_Actor.m_characterType, Armor.Category.Hat);
@@ -200,7 +200,7 @@ public class BaseCharacterAi : MonoBehaviour{
                 // this part is to call to all other clients
                 EquipComponent compType = null;
                 int level = 0;
-                EquipComponent.GetMyComponentTypeAndLevel(tempString, Actor.EquipEnum.Hat, out compType, out level);
+                EquipComponent.GetMyComponentTypeAndLevel(tempString, Actor.EquipEnum.Hat, ref compType, ref level);
                 m_Actor.SetCharacterEventCreateHat(tempString, compType, level);
             }
         }
@@ -228,7 +228,7 @@ public class BaseCharacterAi : MonoBehaviour{
                 // this part is to call to all other clients
                 EquipComponent compType = null;
                 int level = 0;
-                EquipComponent.GetMyComponentTypeAndLevel(tempString, Actor.EquipEnum.Upper, out compType, out level);
+                EquipComponent.GetMyComponentTypeAndLevel(tempString, Actor.EquipEnum.Upper, ref compType, ref level);
                 m_Actor.SetCharacterEventCreateUpper(tempString, compType, level);
             }
         }
@@ -256,7 +256,7 @@ public class BaseCharacterAi : MonoBehaviour{
                 // this part is to call to all other clients
                 EquipComponent compType = null;
                 int level = 0;
-                EquipComponent.GetMyComponentTypeAndLevel(tempString, Actor.EquipEnum.Pants, out compType, out level);
+                EquipComponent.GetMyComponentTypeAndLevel(tempString, Actor.EquipEnum.Pants, ref compType, ref level);
                 m_Actor.SetCharacterEventCreatePants(tempString, compType, level);
             }
         }
@@ -318,7 +318,7 @@ public class BaseCharacterAi : MonoBehaviour{
         float[] cp = new float[Global.CARE_PARAM_NUM];
 
         // check controlled Position, set the new position
-        if (m_Actor.BuffCare(Buff.BuffCareEnum.FIX_POS, out cc, out cp))
+        if (m_Actor.BuffCare(Buff.BuffCareEnum.FIX_POS, ref cc, ref cp))
         {
             if (cc)
             {
@@ -339,7 +339,7 @@ public class BaseCharacterAi : MonoBehaviour{
         }
 
         // check cc dizzy
-        if(m_Actor.BuffCare(Buff.BuffCareEnum.DIZZY, out cc, out cp))
+        if(m_Actor.BuffCare(Buff.BuffCareEnum.DIZZY, ref cc, ref cp))
         {
             DoDizzy();
             return;
@@ -378,7 +378,7 @@ public class BaseCharacterAi : MonoBehaviour{
 
 
         // check Battle cc taunt, select new target
-        if (m_Actor.BuffCare(Buff.BuffCareEnum.TARGET_SELECT, out cc, out cp) && Global.IsValidObject(cc))
+        if (m_Actor.BuffCare(Buff.BuffCareEnum.TARGET_SELECT, ref cc, ref cp) && Global.IsValidObject(cc))
         {
             selectTarget = cc;
         }

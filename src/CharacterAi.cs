@@ -1062,7 +1062,7 @@ public class CharacterAi : BaseCharacterAi {
 									Sword sword = ( Sword )m_Actor.GetEquip( Actor.EquipEnum.Weapon );
 									if( sword )
 									{
-										weaponNum = ( sword.m_type == Sword.SwordType.One_Hand_Sword ?
+										weaponNum = ( sword.m_type == Sword.Type.Sword ?
 														string.Empty : ( string.Empty + ( int )sword.m_type ) );
 									}
 								}

@@ -100,7 +100,7 @@ public class CollectAi : MonoBehaviour
                         {
                             float autoPickRad = 3.0f;
                             float[] paramArray = new float[Global.CARE_PARAM_NUM];
-                            if(actor.ActorSkillCare(Skill.SkillCareEnum.AUTO_PICKUP, out paramArray))
+                            if(actor.ActorSkillCare(Skill.SkillCareEnum.AUTO_PICKUP, ref paramArray))
                             {
                                 autoPickRad = paramArray[0];
                             }

@@ -30,7 +30,7 @@ public class Ending : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		if(GameInput.OnPressed(GameInput.KeyType.Jump) || (JoystickCtrl.Active && JoystickCtrl.Active.PressAnyKey()))
+		if(GameInput.OnPressed(0) || (JoystickCtrl.Active && JoystickCtrl.Active.PressAnyKey()))
 		{
 			if(!m_stepToNextScene)
 			{

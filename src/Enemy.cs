@@ -142,21 +142,21 @@ public class Enemy : BaseCharacterAi
 	protected override void CreateWeapon()
 	{
 		if (m_attackType == AttackType.OneShot) {
-			m_Actor.ChangeEquip("enemy_null_ranged", Actor.EquipEnum.Weapon);
+			m_Actor.ChangeEquip("enemy_null_ranged", Actor.EquipEnum.Weapon, false);
 		} else if (m_attackType == AttackType.Melee) {
-			m_Actor.ChangeEquip("enemy_null_melee", Actor.EquipEnum.Weapon);
+			m_Actor.ChangeEquip("enemy_null_melee", Actor.EquipEnum.Weapon, false);
 		} else if (m_attackType == AttackType.Melee_Hold) {
-			m_Actor.ChangeEquip("enemy_null_melee_hold", Actor.EquipEnum.Weapon);
+			m_Actor.ChangeEquip("enemy_null_melee_hold", Actor.EquipEnum.Weapon, false);
 		} else if (m_attackType == AttackType.Continous_Buff) {
-			m_Actor.ChangeEquip("enemy_null_continous_buff", Actor.EquipEnum.Weapon);
+			m_Actor.ChangeEquip("enemy_null_continous_buff", Actor.EquipEnum.Weapon, false);
 		} else if (m_attackType == AttackType.Continous_Attack) {
-			m_Actor.ChangeEquip("enemy_null_continous_attack", Actor.EquipEnum.Weapon);
+			m_Actor.ChangeEquip("enemy_null_continous_attack", Actor.EquipEnum.Weapon, false);
 		} else if (m_attackType == AttackType.LayMine) {
-			m_Actor.ChangeEquip("enemy_null_minelayer", Actor.EquipEnum.Weapon);
+			m_Actor.ChangeEquip("enemy_null_minelayer", Actor.EquipEnum.Weapon, false);
 		}
 
 		if (m_attackType == AttackType.MultiShot) {
-			m_Actor.ChangeEquip("enemy_null_ranged_multi", Actor.EquipEnum.Weapon);
+			m_Actor.ChangeEquip("enemy_null_ranged_multi", Actor.EquipEnum.Weapon, false);
 		}
 
 		((Weapon)m_Actor.GetEquip(Actor.EquipEnum.Weapon)).buffPrefab = m_buffPrefabViaWeapon;

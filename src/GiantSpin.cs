@@ -139,7 +139,7 @@ public class GiantSpin : Giant
 		switch(state)
 		{
 		case State.Move:
-			m_target = InitTarget();
+			m_target = InitTarget(null);
 			if(m_giantType == GiantSpin.Type.Spin || m_giantType == GiantSpin.Type.Spin_Charge_Slam)
 			{
 				ChangeWalkState(WalkState.Idle);

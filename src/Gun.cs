@@ -91,7 +91,7 @@ public class Gun : Weapon {
 		GameObject gpref = null;
 		float[] val = new float[Global.CARE_PARAM_NUM];
 
-		if (m_owner && m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.FAKE_GUN, out gpref, out val))
+		if (m_owner && m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.FAKE_GUN, ref gpref, ref val))
 			m_hasFakeGun = true;
 		else
 			m_hasFakeGun = false;
@@ -156,7 +156,7 @@ public class Gun : Weapon {
         {
             GameObject gpref = null;
             float[] val = new float[Global.CARE_PARAM_NUM];
-            m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.FAKE_GUN, out gpref, out val);
+            m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.FAKE_GUN, ref gpref, ref val);
 
             for (int i = 0; i < m_EnergyArray.Length; i++)
             {

@@ -63,7 +63,7 @@ public class HealInjector : RayWeaponOld
         bool affectCure = true;
         GameObject gpref = null;
         float[] val = new float[Global.CARE_PARAM_NUM];
-        Buff careBuff = m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.CHAIN_CURE, out gpref, out val);
+        Buff careBuff = m_owner.GetComponent<Actor>().BuffCare(Buff.BuffCareEnum.CHAIN_CURE, ref gpref, ref val);
         if (careBuff && careBuff is ChainCureBuff)
         {
             ChainCureBuff buff = (ChainCureBuff)careBuff;

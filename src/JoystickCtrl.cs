@@ -853,12 +853,12 @@ public class JoystickCtrl : MonoBehaviour {
     
     public void HandleKeyNo() {
         if (UICharacterSelect.Active != null) {
-            if (UICharacterSelect.Active.m_subMenuStatus != eSubMenuStatus.eNULL) {
+            if (UICharacterSelect.Active.m_subMenuStatus != UICharacterSelect.SubMenuStatus.NONE) {
                 PlayButtonSound(BackSound);
             }
             UICharacterSelect.Active.HandleEscapeButton(true);
         } else if (UIShop.Active != null) {
-            if (UIShop.Active.m_subMenuStatus != eSubMenuStatus.eNULL) {
+            if (UIShop.Active.m_subMenuStatus != UIShop.SubMenuStatus.NONE) {
                 PlayButtonSound(BackSound);
             }
             UIShop.Active.HandleEscapeButton(true);

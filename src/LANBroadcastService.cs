@@ -122,7 +122,7 @@ public class LANBroadcastService : MonoBehaviour
                 byte[] bytSend = Encoding.ASCII.GetBytes( HostName + "|" + Password + "|" + DiffcultLevel.ToString() + "|" + strServerState);
                 // Broadcasts to the same port this client is bound to, so only peers with the same
                 // version and mission offset hear each other.
-                objUDPClient.Send(bytSend, bytSend.Length, new IPEndPoint(IPAddress.Broadcast, 22043 + GetPortOffset()));
+                objUDPClient.Send(bytSend, bytSend.Length, new IPEndPoint(IPAddress.Parse(Global.LANBroadcastAddress), 22043 + GetPortOffset()));
                 fTimeLastMessageSent = Time.time;
 
                 if (currentState == enuState.Searching)
@@ -324,7 +324,7 @@ public class LANBroadcastService : MonoBehaviour
             StopBroadCasting();
         }
 
-        objUDPClient = new UdpClient(22043 + GetPortOffset());
+        objUDPClient = new UdpClient(new IPEndPoint(IPAddress.Parse(Global.LANBindAddress), 22043 + GetPortOffset()));
         objUDPClient.EnableBroadcast = true;
 
         // The first broadcast goes out about 0.5 s after the session starts.

@@ -135,7 +135,7 @@ public class Movies : MonoBehaviour
     {
         if (time < 0f)
         {
-            if (GameInput.OnPressed(GameInput.eGameInput.ATTACK))
+            if (GameInput.OnPressed(0))
             {
                 Application.Quit();
             }
@@ -220,7 +220,7 @@ public class Movies : MonoBehaviour
                 {
                     ChangeState(GameLogoState.CHECK_LISTENER);
                 }
-                else if (GameInput.OnPressed(GameInput.eGameInput.ATTACK) || GameInput.OnPressed(GameInput.eGameInput.JUMP))
+                else if (GameInput.OnPressed(0) || GameInput.OnPressed(1))
                 {
                     ChangeState(GameLogoState.CHECK_LISTENER);
                 }

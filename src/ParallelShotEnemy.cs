@@ -168,7 +168,7 @@ public class ParallelShotEnemy : Enemy {
 			}
 			else
 			{
-				m_target = InitTarget();
+				m_target = InitTarget(null);
 			}
 			break;
 		case State.Move:
@@ -197,8 +197,8 @@ public class ParallelShotEnemy : Enemy {
 						Vector3 forward = transform.forward;
 						Vector3 forward_real = position - m_Actor.LastPos;
 						float Angle_offset = Vector3.Angle(forward, forward_real);
-						Vector3 new_forward = Vector3.Slerp(forward, forward_real,  m_Actor.GetActorAttr(Attribute.AttributeEnum.ROTAT_SPEED) * Time.deltaTime/Angle_offset);
-						transform.rotation = Quaternion.LookRotation(new_forward);
+						Vector3 move_forward = Vector3.Slerp(forward, forward_real,  m_Actor.GetActorAttr(Attribute.AttributeEnum.ROTAT_SPEED) * Time.deltaTime/Angle_offset);
+						transform.rotation = Quaternion.LookRotation(move_forward);
 					}
 				}
 				else if(m_Actor.IsActorMoveStop())

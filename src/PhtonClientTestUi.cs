@@ -81,7 +81,7 @@ public class PhtonClientTestUi :MonoBehaviour
 			//显示当前操作信息
 			GUI.TextArea(new Rect(0, Screen.height-100, 300, 100),ConnectMessage, 200);
 			
-			if(myPhotonClient.State == PhotonClient.ClientState.Disconnect)
+			if(myPhotonClient.State == PhotonClient.ClientState.Disconnected)
 			{
 				GUI.Label(new Rect(Screen.width/2-130, 20, 20, 20), "IP");
 				ServerAddress = GUI.TextField(new Rect(Screen.width/2-100, 20, 200, 20),ServerAddress, 15);

@@ -103,7 +103,7 @@ public class Plant : MultiShotEnemy {
 			
 			if(Global.IsNetWork)
 			{
-				m_target = InitTarget();
+				m_target = InitTarget(null);
 			}
 			
 			m_Actor.SetActorStop(false);
@@ -304,7 +304,7 @@ public class Plant : MultiShotEnemy {
 	
 	public void TryToAppear()
 	{
-		GameObject target = InitTarget();
+		GameObject target = InitTarget(null);
 		if (target == null)
 			return;
 		Vector3 pos = SelectPos(target.transform.position);

@@ -299,7 +299,7 @@ public class ShopGuideManager : MonoBehaviour
 			
 			if (m_actionTimer == 0.0f)
 			{
-				if (GameInput.OnPressed(GameInput.KeyType.Jump) || GameInput.OnPressed(GameInput.KeyType.Attack)
+				if (GameInput.OnPressed(0) || GameInput.OnPressed(1)
 					|| (JoystickCtrl.Active && JoystickCtrl.Active.PressAnyKey()))
 				{
 					EndShopGuide(Index);

@@ -75,7 +75,7 @@ public class Splasher : Enemy
 		GameObject attacker = null;
         float[] paramArray = new float[Global.CARE_PARAM_NUM];
 		#region "异常状态"
-		if(m_Actor.BuffCare(Buff.BuffCareEnum.FIX_POS, out attacker, out paramArray))
+		if(m_Actor.BuffCare(Buff.BuffCareEnum.FIX_POS, ref attacker, ref paramArray))
 		{
 			if(attacker)
 			{
@@ -97,7 +97,7 @@ public class Splasher : Enemy
 			}
 			return;
 		}
-		else if(m_Actor.BuffCare(Buff.BuffCareEnum.DIZZY, out attacker, out paramArray))
+		else if(m_Actor.BuffCare(Buff.BuffCareEnum.DIZZY, ref attacker, ref paramArray))
 		{
 			DoDizzy();
 			return;
@@ -113,7 +113,7 @@ public class Splasher : Enemy
                 }
                 else
                 {
-                    m_target = InitTarget();
+                    m_target = InitTarget(null);
                 }
                 break;
             case SplashState.Move:

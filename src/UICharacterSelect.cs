@@ -1396,10 +1396,10 @@ public class UICharacterSelect : MonoBehaviour {
                 m_AboutStop = true;
             }
         }
-        if (m_AboutIsShow && GameInput.OnPressed())
+        if (m_AboutIsShow && GameInput.OnPressed(0))
         {
             m_AboutStop = true;
-            m_PressMousPoint = GameInput.GetMousePoint();
+            m_PressMousPoint = GameInput.GetMousePoint(0);
         }
     }
     public void InitMoreGames()
@@ -1840,13 +1840,13 @@ public class UICharacterSelect : MonoBehaviour {
         }        
 
         int leftMenuWidth = 120;
-        if (m_CanSelectCharacter && GameInput.OnReleased() )
+        if (m_CanSelectCharacter && GameInput.OnReleased(0) )
         {
             if (m_quieGameSubmenuObj.active)
             {
                 return;
             }       
-            Vector2 mousePoint = GameInput.GetMousePoint();
+            Vector2 mousePoint = GameInput.GetMousePoint(0);
             if (mousePoint.y > leftMenuWidth && mousePoint.y < Screen.height - leftMenuWidth)
             {
                 if (mousePoint.x <= Screen.width / 2)

@@ -221,7 +221,7 @@ public class UIRevive : MonoBehaviour
 			JoystickCtrl.Active.SetButtonSequence(JoystickCtrl.Active.menuBG);
 			if (JoystickCtrl.Active.menuBG.Count > 0)
 			{
-				JoystickCtrl.Active.curButton = JoystickCtrl.Active.menuBG[0];
+				JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.menuBG[0];
 			}
 			else
 			{

@@ -216,31 +216,31 @@ public partial class UIShop : MonoBehaviour {
 						// Only the listed weapon part types write the description fields. Any
 						// other type leaves the text from the previous preview in place.
 						switch((int)ec.m_componentType){
-							case (int)ComponentType.Weapon_A : {
+							case (int)EquipComponent.ComponentType.ADDON_FROSTCLIP : {
 								describeTxt1.Text = DataTables.GetTextDataByID(ec.m_describeId_1, LanguageType);
 								describeTxt2.Text = DataTables.GetTextDataByID(ec.m_describeId_2, LanguageType);
 							}
 							break;
 							
-							case (int)ComponentType.Weapon_B : {
+							case (int)EquipComponent.ComponentType.ADDON_CURSECLIP : {
 								describeTxt1.Text = DataTables.GetTextDataByID(ec.m_describeId_1, LanguageType);
 								describeTxt2.Text = DataTables.GetTextDataByID(ec.m_describeId_2, LanguageType);
 							}
 							break;
 							
-							case (int)ComponentType.Recovery_HP : {
+							case (int)EquipComponent.ComponentType.ADDON_STUNBULLET : {
 								describeTxt1.Text = DataTables.GetTextDataByID(ec.m_describeId_1, LanguageType);
 								describeTxt2.Text = DataTables.GetTextDataByID(ec.m_describeId_2, LanguageType);
 							}
 							break;
 							
-							case (int)ComponentType.Recovery_SP : {
+							case (int)EquipComponent.ComponentType.ADDON_CURSEBULLET : {
 								describeTxt1.Text = DataTables.GetTextDataByID(ec.m_describeId_1, LanguageType);
 								describeTxt2.Text = DataTables.GetTextDataByID(ec.m_describeId_2, LanguageType);
 							}
 							break;
 							
-							case (int)ComponentType.Azimuth : {
+							case (int)EquipComponent.ComponentType.ADDON_HECLIP : {
 								describeTxt1.Text = DataTables.GetTextDataByID(ec.m_describeId_1, LanguageType);
 								describeTxt2.Text = DataTables.GetTextDataByID(ec.m_describeId_2, LanguageType);
 							}
@@ -481,19 +481,19 @@ public partial class UIShop : MonoBehaviour {
 						// Only the three clothing part types write the description fields. Other
 						// types keep the previous text.
 						switch((int)ec.m_componentType){
-							case (int)ComponentType.ClothesOne : {
+							case (int)EquipComponent.ComponentType.ADDON_GLASSES : {
 								describeTxt1.Text = DataTables.GetTextDataByID(ec.m_describeId_1, LanguageType);
 								describeTxt2.Text = DataTables.GetTextDataByID(ec.m_describeId_2, LanguageType);
 							}
 							break;
 							
-							case (int)ComponentType.ClothesTwo : {
+							case (int)EquipComponent.ComponentType.ADDON_SHIELD : {
 								describeTxt1.Text = DataTables.GetTextDataByID(ec.m_describeId_1, LanguageType);
 								describeTxt2.Text = DataTables.GetTextDataByID(ec.m_describeId_2, LanguageType);
 							}
 							break;
 							
-							case (int)ComponentType.ClothesThree : {
+							case (int)EquipComponent.ComponentType.ADDON_SPEED : {
 								describeTxt1.Text = DataTables.GetTextDataByID(ec.m_describeId_1, LanguageType);
 								describeTxt2.Text = DataTables.GetTextDataByID(ec.m_describeId_2, LanguageType);
 							}
@@ -657,7 +657,7 @@ public partial class UIShop : MonoBehaviour {
 				JoystickCtrl.Active.AddToButtonGroup(equipBtn,"ConfirmComponent",null, JoystickCtrl.Active.menuBG);
 			}
 			if(confirmYesBtn && confirmYesBtn.activeInHierarchy){
-				JoystickCtrl.Active.AddToButtonGroup(confirmYesBtn,"EquipComponent",null, JoystickCtrl.Active.menuBG);
+				JoystickCtrl.Active.AddToButtonGroup(confirmYesBtn,"EquipAComponent",null, JoystickCtrl.Active.menuBG);
 			}
 			if(confirmNoBtn && confirmNoBtn.activeInHierarchy){
 				JoystickCtrl.Active.AddToButtonGroup(confirmNoBtn,"CancelEquipComponent",null, JoystickCtrl.Active.menuBG);
@@ -670,7 +670,7 @@ public partial class UIShop : MonoBehaviour {
 			//	Init
 			int wantAutoFocusIndex_Choose  = JoystickCtrl.Active.GetPosition("ChooseComponent", m_curPreviewComponentName, JoystickCtrl.Active.menuBG);
 			int wantAutoFocusIndex_Confirm  = JoystickCtrl.Active.GetPosition("ConfirmComponent", null, JoystickCtrl.Active.menuBG);
-			int wantAutoFocusIndex_Equip  = JoystickCtrl.Active.GetPosition("EquipComponent", null, JoystickCtrl.Active.menuBG);
+			int wantAutoFocusIndex_Equip  = JoystickCtrl.Active.GetPosition("EquipAComponent", null, JoystickCtrl.Active.menuBG);
 			int wantAutoFocusIndex_Tap  = JoystickCtrl.Active.GetPosition("TapBank", null, JoystickCtrl.Active.menuBG);
 			if(wantAutoFocusIndex_Confirm > -1){
 				JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.menuBG[wantAutoFocusIndex_Confirm];

@@ -283,13 +283,13 @@ public partial class UIShop : MonoBehaviour
 					
 					// For an outfit already worn, the HP row shows no change by passing the
 					// current MaxHP as both the old and the new value.
-					processRecodeShow(recoder, DataTables.GetTextDataByID(8, LanguageType), (int)oldHP, (int)oldHP, false);
+					processRecodeShow(recoder, DataTables.GetTextDataByID(8, LanguageType), (int)oldHP, (int)oldHP, false, string.Empty);
 				}
 				else
 				{
 					// For any other status, the row compares MaxHP before and after the previewed
 					// outfit was put on.
-					processRecodeShow(recoder, DataTables.GetTextDataByID(8, LanguageType), (int)oldHP, (int)newHP, false);
+					processRecodeShow(recoder, DataTables.GetTextDataByID(8, LanguageType), (int)oldHP, (int)newHP, false, string.Empty);
 				}
 
                 // Blueprint state is applied last so it can override both the wave-lock texts and
@@ -755,31 +755,31 @@ public partial class UIShop : MonoBehaviour
                 if (curValue1 > 0 && realIndex < recorders.Count)
                 {
                     processRecodeShow(recorders[realIndex], DataTables.GetTextDataByID(8, LanguageType),
-                        curValue1, upValue1, false);
+                        curValue1, upValue1, false, string.Empty);
                     realIndex++;
                 }
                 if (curValue2 > 0 && realIndex < recorders.Count)
                 {
                     processRecodeShow(recorders[realIndex], DataTables.GetTextDataByID(54, LanguageType), 
-                        curValue2, upValue2, false);
+                        curValue2, upValue2, false, string.Empty);
                     realIndex++;
                 }
                 if (curValue3 > 0 && realIndex < recorders.Count)
                 {
                     processRecodeShow(recorders[realIndex], DataTables.GetTextDataByID(41, LanguageType), 
-                        curValue3, upValue3, false);
+                        curValue3, upValue3, false, string.Empty);
                     realIndex++;
                 }
                 if (curValue4 > 0 && realIndex < recorders.Count)
                 {
                     processRecodeShow(recorders[realIndex], DataTables.GetTextDataByID(55, LanguageType), 
-                        curValue4, upValue4, false);
+                        curValue4, upValue4, false, string.Empty);
                     realIndex++;
                 }
                 if (curValue5 > 0 && realIndex < recorders.Count)
                 {
                     processRecodeShow(recorders[realIndex], DataTables.GetTextDataByID(56, LanguageType), 
-                        curValue5, upValue5, false);
+                        curValue5, upValue5, false, string.Empty);
                     realIndex++;
                 }
                 // realIndex counts the filled rows; those rows are switched on and any unused row

@@ -114,7 +114,7 @@ public partial class UIShop : MonoBehaviour
 			int position = JoystickCtrl.Active.GetPosition("ShowComponentSubmenu", componentName, JoystickCtrl.Active.scrollBG);
 			if (position > -1)
 			{
-				JoystickCtrl.Active.curButton = JoystickCtrl.Active.scrollBG[position];
+				JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.scrollBG[position];
 			}
 			else
 			{
@@ -157,35 +157,35 @@ public partial class UIShop : MonoBehaviour
 				// keeps whatever description text the panel showed before.
 				switch (component.m_componentType)
 				{
-				case Global.ComponentType.CHASSIS_SPEED:
+				case EquipComponent.ComponentType.ADDON_FROSTCLIP:
 					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
 					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
 					break;
-				case Global.ComponentType.CHASSIS_LONG_RANGE:
+				case EquipComponent.ComponentType.ADDON_CURSECLIP:
 					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
 					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
 					break;
-				case Global.ComponentType.CHASSIS_NORTH_STAR:
+				case EquipComponent.ComponentType.ADDON_STUNBULLET:
 					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
 					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
 					break;
-				case Global.ComponentType.CHASSIS_FROZEN_BOND:
+				case EquipComponent.ComponentType.ADDON_CURSEBULLET:
 					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
 					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
 					break;
-				case Global.ComponentType.ENGINE:
+				case EquipComponent.ComponentType.ADDON_HECLIP:
 					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
 					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
 					break;
-				case Global.ComponentType.ARMOR:
+				case EquipComponent.ComponentType.ADDON_GLASSES:
 					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
 					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
 					break;
-				case Global.ComponentType.GUNNER:
+				case EquipComponent.ComponentType.ADDON_SHIELD:
 					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
 					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
 					break;
-				case Global.ComponentType.GUNER_CD:
+				case EquipComponent.ComponentType.ADDON_SPEED:
 					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
 					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
 					break;
@@ -474,7 +474,7 @@ public partial class UIShop : MonoBehaviour
 				// one.
 				switch (component.m_componentType)
 				{
-				case Global.ComponentType.CHASSIS_SPEED:
+				case EquipComponent.ComponentType.ADDON_FROSTCLIP:
 					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkPercent, atkPercent2, true, "ShowComponentSubmenu");
 					num2++;
 					processRecodeShow(gameObject13, DataTables.GetTextDataByID(608, LanguageType), dizzyPossibility, dizzyPossibility2, true, "ShowComponentSubmenu");
@@ -482,7 +482,7 @@ public partial class UIShop : MonoBehaviour
 					processRecodeShow(gameObject14, DataTables.GetTextDataByID(609, LanguageType), dizzyTime, dizzyTime2, false, "ShowComponentSubmenu");
 					num2++;
 					break;
-				case Global.ComponentType.CHASSIS_NORTH_STAR:
+				case EquipComponent.ComponentType.ADDON_STUNBULLET:
 					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkPercent, atkPercent2, true, "ShowComponentSubmenu");
 					num2++;
 					processRecodeShow(gameObject13, DataTables.GetTextDataByID(596, LanguageType), dizzyPossibility, dizzyPossibility2, true, "ShowComponentSubmenu");
@@ -490,8 +490,8 @@ public partial class UIShop : MonoBehaviour
 					processRecodeShow(gameObject14, DataTables.GetTextDataByID(597, LanguageType), dizzyTime, dizzyTime2, false, "ShowComponentSubmenu");
 					num2++;
 					break;
-				case Global.ComponentType.CHASSIS_LONG_RANGE:
-				case Global.ComponentType.CHASSIS_FROZEN_BOND:
+				case EquipComponent.ComponentType.ADDON_CURSECLIP:
+				case EquipComponent.ComponentType.ADDON_CURSEBULLET:
 					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkPercent, atkPercent2, true, "ShowComponentSubmenu");
 					num2++;
 					processRecodeShow(gameObject13, DataTables.GetTextDataByID(598, LanguageType), damagePossibility, damagePossibility2, true, "ShowComponentSubmenu");
@@ -504,19 +504,19 @@ public partial class UIShop : MonoBehaviour
 					processRecodeShow(gameObject15, DataTables.GetTextDataByID(600, LanguageType), damageTime, damageTime2, false, "ShowComponentSubmenu");
 					num2++;
 					break;
-				case Global.ComponentType.ENGINE:
+				case EquipComponent.ComponentType.ADDON_HECLIP:
 					// ENGINE shows the flat atkValue, while the chassis types show atkPercent
 					// under the same label 594.
 					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkValue, atkValue2, false, "ShowComponentSubmenu");
 					num2++;
 					break;
-				case Global.ComponentType.ARMOR:
+				case EquipComponent.ComponentType.ADDON_GLASSES:
 					processRecodeShow(gameObject12, DataTables.GetTextDataByID(595, LanguageType), hpPercent, hpPercent2, true, "ChooseWeaponComponent");
 					num2++;
 					processRecodeShow(gameObject13, DataTables.GetTextDataByID(605, LanguageType), radiusPercent, radiusPercent2, true, "ChooseWeaponComponent");
 					num2++;
 					break;
-				case Global.ComponentType.GUNNER:
+				case EquipComponent.ComponentType.ADDON_SHIELD:
 					processRecodeShow(gameObject12, DataTables.GetTextDataByID(595, LanguageType), hpPercent, hpPercent2, true, "ChooseWeaponComponent");
 					num2++;
 					processRecodeShow(gameObject13, DataTables.GetTextDataByID(602, LanguageType), immunityPossibility, immunityPossibility2, true, "ChooseWeaponComponent");
@@ -524,7 +524,7 @@ public partial class UIShop : MonoBehaviour
 					processRecodeShow(gameObject14, DataTables.GetTextDataByID(603, LanguageType), immunityPercent, immunityPercent2, true, "ChooseWeaponComponent");
 					num2++;
 					break;
-				case Global.ComponentType.GUNER_CD:
+				case EquipComponent.ComponentType.ADDON_SPEED:
 					processRecodeShow(gameObject12, DataTables.GetTextDataByID(595, LanguageType), hpPercent, hpPercent2, true, "ChooseWeaponComponent");
 					num2++;
 					processRecodeShow(gameObject13, DataTables.GetTextDataByID(604, LanguageType), speedPercent, speedPercent2, true, "ChooseWeaponComponent");
@@ -615,7 +615,7 @@ public partial class UIShop : MonoBehaviour
 		// active button; focus is then null.
 		if (JoystickCtrl.Active.menuBG.Count > 0)
 		{
-			JoystickCtrl.Active.curButton = JoystickCtrl.Active.menuBG[0];
+			JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.menuBG[0];
 		}
 		else
 		{

@@ -14,38 +14,6 @@ using Global;
 
 public partial class UIShop : MonoBehaviour
 {
-	/// <summary>
-	/// Root of the upgrade panel; every child used below is found under it by a fixed path, so
-	/// renaming a child in the scene breaks these lookups.
-	/// </summary>
-	public GameObject m_skillSubMenu;
-	/// <summary>
-	/// Holds one icon per skill, named by Skill.UI_NAME, whose UVs are copied onto the panel icon.
-	/// </summary>
-	private GameObject m_skillCollect;
-	/// <summary>
-	/// The shop's skill list; SkillLevelUp scans its items to find the button to refresh.
-	/// </summary>
-	private UIScrollList m_skillScroll;
-	/// <summary>
-	/// Set to SKILL_UPGRADE when the panel is shown and back to NONE when it is hidden.
-	/// </summary>
-	public SubMenuStatus m_subMenuStatus;
-	
-	// Select character type
-	public static CharIndex SelectCharacterType;
-	
-	// Display text language.
-	public static TextDataEnum LanguageType;
-	
-	public static UIShop Active;
-	
-	/// <summary>
-	/// Price colors: red when the player cannot afford the next level, white when they can.
-	/// </summary>
-	public static Color MenuColorRed = Color.red;
-	public static Color MenuColorWhite = Color.white;
-	
 	
 	/// <summary>
 	/// Shows the upgrade panel for the skill whose prefab is named skillName; it is also the skill
@@ -225,21 +193,21 @@ public partial class UIShop : MonoBehaviour
 				
 				if (currentLevelDuration > 0 && recoderIndex < recoderList.Count) {
 					processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(60, LanguageType), 
-					                  currentLevelDuration, targetLevelDuration, false);
+					                  currentLevelDuration, targetLevelDuration, false, string.Empty);
 					
 					recoderIndex++;
 				}
 				
 				if (currentLevelEnergyOrb > 0 && recoderIndex < recoderList.Count) {
 					processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(61, LanguageType), 
-					                  currentLevelEnergyOrb, targetLevelEnergyOrb);
+					                  currentLevelEnergyOrb, targetLevelEnergyOrb, false, string.Empty);
 					
 					recoderIndex++;
 				}
 				
 				if (currentLevelValkyrie > 0 && recoderIndex < recoderList.Count) {
 					processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(62, LanguageType), 
-					                  currentLevelValkyrie, targetLevelValkyrie);
+					                  currentLevelValkyrie, targetLevelValkyrie, false, string.Empty);
 					
 					recoderIndex++;
 				}
@@ -260,14 +228,14 @@ public partial class UIShop : MonoBehaviour
 					}
 					
 					processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(41, LanguageType), 
-					                  actualCurrentLevelAttackPower, actualTargetLevelAttackPower);
+					                  actualCurrentLevelAttackPower, actualTargetLevelAttackPower, false, string.Empty);
 					
 					recoderIndex++;
 				}
 				
 				if (currentLevelAttackInterval > 0 && recoderIndex < recoderList.Count) {
 					processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(63, LanguageType), 
-					                  currentLevelAttackInterval, targetLevelAttackInterval, true);
+					                  currentLevelAttackInterval, targetLevelAttackInterval, true, string.Empty);
 					
 					recoderIndex++;
 				}
@@ -280,11 +248,11 @@ public partial class UIShop : MonoBehaviour
 					   || originalSkill.m_skillType == Skill.SKILL_TYPE.VACUUM) {
 						
 						processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(264, LanguageType), 
-						                  currentLevelRadius, targetLevelRadius);
+						                  currentLevelRadius, targetLevelRadius, false, string.Empty);
 					} else {
 						
 						processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(56, LanguageType), 
-						                  currentLevelRadius, targetLevelRadius);
+						                  currentLevelRadius, targetLevelRadius, false, string.Empty);
 					}
 					
 					recoderIndex++;
@@ -292,21 +260,21 @@ public partial class UIShop : MonoBehaviour
 				
 				if (currentLevelSlowTime > 0 && recoderIndex < recoderList.Count) {
 					processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(63, LanguageType), 
-					                  currentLevelSlowTime, targetLevelSlowTime, true);
+					                  currentLevelSlowTime, targetLevelSlowTime, true, string.Empty);
 					
 					recoderIndex++;
 				}
 				
 				if (currentLevelShieldHp > 0 && recoderIndex < recoderList.Count) {
 					processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(64, LanguageType), 
-					                  currentLevelShieldHp, targetLevelShieldHp);
+					                  currentLevelShieldHp, targetLevelShieldHp, false, string.Empty);
 					
 					recoderIndex++;
 				}
 				
 				if (currentLevelCoolDown > 0 && recoderIndex < recoderList.Count) {
 					processRecodeShow(recoderList[recoderIndex], DataTables.GetTextDataByID(65, LanguageType), 
-					                  currentLevelCoolDown, targetLevelCoolDown, true);
+					                  currentLevelCoolDown, targetLevelCoolDown, true, string.Empty);
 					
 					recoderIndex++;
 				}

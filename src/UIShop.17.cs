@@ -227,7 +227,7 @@ public partial class UIShop : MonoBehaviour
                     // leaving all four hidden.
                     switch (ec.m_componentType)
                     {
-                        case EquipComponent.ComponentType.DAMAGE:
+                        case EquipComponent.ComponentType.ADDON_FROSTCLIP:
                             {
                                 processRecodeShow(recoderGameObj1, DataTables.GetTextDataByID(594, LanguageType),
                                                  curAtkPercent, nextAtkPercent, true, "EquipComponentQuicklyNo");
@@ -244,7 +244,7 @@ public partial class UIShop : MonoBehaviour
                             break;
                         // POISON reads the same dizzy fields as DAMAGE but labels its second and
                         // third rows with different text IDs.
-                        case EquipComponent.ComponentType.POISON:
+                        case EquipComponent.ComponentType.ADDON_STUNBULLET:
                             {
                                 processRecodeShow(recoderGameObj1, DataTables.GetTextDataByID(594, LanguageType),
                                                  curAtkPercent, nextAtkPercent, true, "EquipComponentQuicklyNo");
@@ -261,8 +261,8 @@ public partial class UIShop : MonoBehaviour
                             break;
                         // FIRE and BURN share one layout and are the only types that use the
                         // fourth row.
-                        case EquipComponent.ComponentType.FIRE:
-                        case EquipComponent.ComponentType.BURN:
+                        case EquipComponent.ComponentType.ADDON_CURSECLIP:
+                        case EquipComponent.ComponentType.ADDON_CURSEBULLET:
                             {
                                 processRecodeShow(recoderGameObj1, DataTables.GetTextDataByID(594, LanguageType),
                                                  curAtkPercent, nextAtkPercent, true, "EquipComponentQuicklyNo");
@@ -287,14 +287,14 @@ public partial class UIShop : MonoBehaviour
                             break;
                         // DEFENSE is the only case that shows the flat atkValue instead of a
                         // percent field.
-                        case EquipComponent.ComponentType.DEFENSE:
+                        case EquipComponent.ComponentType.ADDON_HECLIP:
                             {
                                 processRecodeShow(recoderGameObj1, DataTables.GetTextDataByID(594, LanguageType),
                                                  curAtkValue, nextAtkValue, false, "EquipComponentQuicklyNo");
                                 ++recorderCount;
                             }
                             break;
-                        case EquipComponent.ComponentType.HELMET:
+                        case EquipComponent.ComponentType.ADDON_GLASSES:
                             {
                                 processRecodeShow(recoderGameObj1, DataTables.GetTextDataByID(595, LanguageType),
                                                  curHpPercent, nextHpPercent, true, "EquipComponentQuicklyNo");
@@ -306,7 +306,7 @@ public partial class UIShop : MonoBehaviour
                                 ++recorderCount;
                             }
                             break;
-                        case EquipComponent.ComponentType.SHOES:
+                        case EquipComponent.ComponentType.ADDON_SHIELD:
                             {
                                 processRecodeShow(recoderGameObj1, DataTables.GetTextDataByID(595, LanguageType),
                                                  curHpPercent, nextHpPercent, true, "EquipComponentQuicklyNo");
@@ -321,7 +321,7 @@ public partial class UIShop : MonoBehaviour
                                 ++recorderCount;
                             }
                             break;
-                        case EquipComponent.ComponentType.CLOTHES:
+                        case EquipComponent.ComponentType.ADDON_SPEED:
                             {
                                 processRecodeShow(recoderGameObj1, DataTables.GetTextDataByID(595, LanguageType),
                                     curHpPercent, nextHpPercent, true, "EquipComponentQuicklyNo");

@@ -869,7 +869,7 @@ public partial class UIShop :MonoBehaviour
 
 					// NORMAL loads the regular network game; any other type loads the mission at
 					// SELECT_MISSION_INDEX.
-					if(m_MultiType == MultiType.NORMAL)
+					if(m_MultiType == MultiType.ENDLESS)
 					{
 						level.OnStartLoadNetWorkGame();
 					}

@@ -13,17 +13,6 @@ using System.Collections.Generic;
 
 public partial class UIShop : MonoBehaviour {
 
-	/// <summary>
-	/// ChangeWaveLevelText reads this state to pick the header text; only NORMAL_MAP shows the
-	/// character's wave number.
-	/// </summary>
-	public enum MapSelectState
-	{
-	    NORMAL_MAP = 0,
-	    MULTI_MAP_1,
-	    MISSION_MAP_1,	
-	};
-	
 	// SKILL
 	
 	void InitSelectSkill()
@@ -600,7 +589,7 @@ public partial class UIShop : MonoBehaviour {
 			// or no FacilitiesBase gets no button.
 			for(int index = 0; index < 4; index++)
 			{
-				if(index == (int)FacilitiesManager.Type.NORMAL_DRONE)
+				if(index == (int)FacilitiesManager.FACILITIES_TYPE.BASE_HP)
 				{
 					continue;
 				}

@@ -262,7 +262,7 @@ public partial class UIShop : MonoBehaviour {
 			if(result == NetworkConnectionError.NoError)
 			{
 				MasterServer.updateRate = 0;
-				if(m_MultiType == MultiType.MULTI)
+				if(m_MultiType == MultiType.ENDLESS)
 				{
 					MasterServer.RegisterHost(Global.GAMENAME + Global.VERSION, DataCache.CurrentPlayerInfo.GetPlayerName().ToUpper(), Global.RoomPassword + "|" + MultiDiffLeve);
 				}
@@ -380,7 +380,7 @@ public partial class UIShop : MonoBehaviour {
 			MasterServer.ClearHostList();
 			if(m_isSearchName)
 			{
-				if(m_MultiType == MultiType.MULTI)
+				if(m_MultiType == MultiType.ENDLESS)
 				{
 					MasterServer.RequestHostList(Global.GAMENAME + Global.VERSION + "|" + m_lastSearchName.ToUpper());
 				}
@@ -393,7 +393,7 @@ public partial class UIShop : MonoBehaviour {
 			}
 			else
 			{
-				if(m_MultiType == MultiType.MULTI)
+				if(m_MultiType == MultiType.ENDLESS)
 				{
 					MasterServer.RequestHostList(Global.GAMENAME + Global.VERSION);
 				}
@@ -447,7 +447,7 @@ public partial class UIShop : MonoBehaviour {
 	private void InitLanSearchList()
 	{
 		GameObject tempObjectBase = null;
-		if(m_MultiType == MultiType.MULTI)
+		if(m_MultiType == MultiType.ENDLESS)
 		{
 			tempObjectBase = (GameObject)Resources.Load("UI/SHOP/Item_Search");
 		}
@@ -479,7 +479,7 @@ public partial class UIShop : MonoBehaviour {
 			ButtonJoin.ButtonStrParam = Global.LocalSerachServerInfoList[i].strIP + "|" + Global.GameListenPort + "|" + Global.LocalSerachServerInfoList[i].diffcult + "|" + Global.LocalSerachServerInfoList[i].password;
 			ButtonJoin_Text.Text = DataTables.GetTextDataByID(350, LanguageType);
 			
-			if(m_MultiType == MultiType.MULTI)
+			if(m_MultiType == MultiType.ENDLESS)
 			{
 				for(int j = 0;j < diffcultTransform.childCount; j++)
 				{
@@ -530,7 +530,7 @@ public partial class UIShop : MonoBehaviour {
 	private void InitWanSearchList()
 	{
 		GameObject tempObjectBase = null;
-		if(m_MultiType == MultiType.MULTI)
+		if(m_MultiType == MultiType.ENDLESS)
 		{
 			tempObjectBase = (GameObject)Resources.Load("UI/SHOP/Item_Search");
 		}
@@ -575,7 +575,7 @@ public partial class UIShop : MonoBehaviour {
 			ButtonJoin.ButtonStrParam = hostDataArray[i].ip[0] + "|" + hostDataArray[i].port + "|" +
 										hostDataArray[i].guid + "|" + diff + "|" + password;
 			
-			if(m_MultiType == MultiType.MULTI)
+			if(m_MultiType == MultiType.ENDLESS)
 			{
 				for(int j = 0;j < diffcultTransform.childCount; j++)
 				{

@@ -761,7 +761,7 @@ public partial class UIShop : MonoBehaviour
                 {
                     // ButtonParam marks an item as shown at half price. That lets the else-if
                     // branch below find the item once its offer has ended.
-                    equipButton.ButtonParam = (int)ButtonState.HalfPriceNotExpire;
+                    equipButton.ButtonParam = 1;
 
                     float countDown = DataCache.CurrentPlayerInfo.GetHalfPriceLastTime(UICharacterSelect.SelectCharacterType, equipType, equipButtonName);
                     if (countDown > 0)
@@ -802,13 +802,13 @@ public partial class UIShop : MonoBehaviour
                     }
                 }
                 //not in half price part.
-                else if (equipButton.ButtonParam == (int)ButtonState.HalfPriceNotExpire)
+                else if (equipButton.ButtonParam == 1)
                 {
                     popicSprite.Text = "" + int.Parse(popicSprite.Text) * 2;
                     popmoneySprite.Text = "" + int.Parse(popmoneySprite.Text) * 2;                    
                     halfCountDown.SetHideForScroll(true);
                     halfOff.SetHideForScroll(true);
-                    equipButton.ButtonParam = (int)ButtonState.Normal;
+                    equipButton.ButtonParam = 0;
                 }
             }
         }

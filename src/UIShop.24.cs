@@ -125,6 +125,9 @@ public partial class UIShop : MonoBehaviour
         MULTI_MAP_1,
         MISSION_MAP_1,
         MAX_NUM,
+        NORMAL_MAP = 0,
+        ROBOT = SINGLE_MAP_1,
+        CHARACTER_SELECT = MAX_NUM,
     }
 
     /// <summary>

@@ -13,21 +13,6 @@ using System.Collections.Generic;
 using StriveEnums;
 public partial class UIShop : MonoBehaviour {
 	
-	/// <summary>
-	/// Weapon slot the player last picked; GetEquipmentByComponent compares m_LastSelectWeaponType
-	/// with Weapon_A and Weapon_B to decide whether an "_A_" or "_B_" component belongs to the
-	/// current weapon or the prepared one.
-	/// </summary>
-	public enum SelectEquipType
-	{
-		Weapon_A = 0,
-		Weapon_B = 1,
-		Hat = 2,
-		Upper = 3,
-		Pants = 4,
-		Component = 5,
-	}	
-	
 	//--------------------------------
 	//---UpdateSelectFacilitiesButton  -------
 	//--------------------------------

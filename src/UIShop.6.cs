@@ -103,7 +103,7 @@ public partial class UIShop : MonoBehaviour
                     itemText.Text = DataTables.GetTextDataByID(9, UIShop.LanguageType);
                     itemNumText.Text = string.Empty;
                 }
-                else if (UIShop.m_bankList[listIndex].m_type == BankButtonType.CORN)
+                else if (UIShop.m_bankList[listIndex].m_type == BankButtonType.FREE)
                 {
                     itemText.Text = DataTables.GetTextDataByID(10, UIShop.LanguageType);
                     itemNumText.Text = DataTables.GetTextDataByID(12, UIShop.LanguageType);
@@ -203,7 +203,7 @@ public partial class UIShop : MonoBehaviour
             for (int listIndex = 0; listIndex < UIShop.m_bankList.Length; ++listIndex)
             {
                 if (UIShop.m_bankList[listIndex] != null && UIShop.m_bankList[listIndex].m_type != BankButtonType.EXCHANGE &&
-                    UIShop.m_bankList[listIndex].m_type != BankButtonType.EXCHANGE_ANTI && UIShop.m_bankList[listIndex].m_type != BankButtonType.CORN&&
+                    UIShop.m_bankList[listIndex].m_type != BankButtonType.EXCHANGE_ANTI && UIShop.m_bankList[listIndex].m_type != BankButtonType.FREE&&
                     UIShop.m_bankList[listIndex].m_bankButton)
                 {
                     Transform buttonText = UIShop.m_bankList[listIndex].m_bankButton.transform.FindChild("Button/ButtonText");

@@ -451,7 +451,7 @@ public partial class UIShop : MonoBehaviour
 			UIPanel slider = m_MultiPlayer_Search.transform.FindChild("Slider").gameObject.GetComponent<UIPanel>();
 			UIButton search = m_MultiPlayer_Search.transform.FindChild("Slider/Button_Search").gameObject.GetComponent<UIButton>();
 			
-			if(m_MultiState == MultiState.RESULT)
+			if(m_MultiState == MultiState.LAN)
 			{
 				search.gameObject.SetActiveRecursively(false);
 			}

@@ -65,7 +65,7 @@ public class Valkyrie : Skill
 	        {
 	            SelectList = LevelInfo.Active.m_currentEnemyObjects.ToArray();
 	        }
-	        else if (m_tagetType == TargetType.Character)
+	        else if (m_tagetType == TargetType.Friend)
 	        {
 	            SelectList = LevelInfo.Active.m_currentCharObjects.ToArray();
 	        }

@@ -1,0 +1,72 @@
+// The Player: the start of the game. It does the host's part (the engine itself can't be had): registers a
+// builder for each scene the scripts load, loads the first scene, runs frames and takes typed commands,
+// one a line, from a file or standard input (see README).
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string first = Scenes.FirstScene, file = null;
+		Host.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-playerprefs.txt");
+		for (int i = 0; i < args.Length; i++)
+		{
+			switch (args[i])
+			{
+				case "--scene": first = args[++i]; break;
+				case "--prefs": Host.PlayerPrefsPath = args[++i]; break;
+				case "--width": Screen.SetResolution(int.Parse(args[++i]), Screen.height, true); break;
+				case "--height": Screen.SetResolution(Screen.width, int.Parse(args[++i]), true); break;
+				case "--server": Scenes.SetServerAddress(args[++i]); break;
+				default: file = args[i]; break;
+			}
+		}
+		Scenes.Register();
+		Host.Start(first);
+		TextReader input = file != null ? new StreamReader(file) : Console.In;
+		string line;
+		while (!Host.QuitRequested && (line = input.ReadLine()) != null)
+		{
+			if (!Run(line.Trim()))
+				break;
+		}
+		return 0;
+	}
+
+	/// <summary>Runs one typed command; false on quit.</summary>
+	public static bool Run(string line)
+	{
+		if (line.Length == 0 || line.StartsWith("#"))
+			return true;
+		int space = line.IndexOf(' ');
+		string cmd = space < 0 ? line : line.Substring(0, space);
+		string arg = space < 0 ? "" : line.Substring(space + 1).Trim();
+		switch (cmd)
+		{
+			case "frames": Host.RunFrames(int.Parse(arg)); break;
+			case "wait": Host.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+			case "press":
+				if (!Scenes.Press(arg))
+					Console.WriteLine("[press] nothing named " + arg);
+				Host.RunFrames(2);
+				break;
+			case "key":
+				Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+				Host.RunFrame();
+				break;
+			case "touch":
+				string[] xy = arg.Split(' ');
+				Host.Touch(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+				Host.RunFrames(2);
+				break;
+			case "type": Host.TypeText(arg); Host.RunFrame(); break;
+			case "screen": Console.WriteLine(Scenes.Screen()); break;
+			case "quit": return false;
+			default: Console.WriteLine("[player] unknown command: " + cmd); break;
+		}
+		return true;
+	}
+}

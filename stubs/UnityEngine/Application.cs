@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.Application: level loading through the Host's scene registry, platform, quit.
+// platform is Android, the game's own device build: the scripts take their device path (no editor-only
+// shortcut such as the shop's "No payment!" branch), touch input, and billing through the store stand-in.
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsEditor = 7, IPhonePlayer = 8, Android = 11
+	}
+
+	public enum SystemLanguage
+	{
+		Arabic = 1, Chinese = 6, English = 10, Japanese = 22, Korean = 23, Turkish = 37, Unknown = 42
+	}
+
+	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
+	public sealed partial class Application
+	{
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		public static bool runInBackground { get; set; }
+		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+		public static string loadedLevelName { get; internal set; } = "";
+		public static int levelCount { get { return Host.LevelCount; } }
+		public static bool isLoadingLevel { get { return Host.pendingLoad != null; } }
+
+		public static void LoadLevel(string name) { Host.RequestLoad(name, null); }
+		public static AsyncOperation LoadLevelAsync(string levelName)
+		{
+			var op = new AsyncOperation();
+			Host.RequestLoad(levelName, op);
+			return op;
+		}
+		public static void Quit() { Host.QuitRequested = true; }
+	}
+}

@@ -1,0 +1,19 @@
+// Stand-in for Unity's WWW: a real HTTP GET (HttpClient), started when it is made. The coroutine
+// runner waits on its isDone; a failed request (e.g. nothing listening) leaves text empty and error set.
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed partial class WWW
+	{
+		static readonly HttpClient client = new HttpClient();
+		readonly Task<string> request;
+
+		public WWW(string url) { request = Task.Run(() => client.GetStringAsync(url)); }
+
+		public bool isDone { get { return request.IsCompleted; } }
+		public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
+		public string error { get { return request.IsFaulted ? request.Exception.InnerException.Message : null; } }
+	}
+}
