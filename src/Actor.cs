@@ -369,6 +369,7 @@ public class Actor : Attribute
 		{			
 			// stop
 			CloseTargetSearch();
+			AstarDynamicScan.AddNewDynamicScan(gameObject);
 			
 			CompleteFindPath = true;
 			// 默认不能清空！！！			
@@ -381,6 +382,7 @@ public class Actor : Attribute
 		}
 		else
 		{
+			AstarDynamicScan.RemoveDynamicScan(gameObject);
 			if( gameObject.tag == Global.CHARACTER_TAG )
                 TargetMovePosition = GetUserSelectPoint();
 			StarTargetSearch();
@@ -2199,6 +2201,7 @@ public class Actor : Attribute
 
     public void DestroyActor()
     {
+        AstarDynamicScan.RemoveDynamicScan(gameObject);
         // 销毁装备
         foreach (Equipment equip in m_equipList)
         {

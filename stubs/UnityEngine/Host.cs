@@ -112,6 +112,7 @@ namespace UnityEngine
 			try
 			{
 				StartPending();
+				Network.DeliverPending();
 				Message("FixedUpdate");
 				Physics.Step();
 				Message("Update");
