@@ -401,6 +401,7 @@ public class PlayerInfo
 
 	public void Load()
 	{
+		LoadFinishedEncodeFlag();	// 是否加密过
 		LoadGold();
 		LoadSilicon();
 		LoadCombos();
@@ -442,8 +443,6 @@ public class PlayerInfo
 		LoadNewEquip();
 		LoadNewFacilities();
 
-		LoadFinishedEncodeFlag();	// 是否加密过
-
 		LoadPlayerName();	// 加载多人联机名字
 		LoadDailyBonus();	// 每日补贴
 		LoadEndlessHighScoreSingle();	// 单人无尽模式高分
@@ -474,6 +473,11 @@ public class PlayerInfo
 			LoadSkillLevel(i);
 			LoadFacilitiesLevel(i);
 			LoadFacilitiesPosType(i);
+		}
+		if (!IsFinishedEncode())	// 旧的明文存档按加密格式重存一遍
+		{
+			Save();
+			SetFinishedEncodeFlag(1);
 		}
 	}
 

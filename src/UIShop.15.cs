@@ -10,7 +10,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using Global;
+using static Global;
 
 public partial class UIShop : MonoBehaviour
 {

@@ -10,7 +10,6 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using Global;
 
 public partial class UIShop:MonoBehaviour
 {

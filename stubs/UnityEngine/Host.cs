@@ -326,7 +326,7 @@ namespace UnityEngine
 			buildingAsset++;
 			try
 			{
-				go = new GameObject(name);
+				go = new GameObject(name) { IsPlaceholder = true };
 				setup(go);
 			}
 			finally { buildingAsset--; }
