@@ -107,7 +107,7 @@ public class EndlessLevel : MonoBehaviour
 			return;
 		}
 
-		if (!IsWaveEnd && IsAllPlayersDead())
+		if (!IsWaveEnd && MissionManager.IsAllPlayersDead())
 		{
 			IsWaveEnd = true;
 			// 单机时由续命菜单决定是否结束；联网时两人都死了由服务器结束
@@ -156,24 +156,6 @@ public class EndlessLevel : MonoBehaviour
 			}
 		}
 		return spawners.Length > 0;
-	}
-
-	bool IsAllPlayersDead()
-	{
-		bool hasPlayer = false;
-		foreach (GameObject go in GameObject.FindGameObjectsWithTag(Global.CHARACTER_TAG))
-		{
-			Actor actor = go.GetComponent<Actor>();
-			if (actor && go.GetComponent<CharacterAi>())
-			{
-				hasPlayer = true;
-				if (!actor.IsDead())
-				{
-					return false;
-				}
-			}
-		}
-		return hasPlayer;
 	}
 
 	/// <summary>

@@ -4,10 +4,11 @@ using UnityEngine;
 /// 任务关卡的结算面板：依次显示标题（任务完成/失败）、每个玩家收集的金币、最高连击和是否完美，
 /// 然后显示奖励与“重来”“退出”按钮。任务完成时记录到玩家数据中。
 /// 联网时两人都选择重来后由服务器重新载入任务。
+/// 与无尽模式的结算面板 EndlessLevelEnd 相同的部分从它继承：重来/退出标志、计时、Start（先隐藏面板）和“退出”。
 /// </summary>
-public class MissionLevelEnd : MonoBehaviour
+public class MissionLevelEnd : EndlessLevelEnd
 {
-	public enum EndState
+	public new enum EndState
 	{
 		ShowTitle,
 		ShowCategory,
@@ -18,7 +19,7 @@ public class MissionLevelEnd : MonoBehaviour
 		ShowButtons,
 		Wait,
 	};
-	public enum Category
+	public new enum Category
 	{
 		Money,
 		Combo,
@@ -49,16 +50,8 @@ public class MissionLevelEnd : MonoBehaviour
 	SpriteText m_coinNumberText;
 	SpriteText m_gemNumberText;
 
-	float m_waveEndTimer;
 	EndState m_waveEndState;
 	int m_playerNum = 2;
-
-	[HideInInspector]
-	public bool[] m_restartReady = new bool[2];
-	[HideInInspector]
-	public bool[] m_quitAlready = new bool[2];
-
-	public bool canGetKeyA = false;
 
 	void Awake()
 	{
@@ -102,11 +95,6 @@ public class MissionLevelEnd : MonoBehaviour
 		m_rewardText = m_rewardObject.transform.FindChild("Text_Reward").GetComponent<SpriteText>();
 		m_coinNumberText = m_rewardObject.transform.FindChild("Icon_Money/Text").GetComponent<SpriteText>();
 		m_gemNumberText = m_rewardObject.transform.FindChild("Icon_Rocks/Text").GetComponent<SpriteText>();
-	}
-
-	void Start()
-	{
-		this.gameObject.SetActiveRecursively(false);
 	}
 
 	public void Activate(bool result)
@@ -154,18 +142,18 @@ public class MissionLevelEnd : MonoBehaviour
 		m_quitText.Text = DataTables.GetTextDataByID(303, language);
 
 		m_waveEndState = EndState.ShowTitle;
-		m_waveEndTimer = 0.0f;
+		SetWaveEndWaitTime(0.0f);
 	}
 
-	public void UpdateLevelEnd()
+	public new void UpdateLevelEnd()
 	{
 		if (JoystickCtrl.Active && JoystickCtrl.Active.TurnOn && canGetKeyA && InputAdapter.GetKeyA() && JoystickCtrl.Active.curButton != null)
 		{
 			base.SendMessage(JoystickCtrl.Active.curButton.method, JoystickCtrl.Active.curButton.args, SendMessageOptions.DontRequireReceiver);
 		}
 
-		m_waveEndTimer -= Time.deltaTime;
-		if (m_waveEndState != EndState.Wait && m_waveEndTimer < 0)
+		UpdateWaveEndWaitTime();
+		if (m_waveEndState != EndState.Wait && CheckWaveEndWaitOk())
 		{
 			switch (m_waveEndState)
 			{
@@ -174,7 +162,7 @@ public class MissionLevelEnd : MonoBehaviour
 						AudioManager.PlayMusicOneShot(LevelInfo.Active.GetAudioSource(), UIGameManager.Active.WaveFinishedMusic);
 					m_title.SetActiveRecursively(true);
 					m_titlePanel.BringIn();
-					m_waveEndTimer = 1.0f;
+					SetWaveEndWaitTime(1.0f);
 					break;
 
 				case EndState.ShowCategory:
@@ -185,7 +173,7 @@ public class MissionLevelEnd : MonoBehaviour
 						m_playerName[i].gameObject.active = true;
 					}
 					m_items.SetActiveRecursively(true);
-					m_waveEndTimer = 1.0f;
+					SetWaveEndWaitTime(1.0f);
 					break;
 
 				case EndState.ShowMoney:
@@ -195,12 +183,12 @@ public class MissionLevelEnd : MonoBehaviour
 					{
 						m_itemText[i, (int)m_waveEndState - (int)EndState.ShowMoney].gameObject.active = true;
 					}
-					m_waveEndTimer = 0.5f;
+					SetWaveEndWaitTime(0.5f);
 					break;
 
 				case EndState.ShowRewards:
 					m_rewardObject.SetActiveRecursively(true);
-					m_waveEndTimer = 1.0f;
+					SetWaveEndWaitTime(1.0f);
 					break;
 
 				case EndState.ShowButtons:
@@ -255,19 +243,7 @@ public class MissionLevelEnd : MonoBehaviour
 		}
 	}
 
-	void ClearJoystick(JoystickCtrl.WindowState state)
-	{
-		if (JoystickCtrl.Active && JoystickCtrl.Active.TurnOn)
-		{
-			canGetKeyA = false;
-			JoystickCtrl.Active.ClearButtonGroup(JoystickCtrl.Active.menuBG);
-			JoystickCtrl.Active.curButton = null;
-			JoystickCtrl.Active.curButtonGroup = JoystickCtrl.ButtonGroup.None;
-			JoystickCtrl.Active.curWindowState = state;
-			JoystickCtrl.Active.HideArrow();
-		}
-	}
-
+	// 单机时重新载入本任务（“退出”用 EndlessLevelEnd 的 Quit）
 	void Restart()
 	{
 		if (Global.IsNetWork)
@@ -279,24 +255,16 @@ public class MissionLevelEnd : MonoBehaviour
 		}
 		else
 		{
-			ClearJoystick(JoystickCtrl.WindowState.GameScene);
-			Global.LoadScene(Global.Scene3Array[UIShop.SELECT_MISSION_INDEX]);
-		}
-	}
-
-	void Quit()
-	{
-		ClearJoystick(JoystickCtrl.WindowState.ShopScene);
-		if (Global.IsNetWork)
-		{
-			if (NetworkLevelLoad.ACTIVE)
+			if (JoystickCtrl.Active && JoystickCtrl.Active.TurnOn)
 			{
-				NetworkLevelLoad.ACTIVE.QuitNetworkPlay();
+				canGetKeyA = false;
+				JoystickCtrl.Active.ClearButtonGroup(JoystickCtrl.Active.menuBG);
+				JoystickCtrl.Active.curButton = null;
+				JoystickCtrl.Active.curButtonGroup = JoystickCtrl.ButtonGroup.None;
+				JoystickCtrl.Active.curWindowState = JoystickCtrl.WindowState.GameScene;
+				JoystickCtrl.Active.HideArrow();
 			}
-		}
-		else
-		{
-			Global.LoadScene(Global.ShopSceneName);
+			Global.LoadScene(Global.Scene3Array[UIShop.SELECT_MISSION_INDEX]);
 		}
 	}
 }

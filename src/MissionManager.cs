@@ -127,7 +127,8 @@ public class MissionManager : MonoBehaviour
 		}
 	}
 
-	bool IsAllPlayersDead()
+	// 场景中有主角且全部死亡（无尽模式 EndlessLevel 也用它）
+	public static bool IsAllPlayersDead()
 	{
 		bool hasPlayer = false;
 		foreach (GameObject go in GameObject.FindGameObjectsWithTag(Global.CHARACTER_TAG))

@@ -1,6 +1,7 @@
 // Stand-in for EZ GUI's animations (the EZ GUI plug-in can't be had here): EZAnimation, its runner
 // EZAnimator, and the kinds the scripts start: AnimatePosition (local position), AnimateScale (local
-// scale), AnimateScreenPosition (EZScreenPlacement screen position), FadeSprite and FadeText (colour).
+// scale), AnimateScreenPosition (EZScreenPlacement screen position), FadeSprite and FadeText (colour),
+// each an EZAnimation<T> of the value it moves.
 // Do(...) starts timed state: after delay it calls startDel, takes the value from begin (in To mode,
 // and in the overloads without begin, from the subject) to dest over dur seconds of the frame loop,
 // then sets dest and calls del. Stop() ends it at once the same way; Clear() drops its delegates.
@@ -146,34 +147,36 @@ public class EZAnimator : MonoBehaviour
 	}
 }
 
-public class AnimatePosition : EZAnimation
+// An animation of one value of type T from begin to dest.
+public abstract class EZAnimation<T> : EZAnimation
 {
-	Vector3 begin, dest;
+	protected T begin, dest;
 
-	public static AnimatePosition Do(GameObject sub, ANIM_MODE mode, Vector3 begin, Vector3 dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
+	protected static A Make<A>(A anim, GameObject sub, ANIM_MODE mode, T begin, T dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del) where A : EZAnimation<T>
 	{
-		AnimatePosition anim = new AnimatePosition();
 		anim.begin = begin;
 		anim.dest = dest;
 		anim.Begin(sub, mode, interp, dur, delay, startDel, del);
 		return anim;
+	}
+}
+
+public class AnimatePosition : EZAnimation<Vector3>
+{
+	public static AnimatePosition Do(GameObject sub, ANIM_MODE mode, Vector3 begin, Vector3 dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
+	{
+		return Make(new AnimatePosition(), sub, mode, begin, dest, interp, dur, delay, startDel, del);
 	}
 
 	protected override void Setup() { if (mode == ANIM_MODE.To) begin = subject.transform.localPosition; }
 	protected override void Apply(float f) { subject.transform.localPosition = Vector3.Lerp(begin, dest, f); }
 }
 
-public class AnimateScale : EZAnimation
+public class AnimateScale : EZAnimation<Vector3>
 {
-	Vector3 begin, dest;
-
 	public static AnimateScale Do(GameObject sub, ANIM_MODE mode, Vector3 begin, Vector3 dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
 	{
-		AnimateScale anim = new AnimateScale();
-		anim.begin = begin;
-		anim.dest = dest;
-		anim.Begin(sub, mode, interp, dur, delay, startDel, del);
-		return anim;
+		return Make(new AnimateScale(), sub, mode, begin, dest, interp, dur, delay, startDel, del);
 	}
 
 	public static AnimateScale Do(GameObject sub, ANIM_MODE mode, Vector3 dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
@@ -185,19 +188,13 @@ public class AnimateScale : EZAnimation
 	protected override void Apply(float f) { subject.transform.localScale = Vector3.Lerp(begin, dest, f); }
 }
 
-public class AnimateScreenPosition : EZAnimation
+public class AnimateScreenPosition : EZAnimation<Vector3>
 {
-	Vector3 begin, dest;
 	EZScreenPlacement placement;
 
 	public static AnimateScreenPosition Do(GameObject sub, ANIM_MODE mode, Vector3 begin, Vector3 dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
 	{
-		AnimateScreenPosition anim = new AnimateScreenPosition();
-		anim.begin = begin;
-		anim.dest = dest;
-		anim.placement = sub.GetComponent<EZScreenPlacement>();
-		anim.Begin(sub, mode, interp, dur, delay, startDel, del);
-		return anim;
+		return Make(new AnimateScreenPosition { placement = sub.GetComponent<EZScreenPlacement>() }, sub, mode, begin, dest, interp, dur, delay, startDel, del);
 	}
 
 	public static AnimateScreenPosition Do(GameObject sub, ANIM_MODE mode, Vector3 dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
@@ -209,38 +206,26 @@ public class AnimateScreenPosition : EZAnimation
 	protected override void Apply(float f) { if (placement != null) placement.PositionOnScreen(Vector3.Lerp(begin, dest, f)); }
 }
 
-public class FadeSprite : EZAnimation
+public class FadeSprite : EZAnimation<Color>
 {
-	Color begin, dest;
 	SpriteRoot sprite;
 
 	public static FadeSprite Do(SpriteRoot sprt, ANIM_MODE mode, Color begin, Color dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
 	{
-		FadeSprite anim = new FadeSprite();
-		anim.begin = begin;
-		anim.dest = dest;
-		anim.sprite = sprt;
-		anim.Begin(sprt.gameObject, mode, interp, dur, delay, startDel, del);
-		return anim;
+		return Make(new FadeSprite { sprite = sprt }, sprt.gameObject, mode, begin, dest, interp, dur, delay, startDel, del);
 	}
 
 	protected override void Setup() { if (mode == ANIM_MODE.To) begin = sprite.Color; }
 	protected override void Apply(float f) { sprite.SetColor(Mix(begin, dest, f)); }
 }
 
-public class FadeText : EZAnimation
+public class FadeText : EZAnimation<Color>
 {
-	Color begin, dest;
 	SpriteText text;
 
 	public static FadeText Do(SpriteText text, ANIM_MODE mode, Color begin, Color dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
 	{
-		FadeText anim = new FadeText();
-		anim.begin = begin;
-		anim.dest = dest;
-		anim.text = text;
-		anim.Begin(text.gameObject, mode, interp, dur, delay, startDel, del);
-		return anim;
+		return Make(new FadeText { text = text }, text.gameObject, mode, begin, dest, interp, dur, delay, startDel, del);
 	}
 
 	protected override void Setup() { if (mode == ANIM_MODE.To) begin = text.Color; }
