@@ -10,6 +10,8 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		// The data tables parse numbers with the current culture: the game's data is written the invariant way.
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		string first = Scenes.FirstScene, file = null;
 		Host.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-playerprefs.txt");
 		for (int i = 0; i < args.Length; i++)
@@ -51,7 +53,7 @@ public static class Program
 			case "press":
 				if (!Scenes.Press(arg))
 					Console.WriteLine("[press] nothing named " + arg);
-				Host.RunFrames(2);
+				Host.RunFrames(8);	// the gamepad takes its A button again 0.2 s after a press
 				break;
 			case "key":
 				Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));

@@ -57,18 +57,6 @@ public class Global
 		Walnutrium,		// 血铱（Silicon）
 	}
 
-	public enum ComponentType
-	{
-		CHASSIS_SPEED,
-		CHASSIS_LONG_RANGE,
-		CHASSIS_NORTH_STAR,
-		CHASSIS_FROZEN_BOND,
-		ENGINE,
-		ARMOR,
-		GUNNER,
-		GUNER_CD,
-	}
-
 	// 设施种类，和 FacilitiesManager.FACILITIES_TYPE 一致：基地（公用设施）是第 0 个
 	public enum FacilityType
 	{

@@ -505,7 +505,7 @@ public partial class UIShop : MonoBehaviour
 					num2++;
 					break;
 				case EquipComponent.ComponentType.ADDON_HECLIP:
-					// ENGINE shows the flat atkValue, while the chassis types show atkPercent
+					// ADDON_HECLIP shows the flat atkValue, while the clip and bullet types show atkPercent
 					// under the same label 594.
 					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkValue, atkValue2, false, "ShowComponentSubmenu");
 					num2++;
@@ -531,7 +531,7 @@ public partial class UIShop : MonoBehaviour
 					num2++;
 					break;
 				}
-				// Rows past num2 are deactivated. For example ENGINE fills one row, so Recoder2 to
+				// Rows past num2 are deactivated. For example ADDON_HECLIP fills one row, so Recoder2 to
 				// Recoder4 are hidden. A type not handled by the switch leaves num2 at 0 and hides
 				// all four rows.
 				for (int i = 0; i < list.Count; i++)

@@ -259,7 +259,7 @@ public partial class UIShop : MonoBehaviour
                                 ++recorderCount;
                             }
                             break;
-                        // FIRE and BURN share one layout and are the only types that use the
+                        // ADDON_CURSECLIP and ADDON_CURSEBULLET share one layout and are the only types that use the
                         // fourth row.
                         case EquipComponent.ComponentType.ADDON_CURSECLIP:
                         case EquipComponent.ComponentType.ADDON_CURSEBULLET:
@@ -336,7 +336,7 @@ public partial class UIShop : MonoBehaviour
                             break;
                     }
 
-                    // With recorderCount 2, as for HELMET or CLOTHES, rows 1 and 2 are turned on
+                    // With recorderCount 2, as for ADDON_GLASSES or ADDON_SPEED, rows 1 and 2 are turned on
                     // and rows 3 and 4 off. This loop runs only when the prefab and its
                     // EquipComponent exist; otherwise the rows keep whatever state they already
                     // had.

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Animation, AnimationState and TrackedReference: a component holding
-// named animation states (a clip nobody added exists on demand, 1 s long, as the art isn't here)
-// that play, queue, stop and advance with time. No picture.
+// named animation states (a clip nobody added exists on demand, 1 s long, as the art isn't here;
+// numbered variants "name_N" exist only once played, so scripts counting them stop) that play,
+// queue, stop and advance with time. No picture.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,18 +35,16 @@ namespace UnityEngine
 		readonly Queue<string> queued = new Queue<string>();
 		public WrapMode wrapMode { get; set; }
 
-		public AnimationState this[string name]
+		public AnimationState this[string name] { get { return State(name, !System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9]+$")); } }
+		AnimationState State(string name, bool create)
 		{
-			get
-			{
-				AnimationState s = states.FirstOrDefault(a => a.name == name);
-				if (s == null) states.Add(s = new AnimationState { name = name });
-				return s;
-			}
+			AnimationState s = states.FirstOrDefault(a => a.name == name);
+			if (s == null && create) states.Add(s = new AnimationState { name = name });
+			return s;
 		}
 
 		public bool isPlaying { get { return states.Any(s => s.enabled); } }
-		public bool IsPlaying(string name) { return this[name].enabled; }
+		public bool IsPlaying(string name) { return this[name]?.enabled == true; }
 
 		/// <summary>Plays the first clip (Unity's default clip).</summary>
 		public bool Play() { return Play(states.Count > 0 ? states[0].name : ""); }
@@ -53,7 +52,7 @@ namespace UnityEngine
 		/// <summary>Stops the others (of its layer, or all); a state already playing goes on from where it is.</summary>
 		public bool Play(string animation, PlayMode mode)
 		{
-			AnimationState s = this[animation];
+			AnimationState s = State(animation, true);
 			foreach (AnimationState o in states)
 				if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) StopState(o);
 			s.enabled = true;
@@ -67,7 +66,7 @@ namespace UnityEngine
 		{
 			if (isPlaying) queued.Enqueue(animation);
 			else Play(animation);
-			return this[animation];
+			return State(animation, true);
 		}
 		public void Stop()
 		{

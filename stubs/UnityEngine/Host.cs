@@ -326,7 +326,7 @@ namespace UnityEngine
 			buildingAsset++;
 			try
 			{
-				go = new GameObject(name) { IsPlaceholder = true };
+				go = new GameObject(name);
 				setup(go);
 			}
 			finally { buildingAsset--; }

@@ -8,10 +8,13 @@ using Xunit;
 
 public abstract class GameTest
 {
+	static GameTest() { Scenes.Register(); }	// the Player's scene builders
+
 	protected GameTest()
 	{
 		Host.Reset();
 		Host.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "PlayerPrefs.txt");
 		Host.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+		DataCache.InitData();		// a fresh save from that empty store
 	}
 }

@@ -1,0 +1,227 @@
+// The prefabs the scripts load (by Resources path or through a prefab field) and then use through a game
+// script of their own: each carries the script the code expects there, with the script's defaults, and
+// blank placeholders in its editor fields; a field linking to a prefab whose script isn't known (another
+// enemy, a passive skill, a buff) stays unset, as the script declares it. Every other prefab stays a blank
+// placeholder.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Prefabs
+{
+	/// <summary>Registers the prefabs by Resources path. The equipment, skill and component names are those of
+	/// DataCache's name lists, so this runs with the first scene, once the game's data is loaded.</summary>
+	public static void Register()
+	{
+		if (registered)
+			return;
+		registered = true;
+		// The character templates LevelInfo instantiates: the actor with its AI, path follower and collider. The
+		// Exploder's AI is the Gunner's: the plain one that attacks the selected target.
+		Character("Character_Template/WarriorBehaviour", Global.CharIndex.Warrior, typeof(Warrior));
+		Character("Character_Template/DoctorBehaviour", Global.CharIndex.Medic, typeof(Medic));
+		Character("Character_Template/GirlBehaviour", Global.CharIndex.Gunner, typeof(Gunner));
+		Character("Character_Template/ExplodeBehaviour", Global.CharIndex.Explode, typeof(Gunner));
+		for (int c = 0; c < (int)Global.CharIndex.CharNum; c++)
+		{
+			Global.CharIndex owner = (Global.CharIndex)c;
+			string root = "Character_Equipment/", name = Global.CharString[c];
+			foreach (string weapon in DataCache.m_stringWeapon[c])
+				Weapon(root + "Weapon/" + name + "/" + weapon, owner, weapon);
+			for (int part = 0; part < 3; part++)
+				foreach (string armor in DataCache.m_stringArmor[c, part])
+					Armor(root + "Armor/" + name + "/" + global::Armor.categoryStr[part] + "/" + armor, owner, (Armor.Category)part, armor);
+			for (int t = 0; t < DataCache.m_stringSkill[c].Count; t++)
+				Skill("Skill/" + DataCache.m_stringSkill[c][t], (Skill.SKILL_TYPE)t);
+			for (int t = 0; t < DataCache.m_stringComponent[c].Count; t++)
+			{
+				EquipComponent.ComponentType type = (EquipComponent.ComponentType)t;
+				Host.RegisterPrefab("Component/" + DataCache.m_stringComponent[c][t], go =>
+				{
+					EquipComponent component = Add<EquipComponent>(go);
+					component.m_componentType = type;
+					component.affectBuff = null;
+				});
+			}
+		}
+		// The enemies' weapons, by their attack type (Enemy.CreateWeapon): no owner's data, so OtherPlayer.
+		Type[] enemyWeapons = { typeof(MachineGun), typeof(Sword), typeof(RayWeapon), typeof(RayWeapon), typeof(MeleeHoldWeapon), typeof(MineLayer), typeof(MultiShotGun) };
+		string[] enemyWeaponNames = { "ranged", "melee", "continous_buff", "continous_attack", "melee_hold", "minelayer", "ranged_multi" };
+		for (int i = 0; i < enemyWeapons.Length; i++)
+		{
+			Type script = enemyWeapons[i];
+			Host.RegisterPrefab("Character_Equipment/Weapon/enemy/enemy_null_" + enemyWeaponNames[i], go =>
+			{
+				global::Weapon weapon = Add<global::Weapon>(go, script);
+				weapon.m_OwnerType = Global.CharIndex.OtherPlayer;
+				weapon.m_weaponSkill = weapon.buffPrefab = null;
+			});
+		}
+		foreach (string trinket in DataCache.m_stringTrinket)
+			Host.RegisterPrefab("Character_Equipment/Trinket/" + trinket, go => Add<Trinket>(go).m_passiveSkill = null);
+	}
+	static bool registered;
+
+	/// <summary>A weapon by its kind, the last part of its name: the rifle a machine gun, the shotgun, the
+	/// rocket gun firing exploding bullets, the laser a ray. Its slot (A/B) and owner as its name says.</summary>
+	static void Weapon(string path, Global.CharIndex owner, string name)
+	{
+		string kind = name.Substring(name.LastIndexOf('_') + 1);
+		Host.RegisterPrefab(path, go =>
+		{
+			global::Weapon weapon;
+			switch (kind)
+			{
+				case "Shotgun": weapon = Gun<Shotgun>(go, global::Gun.Type.Shotgun); break;
+				case "Rocket":
+					weapon = Gun<ExplodeGun>(go, global::Gun.Type.ExplodeGun);
+					((ExplodeGun)weapon).m_userPrefab = Field("ExplodeGun.m_userPrefab", bullet => Add<ExplodeBullet>(bullet));
+					break;
+				case "Laser": weapon = Add<RayWeapon>(go); break;
+				default: weapon = Gun<MachineGun>(go, global::Gun.Type.Machinegun); break;
+			}
+			weapon.m_weaponSkill = weapon.buffPrefab = null;	// no passive skill, no buff of its own
+			weapon.m_OwnerType = owner;
+			weapon.m_weaponType = name.Contains("_B_") ? Global.WeaponType.Weapon_2 : Global.WeaponType.Weapon_1;
+		});
+	}
+
+	static T Gun<T>(GameObject go, global::Gun.Type type) where T : global::Gun
+	{
+		T gun = Add<T>(go);
+		gun.m_type = type;
+		return gun;
+	}
+
+	/// <summary>An outfit part: its owner, part and style ("Owner_style_part") as its name says.</summary>
+	static void Armor(string path, Global.CharIndex owner, Armor.Category part, string name)
+	{
+		Host.RegisterPrefab(path, go =>
+		{
+			Armor armor = Add<Armor>(go);
+			armor.m_class = owner;
+			armor.m_category = part;
+			armor.m_style = name.Split('_')[1];
+		});
+	}
+
+	/// <summary>A skill by its type (the types the skill scripts handle): the Valkyrie; the self buffs
+	/// (SelfBuffSkill: fast reload, energy orbs, adrenaline, deflection shield, time freeze); the placed mine and
+	/// black hole (PlaceSkill, placing a MineAi or a Robot); the passive ones (PassiveSkill: strengthen, vacuum).</summary>
+	static void Skill(string path, Skill.SKILL_TYPE type)
+	{
+		Type script;
+		switch (type)
+		{
+			case global::Skill.SKILL_TYPE.VALKYRIE: script = typeof(Valkyrie); break;
+			case global::Skill.SKILL_TYPE.MINE:
+			case global::Skill.SKILL_TYPE.BLACK_HOLE: script = typeof(PlaceSkill); break;
+			case global::Skill.SKILL_TYPE.STRENGTHEN:
+			case global::Skill.SKILL_TYPE.VACUUM: script = typeof(PassiveSkill); break;
+			default: script = typeof(SelfBuffSkill); break;
+		}
+		Host.RegisterPrefab(path, go =>
+		{
+			Skill skill = Add<Skill>(go, script);
+			skill.m_skillType = type;
+			skill.m_isPassiveSkill = skill is PassiveSkill;
+			if (skill is PlaceSkill)
+				((PlaceSkill)skill).m_SomethingPerfab = Field("PlaceSkill.m_SomethingPerfab/" + type, thing =>
+					Add<Component>(thing, type == global::Skill.SKILL_TYPE.MINE ? typeof(MineAi) : typeof(Robot)));
+		});
+	}
+
+	static void Character(string path, Global.CharIndex type, Type ai)
+	{
+		Host.RegisterPrefab(path, go =>
+		{
+			Actor actor = Add<Actor>(go);
+			actor.m_characterType = type;
+			// The default equipment is taken by its prefab's name; unset, the first of DataCache's lists is worn.
+			actor.m_equipWeapon_A_Default = actor.m_equipWeapon_B_Default = actor.m_equipHatDefault = null;
+			actor.m_equipUpperDefault = actor.m_equipPantsDefault = actor.m_equipTrinketDefault = null;
+			Model(actor);
+
+			Scenes.Setup(go.AddComponent(ai));
+			Actors(go, Global.CHARACTER_TAG, Global.Char_Layer);
+		});
+	}
+
+	/// <summary>The actor's models (blank placeholders: their bones answer any path) carry the Animation that the
+	/// actor's animations play on (AnimationManager).</summary>
+	static void Model(Actor actor)
+	{
+		actor.m_meshPrefab.AddComponent<Animation>();
+		actor.m_meshTorso.AddComponent<Animation>();
+	}
+
+	/// <summary>What every actor carries beside its scripts: the path follower and its seeker, the capsule,
+	/// the network view and its interpolation (LevelInfo, Actor); tagged and layered as the scripts test them.</summary>
+	static void Actors(GameObject go, string tag, string layer)
+	{
+		go.tag = tag;
+		go.layer = LayerMask.NameToLayer(layer);
+		go.AddComponent<Seeker>();
+		Add<AIFollow>(go);
+		go.AddComponent<CapsuleCollider>();
+		go.AddComponent<NetworkView>();
+		go.AddComponent<NetworkInterpolatedTransform>();
+	}
+
+	/// <summary>FacilitiesManager.FacilitiesPerfab, indexed by FACILITIES_TYPE: the facility scripts the shop
+	/// and the waves read (FacilitiesBase; the guns FacilitiesShoot, the shock beam FacilitiesRay).</summary>
+	public static void Facilities(FacilitiesManager manager)
+	{
+		Type[] scripts = { typeof(FacilitiesBase), typeof(FacilitiesShoot), typeof(FacilitiesShoot), typeof(FacilitiesRay) };
+		for (int i = 0; i < scripts.Length && i < manager.FacilitiesPerfab.Length; i++)
+		{
+			int type = i;
+			manager.FacilitiesPerfab[i] = Field("FacilitiesManager.FacilitiesPerfab/" + i, go =>
+				Add<FacilitiesBase>(go, scripts[type]).m_type = (FacilitiesManager.FACILITIES_TYPE)type);
+		}
+	}
+
+	/// <summary>The enemies a spawner sends. The waves' spawner data can't be had: the spawner sends one plain
+	/// enemy (a Domo, the CharNum kind), with the Enemy script's defaults.</summary>
+	public static void Enemies(Spawner spawner)
+	{
+		spawner.m_enemyPrefabs = new[] { Field("Spawner.m_enemyPrefabs/0", go =>
+		{
+			Actor actor = Add<Actor>(go);
+			actor.m_characterType = Global.CharIndex.CharNum;
+			Model(actor);
+			Enemy enemy = Add<Enemy>(go);
+			enemy.m_advancedVersion = enemy.m_buffPrefabViaWeapon = null;	// no advanced version, no buff
+			Actors(go, Global.ENEMY_TAG, Global.Enemy_Layer);
+		}) };
+		spawner.m_enemyNumber = new[] { 1 };
+		spawner.m_spawnerConditionForLoop = null;	// a link to another spawner: none
+	}
+
+	/// <summary>A prefab held by a script's field: registered under the field's name and loaded as the
+	/// scripts load theirs.</summary>
+	public static GameObject Field(string key, Action<GameObject> setup)
+	{
+		if (!fields.Contains(key))
+			Host.RegisterPrefab(key, setup);
+		fields.Add(key);
+		return (GameObject)Resources.Load(key);
+	}
+	static readonly HashSet<string> fields = new HashSet<string>();
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	public static T Add<T>(GameObject go, Type type = null) where T : Component
+	{
+		T c = (T)go.AddComponent(type ?? typeof(T));
+		if (c is global::Gun)
+			Child(Child(go, "child"), "Projectile");	// where the guns fire from (MachineGun, ExplodeGun)
+		Scenes.Setup(c);
+		return c;
+	}
+}
