@@ -141,8 +141,7 @@ public static class Prefabs
 			actor.m_equipWeapon_A_Default = actor.m_equipWeapon_B_Default = actor.m_equipHatDefault = null;
 			actor.m_equipUpperDefault = actor.m_equipPantsDefault = actor.m_equipTrinketDefault = null;
 			Model(actor);
-
-			Scenes.Setup(go.AddComponent(ai));
+			Add<Component>(go, ai);
 			Actors(go, Global.CHARACTER_TAG, Global.Char_Layer);
 		});
 	}

@@ -2,8 +2,10 @@
 // builder for each scene the scripts load, loads the first scene, runs frames and takes typed commands,
 // one a line, from a file or standard input (see README).
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -38,6 +40,19 @@ public static class Program
 		return 0;
 	}
 
+	/// <summary>Runs S seconds of frames at the game's frame rate, so scripts that time by the clock (PhotonClient) see it pass.</summary>
+	static void Wait(float seconds)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		for (int i = 1; i <= Math.Ceiling(seconds / Time.deltaTime - 1e-4) && !Host.QuitRequested; i++)
+		{
+			Host.RunFrame();
+			int ahead = (int)(i * Time.deltaTime * 1000 - clock.ElapsedMilliseconds);
+			if (ahead > 0)
+				Thread.Sleep(ahead);
+		}
+	}
+
 	/// <summary>Runs one typed command; false on quit.</summary>
 	public static bool Run(string line)
 	{
@@ -49,7 +64,7 @@ public static class Program
 		switch (cmd)
 		{
 			case "frames": Host.RunFrames(int.Parse(arg)); break;
-			case "wait": Host.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+			case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 			case "press":
 				if (!Scenes.Press(arg))
 					Console.WriteLine("[press] nothing named " + arg);

@@ -108,7 +108,11 @@ public static class Scenes
 		Common();
 		Level(true);
 		Facilities();
-		Root("UIGameManager", typeof(UIGameManager));
+		// The revive menu's prefab holds the popup's script UIRevive in a child, beside the menu's texts and
+		// buttons (UIGameManager.StartReviveMenu, UIRevive.Awake); as a prefab it isn't live itself.
+		UIGameManager ui = Root("UIGameManager", typeof(UIGameManager)).GetComponent<UIGameManager>();
+		ui.m_reviveMenu.SetActive(false);
+		Add<UIRevive>(Child(ui.m_reviveMenu, "Revive"));
 		Root("UserControlPlay", typeof(UserControlPlay));
 		Root("UserPack", typeof(UserPack));
 	}
@@ -126,11 +130,10 @@ public static class Scenes
 	static void EndingScene(string name)
 	{
 		Common();
+		// The ending's text and background are its children (Ending.Start).
 		GameObject ending = new GameObject("Ending");
-		new GameObject("EndingText").transform.parent = ending.transform;
-		Add<SpriteText>(ending.transform.Find("EndingText").gameObject);
-		new GameObject("BG").transform.parent = ending.transform;
-		Add<SimpleSprite>(ending.transform.Find("BG").gameObject);
+		Add<SpriteText>(Child(ending, "EndingText"));
+		Add<SimpleSprite>(Child(ending, "BG"));
 		Add<Ending>(ending);
 	}
 
@@ -166,11 +169,10 @@ public static class Scenes
 
 	/// <summary>The level: it creates the characters and keeps the lists of characters and enemies. Only the
 	/// Gunner and the Exploder are played (UILoading, UICharacterSelect, LevelInfo choose between those two);
-	/// in a battle only the selected one.</summary>
+	/// in a battle only the selected one. Its tutorial prefab stays blank: the tutorial's first step waits
+	/// for the player to drag the on-screen joystick, and typed input only taps.</summary>
 	static void Level(bool battle)
 	{
-		// The tutorial's prefab stays blank: its first step waits for the player to drag the on-screen
-		// joystick, and typed input only taps.
 		LevelInfo level = Root("LevelInfo", typeof(LevelInfo), typeof(AudioSource)).GetComponent<LevelInfo>();
 		level.m_isCreateWarrior = false;
 		level.m_isCreateMedic = false;

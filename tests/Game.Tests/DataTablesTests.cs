@@ -1,0 +1,25 @@
+using UnityEngine;
+using Xunit;
+
+public class DataTablesTests : GameTest
+{
+	[Fact]
+	public void TablesAnswerTheGamesLookups()
+	{
+		Host.Start(Scenes.FirstScene);		// its DataTables reads Resources/Txt on Awake
+		CharacterData level1 = DataTables.GetCharacterData(Global.CharIndex.Gunner, 1);
+		CharacterData level10 = DataTables.GetCharacterData(Global.CharIndex.Gunner, 10);
+		Assert.True(level10.m_hp > level1.m_hp);
+		Assert.Null(DataTables.GetCharacterData(Global.CharIndex.Gunner, 11));
+
+		WeaponData weapon = DataTables.GetWeaponData(Global.CharIndex.Gunner, Global.WeaponType.Weapon_2, Global.MAX_WEAPON_LEVEL);
+		Assert.True(weapon.m_atkPow > DataTables.GetWeaponData(Global.CharIndex.Gunner, Global.WeaponType.Weapon_2, 1).m_atkPow);
+		Assert.Null(DataTables.GetWeaponData(Global.CharIndex.Gunner, Global.WeaponType.Weapon_2, Global.MAX_WEAPON_LEVEL + 1));
+		Assert.True(DataTables.GetSkillData((int)Skill.SKILL_TYPE.MAX_NUM - 1, 1).m_skillCd >= 0);
+
+		// a text id is its row: a missing or repeated row shifts every text after it
+		Assert.Equal("Equip Skills", DataTables.GetTextDataByID((int)TEXT.MENU_EQUIP_SKILL, TextDataEnum.ENGLISH));
+		Assert.Equal("Equip Skills", DataTables.GetTextDataByID((int)TEXT.MENU_EQUIP_SKILL, TextDataEnum.JAPANESE));
+		Assert.Equal("Co-op Mode", DataTables.GetTextDataByID((int)TEXT.MENU_GUEST_MODE, TextDataEnum.CHINESE));
+	}
+}
