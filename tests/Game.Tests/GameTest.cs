@@ -16,5 +16,10 @@ public abstract class GameTest
 		Host.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "PlayerPrefs.txt");
 		Host.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
 		DataCache.InitData();		// a fresh save from that empty store
+		// what a new start has, where earlier tests left a co-op game
+		if (Network.isServer || Network.isClient) Network.Disconnect();
+		Global.IsNetWork = false;
+		UILoading.LOAD_SCENE = Global.CharacterSceneName;
+		UILoading.GAME_MODE = "Single";
 	}
 }

@@ -17,12 +17,10 @@ public class PhotonTests : GameTest
 	[Fact]
 	public void TestUiWritesAndReadsAConsumerThroughTheServer()
 	{
-		GameObject lobby = new GameObject("PhotonClient");
-		lobby.AddComponent<PhotonClient>();
-		lobby.AddComponent<PhtonClientTestUi>();
+		Host.Start("PhotonClient");		// the Player's debug scene (--scene PhotonClient)
 		Host.RunFrame();
 		Click("ConnectToServer");
-		Assert.Equal(PhotonClient.ClientState.Connected, lobby.GetComponent<PhotonClient>().State);
+		Assert.Equal(PhotonClient.ClientState.Connected, ((PhotonClient)UnityEngine.Object.FindObjectOfType(typeof(PhotonClient))).State);
 
 		string user = Guid.NewGuid().ToString("N").Substring(0, 8);
 		Click("ConsumerInfo");

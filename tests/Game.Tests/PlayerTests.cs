@@ -8,7 +8,7 @@ public class PlayerTests : GameTest
 	{
 		DataCache.CurrentPlayerInfo.SetFirstToGame(false);	// a returning player: the first game goes to wave 1
 		Host.Start(Scenes.FirstScene);
-		Program.Run("wait 7");
+		Host.RunSeconds(7);
 		Assert.Equal(Global.CharacterSceneName, Application.loadedLevelName);
 		Program.Run("touch 640 360");		// picks the character
 		Program.Run("frames 30");
