@@ -53,7 +53,10 @@ public static class Scenes
 	{
 		Common();
 		Level(false);
-		Root("UICharacterSelect", typeof(UICharacterSelect));
+		UICharacterSelect select = Root("UICharacterSelect", typeof(UICharacterSelect)).GetComponent<UICharacterSelect>();
+		// The purchase panels' prefabs linked their Yes button to this script; the script names the handler (methodToInvoke).
+		foreach (GameObject panel in new[] { select.m_purchaseConfirmGameSubmenu, select.m_purchaseNotEnough })
+			panel.transform.FindChild("Yes").GetComponent<UIButton>().scriptWithMethodToInvoke = select;
 	}
 
 	static void Shop(string name)
