@@ -16,9 +16,10 @@ public abstract class GameTest
 		Host.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "PlayerPrefs.txt");
 		Host.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
 		DataCache.InitData();		// a fresh save from that empty store
-		// what a new start has, where earlier tests left a co-op game
+		// what a new start has, where earlier tests left a co-op game or a paused wave
 		if (Network.isServer || Network.isClient) Network.Disconnect();
 		Global.IsNetWork = false;
+		LevelInfo.GAME_PAUSE = false;
 		UILoading.LOAD_SCENE = Global.CharacterSceneName;
 		UILoading.GAME_MODE = "Single";
 	}
