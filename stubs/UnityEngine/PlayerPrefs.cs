@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.PlayerPrefs: a real key/value store kept in the file Host.PlayerPrefsPath
-// (one "type<TAB>key<TAB>value" line per key, key and value escaped); written on Save, at the end of
-// every frame and when the process exits.
+// (one "type<TAB>key<TAB>value" line per key, key and value escaped); written at the end of every
+// frame and when the process exits.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,17 +49,11 @@ namespace UnityEngine
 		static T Get<T>(string key, T defaultValue) { return Store.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public static string GetString(string key) { return Get(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return Store.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Store.Remove(key)) dirty = true; }
 		public static void DeleteAll() { Store.Clear(); dirty = true; }
-		public static void Save() { Flush(); }
 	}
 }

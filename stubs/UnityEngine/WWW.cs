@@ -1,5 +1,5 @@
 // Stand-in for Unity's WWW: a real HTTP GET (HttpClient), started when it is made. The coroutine
-// runner waits on its isDone; a failed request (e.g. nothing listening) leaves text empty and error set.
+// runner waits on its isDone; a failed request (e.g. nothing listening) leaves text empty.
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -14,6 +14,5 @@ namespace UnityEngine
 
 		public bool isDone { get { return request.IsCompleted; } }
 		public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
-		public string error { get { return request.IsFaulted ? request.Exception.InnerException.Message : null; } }
 	}
 }

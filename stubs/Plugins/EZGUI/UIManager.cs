@@ -1,8 +1,8 @@
 // Stand-in for EZ GUI's UIManager (the EZ GUI plug-in can't be had here), with the small input types
 // around it: POINTER_INFO, KEYBOARD_INFO, EZDragDropParams, IUIObject and IUIListObject.
-// UIManager.instance holds the input lock (LockInput/UnlockInput), RayActive, the special check layer
-// and the keyboard focus: typed text (Input.inputString) goes to the focused text field, Return
-// commits it. The special check layer is only recorded: the missing prefabs' layers aren't known.
+// UIManager.instance holds the input lock (LockInput/UnlockInput), RayActive and the keyboard focus:
+// typed text (Input.inputString) goes to the focused text field, Return commits it. The special check
+// layer is ignored: the missing prefabs' layers aren't known.
 // Helpers for the Player's `press NAME` and `screen`:
 //   UIManager.FindControl(name)  the shown control whose GameObject is called name; else the first
 //                                shown control of the scroll-list item that shows the text name
@@ -23,10 +23,7 @@ public struct KEYBOARD_INFO
 	public int insert;
 }
 
-public struct EZDragDropParams
-{
-	public EZDragDropEvent evt;
-}
+public struct EZDragDropParams { }
 
 public interface IUIObject
 {
@@ -43,7 +40,7 @@ public class UIManager : MonoBehaviour
 	public enum RAY_ACTIVE_STATE { Inactive, Momentary, NO_MSG, NO_MSG_GAMEOBJ }
 
 	static UIManager s_Instance;
-	int inputLockCount, specialCheckLayer = -1, pressFrame = -1;
+	int inputLockCount, pressFrame = -1;
 	IKeyFocusable focusObj;
 
 	public static UIManager instance
@@ -62,8 +59,8 @@ public class UIManager : MonoBehaviour
 
 	public void LockInput() { ++inputLockCount; }
 	public void UnlockInput() { if (inputLockCount > 0) --inputLockCount; }
-	public void SetSpecialCheckLayer(int layer) { specialCheckLayer = layer; }
-	public void UnSetSpecialCheckLayer() { specialCheckLayer = -1; }
+	public void SetSpecialCheckLayer(int layer) { }
+	public void UnSetSpecialCheckLayer() { }
 	public bool DidAnyPointerHitUI() { return pressFrame == Host.Frame; }
 
 	// The control that takes typed text; the one that loses it is told so.

@@ -36,14 +36,12 @@ namespace ExitGames.Client.Photon
 		IPhotonPeerListener listener;
 		Queue<Action> incoming = new Queue<Action>();
 		LocalStriveServer server;
-		string serverAddress;
 		short invocations;
 
 		public PhotonPeer(IPhotonPeerListener listener) { this.listener = listener; }
 
 		public bool Connect(string serverAddress, string applicationName)
 		{
-			this.serverAddress = serverAddress;
 			server = LocalStriveServer.Instance;
 			incoming.Enqueue(() => listener.PeerStatusCallback(StatusCode.Connect));
 			return true;
