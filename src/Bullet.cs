@@ -122,7 +122,8 @@ public class Bullet : MonoBehaviour
 
 	void UpdateFly(float dt)
 	{
-		if (m_target && (!m_target.active || (m_target.GetComponent<Actor>() && m_target.GetComponent<Actor>().IsDead())))
+		Actor targetActor = m_target ? m_target.GetComponent<Actor>() : null;
+		if (m_target && (!m_target.active || (targetActor && targetActor.IsDead())))
 		{
 			m_target = null;
 		}

@@ -82,7 +82,7 @@ namespace UnityEngine
 				finally { suspendAwake--; }
 				ActivatePending();
 				if (notify)
-					foreach (GameObject go in AllObjects().ToList())
+					foreach (GameObject go in AllObjects())
 						if (!go.destroyed && go.activeInHierarchy) Send(go, "OnLevelWasLoaded", index);
 			}
 			finally { loading = false; }
@@ -95,7 +95,7 @@ namespace UnityEngine
 		}
 		static void ActivatePending()
 		{
-			foreach (GameObject go in AllObjects().ToList())
+			foreach (GameObject go in AllObjects())
 				if (!go.destroyed && go.activeInHierarchy)
 					foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
 						if (Object.Alive(mb)) mb.Activate();
@@ -141,11 +141,12 @@ namespace UnityEngine
 			PlayerPrefs.Flush();
 		}
 
+		// every caller copies the result to a list before any script runs, so no copies here
 		static IEnumerable<MonoBehaviour> Behaviours()
 		{
-			foreach (GameObject go in objects.ToList())
+			foreach (GameObject go in objects)
 				if (!go.destroyed && go.activeInHierarchy)
-					foreach (Component c in go.components.ToList())
+					foreach (Component c in go.components)
 						if (c is MonoBehaviour mb && !mb.destroyed && mb.isEnabled) yield return mb;
 		}
 		static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.isEnabled && mb.gameObject.activeInHierarchy; }
