@@ -194,15 +194,15 @@ public class LANBroadcastService : MonoBehaviour
     {
         // Only StartSearching and EndAsyncReceive arm a receive, so an announcing session never
         // reads packets.
-        objUDPClient.BeginReceive(new AsyncCallback(EndAsyncReceive), null);
+        objUDPClient.BeginReceive(new AsyncCallback(EndAsyncReceive), objUDPClient);
     }
 
     private void EndAsyncReceive(IAsyncResult objResult) 
     {
         IPEndPoint objRemoteEndpoint = new IPEndPoint(IPAddress.Any, 0); 
-        // After the socket is closed and nulled, a receive that is still pending returns here
-        // without calling EndReceive.
-        if (objUDPClient == null) return;
+        // After the socket is closed (and nulled or replaced), a receive that is still pending on it
+        // returns here without calling EndReceive.
+        if (objUDPClient == null || objResult.AsyncState != objUDPClient) return;
         byte[] bytReceived = objUDPClient.EndReceive( objResult, ref objRemoteEndpoint);
         if (bytReceived.Length > 0)
         {
