@@ -251,9 +251,14 @@ public static class Scenes
 
 	// ---- the Player's commands
 
-	/// <summary>Points every server address the game holds at the given host (default: this machine).</summary>
+	/// <summary>Points every server address the game holds at the given host (default: this machine); with
+	/// ":PORT", the port of the servers' stand-in too (its web server's and master server's).</summary>
 	public static void SetServerAddress(string address)
 	{
+		string[] hostPort = address.Split(':');
+		address = hostPort[0];
+		if (hostPort.Length > 1)
+			Global.MasterServerPort = int.Parse(hostPort[1]);
 		Global.MasterServerIp = Global.FacilitatorServerIp = Global.ProxyServerIp = Global.LANBroadcastAddress = address;
 		Global.ServerDateUrl = Url(Global.ServerDateUrl, address);
 		Global.ServerInfoUrl = Url(Global.ServerInfoUrl, address);
@@ -262,11 +267,11 @@ public static class Scenes
 		Global.ActiveGameUrl = Url(Global.ActiveGameUrl, address);
 	}
 
-	/// <summary>The URL with its host (and port) replaced.</summary>
+	/// <summary>The URL with its host and port replaced: the port is the master server's, the same stand-in.</summary>
 	static string Url(string url, string host)
 	{
 		int start = url.IndexOf("://") + 3, end = url.IndexOfAny(new[] { '/', '?' }, start);
-		return url.Substring(0, start) + host + (end < 0 ? "" : url.Substring(end));
+		return url.Substring(0, start) + host + ":" + Global.MasterServerPort + (end < 0 ? "" : url.Substring(end));
 	}
 
 	/// <summary>`press NAME`: an EZ GUI control of that name, else the OnGUI button of that label drawn last

@@ -192,11 +192,11 @@ public class Global
 	public static int GameListenPort = 25000;
 	public static string LANBroadcastAddress = "127.0.0.1";
 	public static string LANBindAddress = "127.0.0.1";
-	public static string ServerDateUrl = "http://127.0.0.1/date";
-	public static string ServerInfoUrl = "http://127.0.0.1/serverinfo";
-	public static string ServerRockPayGetUrl = "http://127.0.0.1/rockpay/get?";
-	public static string ServerRockPayDelUrl = "http://127.0.0.1/rockpay/del?";
-	public static string ActiveGameUrl = "http://127.0.0.1/active?mac=~";
+	public static string ServerDateUrl = "http://127.0.0.1:23466/date";
+	public static string ServerInfoUrl = "http://127.0.0.1:23466/serverinfo";
+	public static string ServerRockPayGetUrl = "http://127.0.0.1:23466/rockpay/get?";
+	public static string ServerRockPayDelUrl = "http://127.0.0.1:23466/rockpay/del?";
+	public static string ActiveGameUrl = "http://127.0.0.1:23466/active?mac=~";
 	public static string ServerCheckKey = string.Empty;
 	public static string FlurryAndroidUseId = string.Empty;
 	public static string FlurryAndroidDigitalLifeInternationalId = string.Empty;

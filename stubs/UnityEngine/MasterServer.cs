@@ -1,11 +1,20 @@
-// Stand-in for Unity's MasterServer and HostData: the master server's host list, kept in memory for
-// this machine, the only host it can hold; registering and requesting answer through
-// OnMasterServerEvent on the next frame.
+// Stand-in for Unity's MasterServer and HostData: registers, unregisters and lists hosts at the master
+// server stand-in (stubs/Server) at ipAddress:port, one line of tab-separated fields each way; a host stays
+// listed while its registration's connection is open. A call waits at most a second for the server, so a
+// frame doesn't hang when nothing listens: registering then fails through OnFailedToConnectToMasterServer,
+// and the host list is empty. Answers come through OnMasterServerEvent on the next frame.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+
 namespace UnityEngine
 {
 	public sealed partial class MasterServer
 	{
-		static HostData registered;
+		const int Timeout = 1000;		// ms
+		static TcpClient registration;
 		static HostData[] received = new HostData[0];
 
 		public static string ipAddress { get; set; }
@@ -16,26 +25,80 @@ namespace UnityEngine
 		public static void RegisterHost(string gameTypeName, string gameName, string comment)
 		{
 			NetworkPlayer me = Network.player;
-			registered = new HostData { gameType = gameTypeName, gameName = gameName, comment = comment, ip = new[] { me.ipAddress },
-				port = me.port, guid = me.ipAddress + ":" + me.port, connectedPlayers = 1, playerLimit = Network.maxConnections + 1 };
-			Network.Post("OnMasterServerEvent", MasterServerEvent.RegistrationSucceeded);
+			UnregisterHost();
+			registration = Send("register", gameTypeName, gameName, comment, me.ipAddress, me.port.ToString(), (Network.maxConnections + 1).ToString());
+			if (Answer(registration).Count == 1)
+				Network.Post("OnMasterServerEvent", MasterServerEvent.RegistrationSucceeded);
+			else
+			{
+				UnregisterHost();
+				Network.Post("OnFailedToConnectToMasterServer", NetworkConnectionError.ConnectionFailed);
+			}
 		}
 
-		public static void UnregisterHost() { registered = null; }
+		// The master server drops the host with its connection.
+		public static void UnregisterHost()
+		{
+			if (registration != null)
+				registration.Close();
+			registration = null;
+		}
 
 		public static void RequestHostList(string gameTypeName)
 		{
-			received = registered != null && registered.gameType == gameTypeName ? new[] { registered } : new HostData[0];
+			List<HostData> hosts = new List<HostData>();
+			using (TcpClient list = Send("list", gameTypeName))
+				foreach (string line in Answer(list, true))
+				{
+					string[] f = line.Split('\t');		// type, name, comment, ip, port, player limit
+					hosts.Add(new HostData { gameName = f[1], comment = f[2], ip = new[] { f[3] }, port = int.Parse(f[4]),
+						guid = f[3] + ":" + f[4], connectedPlayers = 1, playerLimit = int.Parse(f[5]) });
+				}
+			received = hosts.ToArray();
 			Network.Post("OnMasterServerEvent", MasterServerEvent.HostListReceived);
 		}
 
 		public static HostData[] PollHostList() { return received; }
 		public static void ClearHostList() { received = new HostData[0]; }
+
+		// A connection to the master server with the line sent; null when it can't be reached in time.
+		static TcpClient Send(params string[] fields)
+		{
+			TcpClient client = new TcpClient { ReceiveTimeout = Timeout };
+			try
+			{
+				if (!client.ConnectAsync(ipAddress, port).Wait(Timeout))
+					throw new TimeoutException();
+				byte[] line = Encoding.UTF8.GetBytes(string.Join("\t", fields) + "\n");
+				client.GetStream().Write(line, 0, line.Length);
+				return client;
+			}
+			catch (Exception)
+			{
+				client.Close();
+				return null;
+			}
+		}
+
+		// The server's answer: its first line, or every line till it closes; none when it can't be read in time.
+		static List<string> Answer(TcpClient client, bool toTheEnd = false)
+		{
+			List<string> lines = new List<string>();
+			if (client == null)
+				return lines;
+			try
+			{
+				StreamReader reader = new StreamReader(client.GetStream());
+				for (string line; (lines.Count == 0 || toTheEnd) && (line = reader.ReadLine()) != null; )
+					lines.Add(line);
+			}
+			catch (Exception) { }
+			return lines;
+		}
 	}
 
 	public sealed partial class HostData
 	{
-		internal string gameType;
 		public string gameName { get; set; }
 		public string comment { get; set; }
 		public string guid { get; set; }
