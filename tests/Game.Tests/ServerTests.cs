@@ -149,10 +149,11 @@ public class ServerTests : GameTest, IDisposable
 	// The hosts that the master server lists for the lobby's game type, asked again for a while till there are that many.
 	static HostData[] Hosts(int count)
 	{
-		for (int i = 0; i < 100 && MasterServer.PollHostList().Length != count; i++)
+		for (int i = 0; i < 200; i++, Thread.Sleep(50))
 		{
-			Thread.Sleep(i == 0 ? 0 : 50);
 			MasterServer.RequestHostList("FinalFury" + Global.VERSION);
+			if (MasterServer.PollHostList().Length == count)
+				break;
 		}
 		return MasterServer.PollHostList();
 	}
