@@ -104,7 +104,7 @@ public sealed class GameServers
 		switch (path)
 		{
 			case "/date": body = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(); break;		// this machine's clock
-			case "/serverinfo": body = "Local|0|" + me.Address + "|" + me.Port + "|" + me.Address + "|" + me.Port; break;	// name|signal|master server|facilitator
+			case "/serverinfo": body = "Local|0|" + me.Address + "|" + me.Port + "|" + me.Address + "|" + me.Port; break;	// name|signal|master server|facilitator (none needed here: the same)
 			case "/rockpay/get": case "/rockpay/del": body = "0"; break;		// billing: nothing was paid
 			case "/active": body = "{\"c\":0}<br/>"; break;		// the activation report is taken
 			default: writer.Write("HTTP/1.1 404 Not Found\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"); return;

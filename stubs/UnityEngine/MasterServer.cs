@@ -1,8 +1,9 @@
 // Stand-in for Unity's MasterServer and HostData: registers, unregisters and lists hosts at the master
 // server stand-in (stubs/Server) at ipAddress:port, one line of tab-separated fields each way; a host stays
-// listed while its registration's connection is open. A call waits at most a second for the server, so a
-// frame doesn't hang when nothing listens: registering then fails through OnFailedToConnectToMasterServer,
-// and the host list is empty. Answers come through OnMasterServerEvent on the next frame.
+// listed while its registration's connection is open. A call waits for the server a second at most to
+// connect and a second to answer, so a frame doesn't hang when nothing listens: registering then fails
+// through OnFailedToConnectToMasterServer, and the host list is empty. Answers come through
+// OnMasterServerEvent on the next frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
