@@ -90,7 +90,15 @@ public static class Prefabs
 	{
 		T gun = Add<T>(go);
 		gun.m_type = type;
+		gun.m_userPrefab = BulletPrefab("Gun.m_userPrefab");
 		return gun;
+	}
+
+	/// <summary>A bullet prefab (a gun's, an enemy's, a turret's): the Bullet script its shooter's pool takes
+	/// back when the bullet hides. It leaves no aura (a link to a buff that isn't known).</summary>
+	static GameObject BulletPrefab(string field)
+	{
+		return Field(field, go => Add<Bullet>(go).m_auraPrefab = null);
 	}
 
 	/// <summary>An outfit part: its owner, part and style ("Owner_style_part") as its name says.</summary>
@@ -125,11 +133,31 @@ public static class Prefabs
 			Skill skill = Add<Skill>(go, script);
 			skill.m_skillType = type;
 			skill.m_isPassiveSkill = skill is PassiveSkill;
+			skill.UI_NAME = go.name;	// its button in the battle's skill panel (UIGameManager.m_SkillCollect) has its name
+			SkillValues(skill, type);
 			if (skill is PlaceSkill)
 				((PlaceSkill)skill).m_SomethingPerfab = Field("PlaceSkill.m_SomethingPerfab/" + type, thing =>
 					Add<Component>(thing, type == global::Skill.SKILL_TYPE.MINE ? typeof(MineAi) : typeof(Robot)));
 		});
 	}
+
+	/// <summary>A skill's editor values the battle reads: its cooldown (seconds, by SKILL_TYPE; the passive ones
+	/// have none), and the self buffs' buff prefab with the buff script SelfBuffSkill sets up for that type.</summary>
+	static void SkillValues(Skill skill, Skill.SKILL_TYPE type)
+	{
+		skill.m_coolDownTime = SkillCoolDowns[(int)type];
+		Type buff;
+		switch (type)
+		{
+			case global::Skill.SKILL_TYPE.ENERGYORB: buff = typeof(FakeGunBuff); break;
+			case global::Skill.SKILL_TYPE.ADRENALINE: buff = typeof(AttributeABSBuff); break;
+			case global::Skill.SKILL_TYPE.DEFLECTION_SHIELD: buff = typeof(AbsorbDamageBuff); break;
+			default: buff = typeof(AttributeBuff); break;	// fast reload, time freeze
+		}
+		if (skill is SelfBuffSkill)
+			((SelfBuffSkill)skill).m_buffPrefab = Field("SelfBuffSkill.m_buffPrefab/" + type, go => Add<Buff>(go, buff));
+	}
+	static readonly float[] SkillCoolDowns = { 30, 30, 20, 15, 30, 30, 30, 30, 0, 0 };
 
 	static void Character(string path, Global.CharIndex type, Type ai)
 	{
@@ -176,8 +204,21 @@ public static class Prefabs
 		{
 			int type = i;
 			manager.FacilitiesPerfab[i] = Field("FacilitiesManager.FacilitiesPerfab/" + i, go =>
-				Add<FacilitiesBase>(go, scripts[type]).m_type = (FacilitiesManager.FACILITIES_TYPE)type);
+			{
+				FacilitiesBase facility = Add<FacilitiesBase>(go, scripts[type]);
+				facility.m_type = (FacilitiesManager.FACILITIES_TYPE)type;
+				if (facility is FacilitiesShoot || facility is FacilitiesRay)
+					Turret(facility);
+			});
 		}
+	}
+
+	/// <summary>A turret fires from its child "Projectile" (FacilitiesShoot, FacilitiesRay); the guns' bullets.</summary>
+	static void Turret(FacilitiesBase turret)
+	{
+		Child(turret.gameObject, "Projectile");
+		if (turret is FacilitiesShoot)
+			((FacilitiesShoot)turret).m_bulletPerfab = BulletPrefab("FacilitiesShoot.m_bulletPerfab");
 	}
 
 	/// <summary>The enemies a spawner sends. The waves' spawner data can't be had: the spawner sends one plain
@@ -191,6 +232,7 @@ public static class Prefabs
 			Model(actor);
 			Enemy enemy = Add<Enemy>(go);
 			enemy.m_advancedVersion = enemy.m_buffPrefabViaWeapon = null;	// no advanced version, no buff
+			enemy.m_userPrefab = BulletPrefab("Enemy.m_userPrefab");
 			Actors(go, Global.ENEMY_TAG, Global.Enemy_Layer);
 		}) };
 		spawner.m_enemyNumber = new[] { 1 };

@@ -116,8 +116,31 @@ public static class Scenes
 		UIGameManager ui = Root("UIGameManager", typeof(UIGameManager)).GetComponent<UIGameManager>();
 		ui.m_reviveMenu.SetActive(false);
 		Add<UIRevive>(Child(ui.m_reviveMenu, "Revive"));
+		SkillPanel(ui);
 		Root("UserControlPlay", typeof(UserControlPlay));
 		Root("UserPack", typeof(UserPack));
+	}
+
+	/// <summary>The skill panel's prefab (UIGameManager.m_SkillCollectPerfab, not live itself): an entry per skill,
+	/// named by the skill's UI_NAME, with the parts InitSkillCollect shows; its button SkillBg uses the skill
+	/// (UIGameManager.UseSkill with the button's ButtonStrParam), as the touch screen did.</summary>
+	static void SkillPanel(UIGameManager ui)
+	{
+		ui.m_SkillCollectPerfab.SetActive(false);
+		foreach (string skill in DataCache.m_stringSkill[(int)UICharacterSelect.SelectCharacterType])
+		{
+			GameObject entry = Child(ui.m_SkillCollectPerfab, skill);
+			Add<EZScreenPlacement>(entry);
+			foreach (string sprite in new[] { "SkillActive", "SkillNoActive", "SkillIcon" })
+				Add<PackedSprite>(Child(entry, sprite));
+			Add<SpriteText>(Child(entry, "SkillText"));
+			Add<UIButton>(Child(entry, "SkillBg"), button =>
+			{
+				button.scriptWithMethodToInvoke = ui;
+				button.methodToInvoke = "UseSkill";
+				button.ButtonStrParam = skill;
+			});
+		}
 	}
 
 	/// <summary>A spawner, tagged as the scripts find it (in the scene, or in a group when parent is given).</summary>
@@ -189,9 +212,21 @@ public static class Scenes
 		GameObject manager = new GameObject("FacilitiesManager");
 		GameObject bounds = new GameObject("Bounds");
 		bounds.transform.parent = manager.transform;
-		bounds.AddComponent<BoxCollider>();
-		Prefabs.Facilities(Add<FacilitiesManager>(manager));
+		bounds.layer = LayerMask.NameToLayer(Global.TRIGGER_TAG);	// an area, not a body: the spawners' room checks skip it
+		bounds.AddComponent<BoxCollider>().size = PlayArea;
+		FacilitiesManager facilities = Add<FacilitiesManager>(manager);
+		Prefabs.Facilities(facilities);
+		for (int i = 0; i < TurretMarkers.Length; i++)
+		{
+			facilities.FacilitiesPosPerfab[i] = Child(manager, "FacilitiesPos" + (i + 1));
+			facilities.FacilitiesPosPerfab[i].transform.position = TurretMarkers[i];
+		}
 	}
+
+	/// <summary>The battle field: the area the turrets watch (round the spawners and the characters, at the
+	/// origin), and the turrets' three places in it (FacilitiesManager.FACILITIES_POS).</summary>
+	static readonly Vector3 PlayArea = new Vector3(40, 10, 40);
+	static readonly Vector3[] TurretMarkers = { new Vector3(-4, 0, 4), new Vector3(4, 0, 4), new Vector3(0, 0, -5) };
 
 	// ---- helpers
 
@@ -270,7 +305,8 @@ public static class Scenes
 	}
 
 	/// <summary>`press NAME`: an EZ GUI control of that name, else the OnGUI button of that label drawn last
-	/// frame, else a gamepad button whose handler is NAME: the cursor goes there and A is pressed. With no
+	/// frame, else a gamepad button whose handler is NAME: the cursor goes there and A is pressed, else the
+	/// control inside an object of that name. With no
 	/// NAME, the gamepad's A button alone (any key passes the loading screen and the ending).</summary>
 	public static bool Press(string name)
 	{
@@ -288,10 +324,18 @@ public static class Scenes
 		}
 		ButtonParams button = GamepadButtons().FirstOrDefault(b => b.method == name || b.method + " " + b.args == name);
 		if (button == null)
-			return false;
+			return PressIn(name);
 		JoystickCtrl.Active.curButton = button;
 		Host.PressKey(KeyCode.JoystickButton0);
 		return true;
+	}
+
+	/// <summary>The control inside the shown object of that name (a skill by its name: its entry's button SkillBg).</summary>
+	static bool PressIn(string name)
+	{
+		GameObject holder = GameObject.Find(name);
+		AutoSpriteControlBase control = holder != null ? holder.GetComponentInChildren<AutoSpriteControlBase>() : null;
+		return control != null && UIManager.Press(control);
 	}
 
 	/// <summary>The buttons registered in JoystickCtrl's button groups (the gamepad's cursor moves among them).</summary>

@@ -4,7 +4,7 @@
 // control acts on its whenToInvoke event (a TAP also serves RELEASE): a button sends methodToInvoke to
 // scriptWithMethodToInvoke (SendMessage), a radio button first flips its Value, a text field takes
 // the keyboard focus and calls its focus delegates. The game's own additions: ButtonParam,
-// ButtonStrParam, SetDisableForActiveAnimation (kept in the ACTIVE look, taking no input) and
+// ButtonStrParam (sent with methodToInvoke when set), SetDisableForActiveAnimation (kept in the ACTIVE look, taking no input) and
 // UIRadioBtn.SetState (the look: 0 on, 1 off).
 using UnityEngine;
 
@@ -31,7 +31,12 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 
 	protected void InvokeMethod()
 	{
-		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
+		if (scriptWithMethodToInvoke == null || string.IsNullOrEmpty(methodToInvoke))
+			return;
+		UIButton button = this as UIButton;
+		if (button != null && !string.IsNullOrEmpty(button.ButtonStrParam))
+			scriptWithMethodToInvoke.SendMessage(methodToInvoke, button.ButtonStrParam);
+		else
 			scriptWithMethodToInvoke.SendMessage(methodToInvoke);
 	}
 }

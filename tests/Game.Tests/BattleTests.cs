@@ -1,0 +1,74 @@
+using UnityEngine;
+using Xunit;
+
+// A wave as the Player builds it: the bullet pools, a turret at its marker, the skill panel's buttons.
+public class BattleTests : GameTest
+{
+	static Actor FirstEnemy()
+	{
+		for (int i = 0; i < 300 && (LevelInfo.Active == null || LevelInfo.Active.m_currentEnemyObjects.Count == 0); i++)
+			Host.RunFrame();
+		return ((GameObject)LevelInfo.Active.m_currentEnemyObjects[0]).GetComponent<Actor>();
+	}
+
+	static Actor Hero()
+	{
+		return LevelInfo.Active.m_currentCharObjects[0].GetComponent<Actor>();
+	}
+
+	[Fact]
+	public void AnEnemysBulletsComeBackToItsPoolAfterTheyFly()
+	{
+		Host.Start("Wave_1");
+		Gun gun = FirstEnemy().GetEquipObject(Actor.EquipEnum.Weapon).GetComponent<Gun>();
+		Host.RunFrame();
+		for (int round = 0; round < 5; round++)	// 5 x 15 shots at the hero, from a pool of 15
+		{
+			for (int shot = 0; shot < 15; shot++)
+			{
+				gun.SetTarget(Hero().gameObject);
+				gun.SendBullets();
+			}
+			Assert.Null(gun.GetBullet());	// all in flight
+			Host.RunFrames(5);
+			Assert.NotNull(gun.GetBullet());	// back in the pool, hidden, once they hit
+		}
+	}
+
+	[Fact]
+	public void ATurretAtItsMarkerShootsTheEnemy()
+	{
+		int gunner = (int)Global.CharIndex.Gunner;
+		DataCache.CurrentPlayerInfo.SetFacilitiesPosType(0, (int)FacilitiesManager.FACILITIES_TYPE.LASER_GUN, gunner);
+		Host.Start("Wave_1");
+		Actor enemy = FirstEnemy();
+		Hero().gameObject.SetActive(false);		// only the turret fights
+		FacilitiesShoot turret = (FacilitiesShoot)Object.FindObjectOfType(typeof(FacilitiesShoot));
+		Assert.Equal(GameObject.Find("FacilitiesPos1").transform.position, turret.transform.position);
+		float hp = enemy.Hitpoint;
+		for (int i = 0; i < 150 && enemy.Hitpoint == hp; i++)
+			Host.RunFrame();
+		Assert.True(enemy.Hitpoint < hp);
+		Assert.Equal(turret.gameObject, enemy.GetComponent<BaseCharacterAi>().Attacker);
+	}
+
+	[Fact]
+	public void ASkillsButtonUsesItsSkillWhichThenCoolsDown()
+	{
+		DataCache.CurrentPlayerInfo.AddEquippedSkill(Global.CharIndex.Gunner, "Skill_MINE");
+		Host.Start("Wave_1");
+		FirstEnemy();
+		Skill mine = Hero().GetSkill(0);
+		int mines = Object.FindObjectsOfType(typeof(MineAi)).Length;
+		Assert.True(Scenes.Press("Skill_MINE"));
+		Host.RunFrames(5);
+		Assert.Equal(mines + 1, Object.FindObjectsOfType(typeof(MineAi)).Length);
+		Assert.False(mine.IsCoolDown());
+		int left = mine.GetLeftCoolDown();
+		Assert.Contains("SkillText: " + left, Scenes.Screen());
+		Assert.True(Scenes.Press("Skill_MINE"));	// cooling down: no second mine
+		Assert.Equal(mines + 1, Object.FindObjectsOfType(typeof(MineAi)).Length);
+		Host.RunSeconds(2);
+		Assert.Equal(left - 2, mine.GetLeftCoolDown());
+	}
+}
