@@ -239,6 +239,24 @@ public static class Prefabs
 		spawner.m_spawnerConditionForLoop = null;	// a link to another spawner: none
 	}
 
+	/// <summary>LevelInfo.m_tutorialManager, the tutorial a save's wave 1 runs: its TutorialManager, whose dialogs
+	/// show their text in a child "String".</summary>
+	public static GameObject Tutorial()
+	{
+		return Field("LevelInfo.m_tutorialManager", go =>
+		{
+			TutorialManager tutorial = Add<TutorialManager>(go);
+			tutorial.m_dialog = Dialog("TutorialManager.m_dialog");
+			tutorial.m_dialogLow = Dialog("TutorialManager.m_dialogLow");
+			tutorial.m_dialogDismiss = Dialog("TutorialManager.m_dialogDismiss");
+		});
+	}
+
+	static GameObject Dialog(string field)
+	{
+		return Field(field, go => Add<SpriteText>(Child(go, "String")));
+	}
+
 	/// <summary>A prefab held by a script's field: registered under the field's name and loaded as the
 	/// scripts load theirs.</summary>
 	public static GameObject Field(string key, Action<GameObject> setup)

@@ -54,6 +54,14 @@ public static class Program
 		}
 	}
 
+	/// <summary>`drag X1 Y1 X2 Y2`: a touch held at X1 Y1 and moved to X2 Y2 over a second of frames, then lifted.</summary>
+	static void Drag(string arg)
+	{
+		float[] p = Array.ConvertAll(arg.Split(' '), s => float.Parse(s, CultureInfo.InvariantCulture));
+		Host.Drag(p[0], p[1], p[2], p[3], 30);
+		Host.RunFrames(32);
+	}
+
 	/// <summary>Runs one typed command; false on quit.</summary>
 	public static bool Run(string line)
 	{
@@ -80,6 +88,7 @@ public static class Program
 				Host.Touch(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
 				Host.RunFrames(2);
 				break;
+			case "drag": Drag(arg); break;
 			case "type": Host.TypeText(arg); Host.RunFrame(); break;
 			case "screen": Console.WriteLine(Scenes.Screen()); break;
 			case "quit": return false;

@@ -195,11 +195,11 @@ public static class Scenes
 
 	/// <summary>The level: it creates the characters and keeps the lists of characters and enemies. Only the
 	/// Gunner and the Exploder are played (UILoading, UICharacterSelect, LevelInfo choose between those two);
-	/// in a battle only the selected one. Its tutorial prefab stays blank: the tutorial's first step waits
-	/// for the player to drag the on-screen joystick, and typed input only taps.</summary>
+	/// in a battle only the selected one. Its tutorial prefab runs in a save's wave 1.</summary>
 	static void Level(bool battle)
 	{
 		LevelInfo level = Root("LevelInfo", typeof(LevelInfo), typeof(AudioSource)).GetComponent<LevelInfo>();
+		level.m_tutorialManager = Prefabs.Tutorial();
 		level.m_isCreateWarrior = false;
 		level.m_isCreateMedic = false;
 		level.m_UserSelectChararcterNum = battle;

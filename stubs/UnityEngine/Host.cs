@@ -381,6 +381,8 @@ namespace UnityEngine
 		public static void PressKey(KeyCode k) { Input.queue.Add(() => Input.Press(k)); }
 		/// <summary>Taps the screen at x,y in the next frame: touch Began and mouse button 0 down there; Ended/up the frame after.</summary>
 		public static void Touch(float x, float y) { Input.queue.Add(() => Input.Tap(x, y)); }
+		/// <summary>Holds a touch at x1,y1 from the next frame and moves it to x2,y2 over frames frames, then lifts it.</summary>
+		public static void Drag(float x1, float y1, float x2, float y2, int frames) { Input.queue.Add(() => Input.Drag(new Vector2(x1, y1), new Vector2(x2, y2), frames)); }
 		/// <summary>Types text in the next frame: Input.inputString and the focused GUI text field.</summary>
 		public static void TypeText(string text) { Input.queue.Add(() => { Input.inputString += text; GUI.typed += text; }); }
 		/// <summary>In the next frame's OnGUI, the GUI.Button whose text equals label returns true (once); a text field with that text takes the focus.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input: keys, mouse and touches fed from the Host's queue (Host.PressKey, Touch,
-// TypeText); a queued press holds for one frame and is released the frame after. No joystick is attached.
+// Drag, TypeText); a queued press holds for one frame and is released the frame after. No joystick is attached.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,6 +85,21 @@ namespace UnityEngine
 				mouseHeld[0] = false;
 				mouseUp[0] = true;
 			});
+		}
+		/// <summary>A touch (and mouse button 0) held from one point and moved to the other over frames frames:
+		/// Began there, Moved each next frame, Ended at the end point the frame after.</summary>
+		internal static void Drag(Vector2 from, Vector2 to, int frames, int frame = 0)
+		{
+			Vector2 last = from + (to - from) * (Math.Max(frame - 1, 0) / (float)frames);
+			Vector2 pos = from + (to - from) * (Math.Min(frame, frames) / (float)frames);
+			TouchPhase phase = frame == 0 ? TouchPhase.Began : frame > frames ? TouchPhase.Ended : TouchPhase.Moved;
+			touchList.Add(new Touch { position = pos, deltaPosition = pos - last, deltaTime = Time.deltaTime, phase = phase });
+			mousePosition = new Vector3(pos.x, pos.y, 0);
+			mouseHeld[0] = phase != TouchPhase.Ended;
+			mouseDown[0] = phase == TouchPhase.Began;
+			mouseUp[0] = phase == TouchPhase.Ended;
+			if (phase != TouchPhase.Ended)
+				nextReleases.Add(() => Drag(from, to, frames, frame + 1));
 		}
 		internal static void Reset()
 		{

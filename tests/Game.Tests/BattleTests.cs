@@ -56,7 +56,8 @@ public class BattleTests : GameTest
 	public void ASkillsButtonUsesItsSkillWhichThenCoolsDown()
 	{
 		DataCache.CurrentPlayerInfo.AddEquippedSkill(Global.CharIndex.Gunner, "Skill_MINE");
-		Host.Start("Wave_1");
+		DataCache.CurrentPlayerInfo.SetWaveLevel((int)Global.CharIndex.Gunner, 2);	// wave 1 keeps the skills for its tutorial
+		Host.Start("Wave_2");
 		FirstEnemy();
 		Skill mine = Hero().GetSkill(0);
 		int mines = Object.FindObjectsOfType(typeof(MineAi)).Length;
