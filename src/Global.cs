@@ -315,7 +315,7 @@ public class Global
 		return DataCache.CurrentPlayerInfo.GetSkillLevel(skillType, (int)actor.m_characterType);
 	}
 
-	// 续命：本机玩家的角色回血，回到场上
+	// 续命：本机玩家的角色回血，回到场上，续命菜单关闭
 	public static void Revive(float hpPercent)
 	{
 		if (LevelInfo.Active == null)
@@ -337,6 +337,10 @@ public class Global
 		if (IsNetWork)
 		{
 			actor.CallSynCharacterHp(actor.Hitpoint);
+		}
+		if (UIGameManager.Active)
+		{
+			UIGameManager.Active.EndReviveMenu(false, CurrencyType.Walnutrium, 0);
 		}
 	}
 
