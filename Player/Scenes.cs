@@ -81,6 +81,20 @@ public static class Scenes
 		Child(shop.m_TapNameText.transform.parent.gameObject, "BG").AddComponent<Animation>();
 		if (NetworkLevelLoad.ACTIVE == null)
 			Root("NetworkLevelLoad", typeof(NetworkLevelLoad));
+		MapArrows(shop);
+	}
+
+	/// <summary>The map select's arrows (in its "Arrow" panel), linked as the gamepad's shoulder buttons go: the
+	/// previous and the next map (the waves, the endless battle, the missions).</summary>
+	static void MapArrows(UIShop shop)
+	{
+		Transform arrow = shop.m_SelectMap.transform.FindChild("Arrow");
+		foreach (string side in new[] { "Left", "Right" })
+			Add<UIButton>(Child(arrow.gameObject, "Arrow" + side), button =>
+			{
+				button.scriptWithMethodToInvoke = shop;
+				button.methodToInvoke = side == "Left" ? "ChangeMapSelectSub" : "ChangeMapSelectAdd";
+			});
 	}
 
 	/// <summary>A wave: its spawner sends the enemies, MissionManager ends it when they are all beaten.</summary>
@@ -91,12 +105,21 @@ public static class Scenes
 		Spawner(null);
 	}
 
-	/// <summary>Endless battle: EndlessLevel sends wave after wave, each a group of spawners (its m_waveSpawners).</summary>
+	/// <summary>Endless battle: EndlessLevel sends wave after wave, each a group of spawners (its m_waveSpawners),
+	/// the groups' enemies at the levels of EndlessWaveLevels.</summary>
 	static void Endless(string name)
 	{
 		Game();
-		Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = new[] { Prefabs.Field("EndlessLevel.m_waveSpawners/0", Spawner) });
+		Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = EndlessWaveLevels.Select((enemyLevel, i) =>
+			Prefabs.Field("EndlessLevel.m_waveSpawners/" + i, group =>
+			{
+				Spawner(group);
+				Spawner spawner = group.GetComponentInChildren<Spawner>();
+				spawner.m_usePrefabLevel = false;
+				spawner.m_enemyLevel = new[] { enemyLevel };
+			})).ToArray());
 	}
+	static readonly int[] EndlessWaveLevels = { 1, 5, 10, 20, 40 };
 
 	/// <summary>A mission: a wave with MissionLevel keeping the mission's score.</summary>
 	static void Mission(string name)

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// 无尽模式关卡：一波接一波地刷怪（m_waveSpawners 依次循环，循环一轮后换成进阶怪物），
-/// 记录每个玩家的波数、用时、杀敌、连击和完美波数，主角全部死亡且不续命时结束，
-/// 由 EndlessLevelEnd 显示分数、评价和奖励。联网时由服务器刷怪并同步给客户端。
+/// 无尽模式关卡：一波接一波地刷怪（m_waveSpawners 依次循环，循环一轮后换成进阶怪物；每波的怪物数
+/// 随波数增加，不超过所选难度的上限），记录每个玩家的波数、用时、杀敌、连击和完美波数，主角全部死亡
+/// 且不续命时结束（单机时按难度记下最高分和最高波数），由 EndlessLevelEnd 显示分数、评价和奖励。
+/// 联网时由服务器刷怪并同步给客户端。
 /// </summary>
 public class EndlessLevel : MonoBehaviour
 {
@@ -26,6 +27,7 @@ public class EndlessLevel : MonoBehaviour
 	public int m_coinPerWave = 50;					// 结算时每过一波奖励的金币
 	public int[] m_rankScore = new int[] { 100000, 50000, 20000, 5000 };	// 评价 S、A、B、C 的分数线
 	public static string[] RankName = new string[] { "S", "A", "B", "C", "D" };
+	public static int[] MaxEnemyNumber = new int[] { 5, 40, 50, 81, 100 };	// 每波最多的怪物数，按难度（商店的 SingleDiffLeve / MultiDiffLeve）
 
 	[HideInInspector]
 	public GameObject m_currentSpawner;
@@ -132,12 +134,29 @@ public class EndlessLevel : MonoBehaviour
 		if (m_waveSpawners != null && m_waveSpawners.Length > 0)
 		{
 			m_currentSpawner = Instantiate(m_waveSpawners[(CurrentWave - 1) % m_waveSpawners.Length]) as GameObject;
+			LimitEnemyNumber();
 		}
 		m_waitNextWave = false;
 
 		if (UIGameManager.Active)
 		{
 			UIGameManager.Active.ResetEndlessEnemyNum();
+		}
+	}
+
+	// 每波的怪物随波数增加（刷怪点的怪物数乘以波数），总数不超过难度的上限
+	void LimitEnemyNumber()
+	{
+		int left = MaxEnemyNumber[Global.IsNetWork ? UIShop.MultiDiffLeve : UIShop.SingleDiffLeve];
+		foreach (Spawner spawner in m_currentSpawner.GetComponentsInChildren<Spawner>())
+		{
+			int[] number = new int[spawner.m_enemyNumber.Length];
+			for (int i = 0; i < number.Length; i++)
+			{
+				number[i] = Mathf.Min(spawner.m_enemyNumber[i] * CurrentWave, left);
+				left -= number[i];
+			}
+			spawner.m_enemyNumber = number;
 		}
 	}
 
@@ -212,6 +231,13 @@ public class EndlessLevel : MonoBehaviour
 		m_ended = true;
 		IsWaveEnd = true;
 		CancelInvoke("SpawnWave");
+
+		// 单机：按难度记下最高分和最高波数（商店的难度面板显示）
+		if (!Global.IsNetWork)
+		{
+			DataCache.CurrentPlayerInfo.SetEndlessHighScoreSingle(UIShop.SingleDiffLeve, CalculateScore(PlayerIndex.P1));
+			DataCache.CurrentPlayerInfo.SetEndlessHighestWaveSingle(UIShop.SingleDiffLeve, m_wave[0]);
+		}
 
 		if (Global.IsNetWork && Network.isServer && NetworkLevelLoad.ACTIVE)
 		{

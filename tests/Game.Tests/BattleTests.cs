@@ -72,4 +72,36 @@ public class BattleTests : GameTest
 		Host.RunSeconds(2);
 		Assert.Equal(left - 2, mine.GetLeftCoolDown());
 	}
+
+	[Fact]
+	public void AnEndlessBattleLostSavesItsScoreAndBestWaveWhichTheShopShows()
+	{
+		PlayerInfo player = DataCache.CurrentPlayerInfo;
+		player.MapLocked = false;		// a save where the endless map was bought
+		UIShop.SingleDiffLeve = 1;
+		Host.Start("Scene2_daytime");
+		FirstEnemy();
+		EndlessLevel level = EndlessLevel.Active;
+		for (int i = 0; i < 600 && level.CurrentWave < 2; i++)
+			Host.RunFrame();
+		Actor hero = Hero();
+		for (int i = 0; i < 90 && !hero.IsDead(); i++)
+		{
+			hero.OnApplyDamage(100000);
+			Host.RunFrame();
+		}
+		ShopTests.Press("TapNo");	// no revive
+		int score = level.CalculateScore(EndlessLevel.PlayerIndex.P1);
+		Assert.True(score > 0);
+		Assert.Equal(score, player.GetEndlessHighScoreSingle(1));
+		Assert.Equal(1, player.GetEndlessHighestWaveSingle(1));
+		Assert.Equal(0, player.GetEndlessHighScoreSingle(0));
+
+		ShopTests.OpenShop();
+		foreach (string button in new[] { "NextGroup", "NextGroup", "ArrowRight", "GoToSinglePlayUI" })
+			ShopTests.Press(button);
+		string screen = Scenes.Screen();
+		Assert.Contains("Text_HighScore: High Score: " + score, screen);
+		Assert.Contains("Text_BestWave: Best Wave: 1", screen);
+	}
 }
