@@ -126,6 +126,18 @@ public static class Scenes
 	{
 		Wave(name);
 		Root("MissionLevel", typeof(MissionLevel));
+		MissionBlueprints((Spawner)Object.FindObjectOfType(typeof(Spawner)));
+	}
+
+	/// <summary>The mission's spawner drops the mission's blueprints (Global.MissionData: twice the blueprint's
+	/// index in BlueprintNameList and its name's text id, -1 for none), each at rate 1.</summary>
+	static void MissionBlueprints(Spawner spawner)
+	{
+		int mission = UIShop.SELECT_MISSION_INDEX;
+		int[] columns = new[] { 2, 4 }.Where(c => Global.MissionData[mission, c] != -1).ToArray();
+		spawner.m_blueprint = columns.Select(c => Global.BlueprintNameList[Global.MissionData[mission, c]]).ToArray();
+		spawner.m_blueprintNameId = columns.Select(c => Global.MissionData[mission, c + 1]).ToArray();
+		spawner.m_blueprintRate = columns.Select(c => 1f).ToArray();
 	}
 
 	/// <summary>What every battle holds: the level (the selected character), its UI and controls, facilities, pathfinding.</summary>

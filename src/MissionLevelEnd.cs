@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// 任务关卡的结算面板：依次显示标题（任务完成/失败）、每个玩家收集的金币、最高连击和是否完美，
-/// 然后显示奖励与“重来”“退出”按钮。任务完成时记录到玩家数据中。
+/// 然后显示奖励（收集的金币、宝石，任务完成时加上任务表的奖励）与“重来”“退出”按钮。任务完成时记录到
+/// 玩家数据中，拾到的图纸归玩家所有。
 /// 联网时两人都选择重来后由服务器重新载入任务。
 /// 与无尽模式的结算面板 EndlessLevelEnd 相同的部分从它继承：重来/退出标志、计时、Start（先隐藏面板）和“退出”。
 /// </summary>
@@ -109,6 +110,13 @@ public class MissionLevelEnd : EndlessLevelEnd
 		m_itemName[(int)Category.Money].Text = DataTables.GetTextDataByID(128, language);
 		m_itemName[(int)Category.Combo].Text = DataTables.GetTextDataByID(241, language);
 		m_itemName[(int)Category.Perfect].Text = DataTables.GetTextDataByID(298, language);
+		// 单机时本机角色的最高连击就是本关的最高连击（联网时由 RPC 同步）
+		if (!Global.IsNetWork && level && LevelInfo.Active)
+		{
+			GameObject character = LevelInfo.Active.m_charObject[(int)UICharacterSelect.SelectCharacterType];
+			if (character)
+				character.GetComponent<CharacterAi>().Mission_BestCombo = LevelInfo.GetCurLevelMaxCombos();
+		}
 
 		for (int i = 0; i < m_playerNum; ++i)
 		{
@@ -128,6 +136,15 @@ public class MissionLevelEnd : EndlessLevelEnd
 		m_rewardText.Text = DataTables.GetTextDataByID(301, language);
 		int coinNum = LevelInfo.GetGainGlod();
 		int gemNum = LevelInfo.GetGemGain();
+		// 任务完成：加上任务表（MissionWaveData）的奖励，拾到的图纸归玩家所有
+		if (result)
+		{
+			WaveData data = DataTables.GetMissionWaveData(missionId + 1);
+			if (data != null)
+				coinNum += data.m_GainMoney;
+			if (level && level.BulePrintName != string.Empty)
+				LevelInfo.AddBlueprint(level.BulePrintName);
+		}
 		m_coinNumberText.Text = string.Empty + coinNum;
 		m_gemNumberText.Text = string.Empty + gemNum;
 		DataCache.CurrentPlayerInfo.AddGold(coinNum);

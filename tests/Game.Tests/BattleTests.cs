@@ -104,4 +104,26 @@ public class BattleTests : GameTest
 		Assert.Contains("Text_HighScore: High Score: " + score, screen);
 		Assert.Contains("Text_BestWave: Best Wave: 1", screen);
 	}
+
+	[Fact]
+	public void AMissionWonWithItsBlueprintPickedUpGrantsItAndTheMissionTablesReward()
+	{
+		PlayerInfo player = DataCache.CurrentPlayerInfo;
+		player.SetWaveLevel((int)Global.CharIndex.Gunner, 20);
+		UIShop.SELECT_MISSION_INDEX = 4;		// mission 5, whose blueprint is the first of BlueprintNameList
+		string blueprint = Global.BlueprintNameList[Global.MissionData[4, 2]];
+		Host.Start(Global.Scene3Array[4]);
+		FirstEnemy();
+		int gold = player.Gold, collected = 0;
+		for (int i = 0; i < 600 && player.Gold == gold; i++)
+		{
+			collected = LevelInfo.GetGainGlod();
+			Host.RunFrame();
+		}
+		Assert.True(Global.isJustWin);
+		Assert.Equal(blueprint, MissionLevel.Active.BulePrintName);	// picked up
+		Assert.True(LevelInfo.HasBlueprint(blueprint));
+		Assert.Equal(gold + collected + DataTables.GetMissionWaveData(5).m_GainMoney, player.Gold);
+		Assert.Equal(LevelInfo.GetCurLevelMaxCombos(), MissionLevel.Active.m_comboNum[0]);
+	}
 }
