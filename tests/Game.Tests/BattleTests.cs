@@ -1,16 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-// A wave as the Player builds it: the bullet pools, a turret at its marker, the skill panel's buttons.
+// Battles as the Player builds them: the bullet pools, a turret at its marker, the skill panel's buttons, the end of an
+// endless battle and of a mission.
 public class BattleTests : GameTest
 {
-	static Actor FirstEnemy()
-	{
-		for (int i = 0; i < 300 && (LevelInfo.Active == null || LevelInfo.Active.m_currentEnemyObjects.Count == 0); i++)
-			Host.RunFrame();
-		return ((GameObject)LevelInfo.Active.m_currentEnemyObjects[0]).GetComponent<Actor>();
-	}
-
 	static Actor Hero()
 	{
 		return LevelInfo.Active.m_currentCharObjects[0].GetComponent<Actor>();
@@ -20,7 +14,7 @@ public class BattleTests : GameTest
 	public void AnEnemysBulletsComeBackToItsPoolAfterTheyFly()
 	{
 		Host.Start("Wave_1");
-		Gun gun = FirstEnemy().GetEquipObject(Actor.EquipEnum.Weapon).GetComponent<Gun>();
+		Gun gun = FightTests.FirstEnemy().GetEquipObject(Actor.EquipEnum.Weapon).GetComponent<Gun>();
 		Host.RunFrame();
 		for (int round = 0; round < 5; round++)	// 5 x 15 shots at the hero, from a pool of 15
 		{
@@ -41,7 +35,7 @@ public class BattleTests : GameTest
 		int gunner = (int)Global.CharIndex.Gunner;
 		DataCache.CurrentPlayerInfo.SetFacilitiesPosType(0, (int)FacilitiesManager.FACILITIES_TYPE.LASER_GUN, gunner);
 		Host.Start("Wave_1");
-		Actor enemy = FirstEnemy();
+		Actor enemy = FightTests.FirstEnemy();
 		Hero().gameObject.SetActive(false);		// only the turret fights
 		FacilitiesShoot turret = (FacilitiesShoot)Object.FindObjectOfType(typeof(FacilitiesShoot));
 		Assert.Equal(GameObject.Find("FacilitiesPos1").transform.position, turret.transform.position);
@@ -58,7 +52,7 @@ public class BattleTests : GameTest
 		DataCache.CurrentPlayerInfo.AddEquippedSkill(Global.CharIndex.Gunner, "Skill_MINE");
 		DataCache.CurrentPlayerInfo.SetWaveLevel((int)Global.CharIndex.Gunner, 2);	// wave 1 keeps the skills for its tutorial
 		Host.Start("Wave_2");
-		FirstEnemy();
+		FightTests.FirstEnemy();
 		Skill mine = Hero().GetSkill(0);
 		int mines = Object.FindObjectsOfType(typeof(MineAi)).Length;
 		Assert.True(Scenes.Press("Skill_MINE"));
@@ -80,7 +74,7 @@ public class BattleTests : GameTest
 		player.MapLocked = false;		// a save where the endless map was bought
 		UIShop.SingleDiffLeve = 1;
 		Host.Start("Scene2_daytime");
-		FirstEnemy();
+		FightTests.FirstEnemy();
 		EndlessLevel level = EndlessLevel.Active;
 		for (int i = 0; i < 600 && level.CurrentWave < 2; i++)
 			Host.RunFrame();
@@ -113,7 +107,7 @@ public class BattleTests : GameTest
 		UIShop.SELECT_MISSION_INDEX = 4;		// mission 5, whose blueprint is the first of BlueprintNameList
 		string blueprint = Global.BlueprintNameList[Global.MissionData[4, 2]];
 		Host.Start(Global.Scene3Array[4]);
-		FirstEnemy();
+		FightTests.FirstEnemy();
 		int gold = player.Gold, collected = 0;
 		for (int i = 0; i < 600 && player.Gold == gold; i++)
 		{

@@ -5,7 +5,7 @@ using Xunit;
 // new save, fights the spawner's enemy with its weapon; MissionManager ends the wave.
 public class FightTests : GameTest
 {
-	static Actor FirstEnemy()
+	internal static Actor FirstEnemy()
 	{
 		for (int i = 0; i < 300 && (LevelInfo.Active == null || LevelInfo.Active.m_currentEnemyObjects.Count == 0); i++)
 			Host.RunFrame();
