@@ -213,7 +213,7 @@ public static class Prefabs
 		}
 	}
 
-	/// <summary>A turret fires from its child "Projectile" (FacilitiesShoot, FacilitiesRay); the guns' bullets.</summary>
+	/// <summary>A turret fires from its child "Projectile" (FacilitiesShoot, FacilitiesRay); a gun turret's bullet.</summary>
 	static void Turret(FacilitiesBase turret)
 	{
 		Child(turret.gameObject, "Projectile");

@@ -341,8 +341,8 @@ public static class Scenes
 
 	/// <summary>`press NAME`: an EZ GUI control of that name, else the OnGUI button of that label drawn last
 	/// frame, else a gamepad button whose handler is NAME: the cursor goes there and A is pressed, else the
-	/// control inside an object of that name. With no
-	/// NAME, the gamepad's A button alone (any key passes the loading screen and the ending).</summary>
+	/// control inside an object of that name. With no NAME, the gamepad's A button alone (any key passes the
+	/// loading screen and the ending).</summary>
 	public static bool Press(string name)
 	{
 		if (name.Length == 0)

@@ -4,8 +4,8 @@
 // control acts on its whenToInvoke event (a TAP also serves RELEASE): a button sends methodToInvoke to
 // scriptWithMethodToInvoke (SendMessage), a radio button first flips its Value, a text field takes
 // the keyboard focus and calls its focus delegates. The game's own additions: ButtonParam,
-// ButtonStrParam (sent with methodToInvoke when set), SetDisableForActiveAnimation (kept in the ACTIVE look, taking no input) and
-// UIRadioBtn.SetState (the look: 0 on, 1 off).
+// ButtonStrParam (sent with methodToInvoke when set), SetDisableForActiveAnimation (kept in the ACTIVE
+// look, taking no input) and UIRadioBtn.SetState (the look: 0 on, 1 off).
 using UnityEngine;
 
 public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
