@@ -81,6 +81,20 @@ public static class Scenes
 		Child(shop.m_TapNameText.transform.parent.gameObject, "BG").AddComponent<Animation>();
 		if (NetworkLevelLoad.ACTIVE == null)
 			Root("NetworkLevelLoad", typeof(NetworkLevelLoad));
+		MapArrows(shop);
+	}
+
+	/// <summary>The map select's arrows (in its "Arrow" panel), linked as the gamepad's shoulder buttons go: the
+	/// previous and the next map (the waves, the endless battle, the missions).</summary>
+	static void MapArrows(UIShop shop)
+	{
+		Transform arrow = shop.m_SelectMap.transform.FindChild("Arrow");
+		foreach (string side in new[] { "Left", "Right" })
+			Add<UIButton>(Child(arrow.gameObject, "Arrow" + side), button =>
+			{
+				button.scriptWithMethodToInvoke = shop;
+				button.methodToInvoke = side == "Left" ? "ChangeMapSelectSub" : "ChangeMapSelectAdd";
+			});
 	}
 
 	/// <summary>A wave: its spawner sends the enemies, MissionManager ends it when they are all beaten.</summary>
@@ -91,18 +105,39 @@ public static class Scenes
 		Spawner(null);
 	}
 
-	/// <summary>Endless battle: EndlessLevel sends wave after wave, each a group of spawners (its m_waveSpawners).</summary>
+	/// <summary>Endless battle: EndlessLevel sends wave after wave, each a group of spawners (its m_waveSpawners),
+	/// the groups' enemies at the levels of EndlessWaveLevels.</summary>
 	static void Endless(string name)
 	{
 		Game();
-		Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = new[] { Prefabs.Field("EndlessLevel.m_waveSpawners/0", Spawner) });
+		Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = EndlessWaveLevels.Select((enemyLevel, i) =>
+			Prefabs.Field("EndlessLevel.m_waveSpawners/" + i, group =>
+			{
+				Spawner(group);
+				Spawner spawner = group.GetComponentInChildren<Spawner>();
+				spawner.m_usePrefabLevel = false;
+				spawner.m_enemyLevel = new[] { enemyLevel };
+			})).ToArray());
 	}
+	static readonly int[] EndlessWaveLevels = { 1, 5, 10, 20, 40 };
 
 	/// <summary>A mission: a wave with MissionLevel keeping the mission's score.</summary>
 	static void Mission(string name)
 	{
 		Wave(name);
 		Root("MissionLevel", typeof(MissionLevel));
+		MissionBlueprints((Spawner)Object.FindObjectOfType(typeof(Spawner)));
+	}
+
+	/// <summary>The mission's spawner drops the mission's blueprints (Global.MissionData: twice the blueprint's
+	/// index in BlueprintNameList and its name's text id, -1 for none), each at rate 1.</summary>
+	static void MissionBlueprints(Spawner spawner)
+	{
+		int mission = UIShop.SELECT_MISSION_INDEX;
+		int[] columns = new[] { 2, 4 }.Where(c => Global.MissionData[mission, c] != -1).ToArray();
+		spawner.m_blueprint = columns.Select(c => Global.BlueprintNameList[Global.MissionData[mission, c]]).ToArray();
+		spawner.m_blueprintNameId = columns.Select(c => Global.MissionData[mission, c + 1]).ToArray();
+		spawner.m_blueprintRate = columns.Select(c => 1f).ToArray();
 	}
 
 	/// <summary>What every battle holds: the level (the selected character), its UI and controls, facilities, pathfinding.</summary>
@@ -116,8 +151,31 @@ public static class Scenes
 		UIGameManager ui = Root("UIGameManager", typeof(UIGameManager)).GetComponent<UIGameManager>();
 		ui.m_reviveMenu.SetActive(false);
 		Add<UIRevive>(Child(ui.m_reviveMenu, "Revive"));
+		SkillPanel(ui);
 		Root("UserControlPlay", typeof(UserControlPlay));
 		Root("UserPack", typeof(UserPack));
+	}
+
+	/// <summary>The skill panel's prefab (UIGameManager.m_SkillCollectPerfab, not live itself): an entry per skill,
+	/// named by the skill's UI_NAME, with the parts InitSkillCollect shows; its button SkillBg uses the skill
+	/// (UIGameManager.UseSkill with the button's ButtonStrParam), as the touch screen did.</summary>
+	static void SkillPanel(UIGameManager ui)
+	{
+		ui.m_SkillCollectPerfab.SetActive(false);
+		foreach (string skill in DataCache.m_stringSkill[(int)UICharacterSelect.SelectCharacterType])
+		{
+			GameObject entry = Child(ui.m_SkillCollectPerfab, skill);
+			Add<EZScreenPlacement>(entry);
+			foreach (string sprite in new[] { "SkillActive", "SkillNoActive", "SkillIcon" })
+				Add<PackedSprite>(Child(entry, sprite));
+			Add<SpriteText>(Child(entry, "SkillText"));
+			Add<UIButton>(Child(entry, "SkillBg"), button =>
+			{
+				button.scriptWithMethodToInvoke = ui;
+				button.methodToInvoke = "UseSkill";
+				button.ButtonStrParam = skill;
+			});
+		}
 	}
 
 	/// <summary>A spawner, tagged as the scripts find it (in the scene, or in a group when parent is given).</summary>
@@ -172,11 +230,11 @@ public static class Scenes
 
 	/// <summary>The level: it creates the characters and keeps the lists of characters and enemies. Only the
 	/// Gunner and the Exploder are played (UILoading, UICharacterSelect, LevelInfo choose between those two);
-	/// in a battle only the selected one. Its tutorial prefab stays blank: the tutorial's first step waits
-	/// for the player to drag the on-screen joystick, and typed input only taps.</summary>
+	/// in a battle only the selected one. Its tutorial prefab runs in a save's wave 1.</summary>
 	static void Level(bool battle)
 	{
 		LevelInfo level = Root("LevelInfo", typeof(LevelInfo), typeof(AudioSource)).GetComponent<LevelInfo>();
+		level.m_tutorialManager = Prefabs.Tutorial();
 		level.m_isCreateWarrior = false;
 		level.m_isCreateMedic = false;
 		level.m_UserSelectChararcterNum = battle;
@@ -189,9 +247,21 @@ public static class Scenes
 		GameObject manager = new GameObject("FacilitiesManager");
 		GameObject bounds = new GameObject("Bounds");
 		bounds.transform.parent = manager.transform;
-		bounds.AddComponent<BoxCollider>();
-		Prefabs.Facilities(Add<FacilitiesManager>(manager));
+		bounds.layer = LayerMask.NameToLayer(Global.TRIGGER_TAG);	// an area, not a body: the spawners' room checks skip it
+		bounds.AddComponent<BoxCollider>().size = PlayArea;
+		FacilitiesManager facilities = Add<FacilitiesManager>(manager);
+		Prefabs.Facilities(facilities);
+		for (int i = 0; i < TurretMarkers.Length; i++)
+		{
+			facilities.FacilitiesPosPerfab[i] = Child(manager, "FacilitiesPos" + (i + 1));
+			facilities.FacilitiesPosPerfab[i].transform.position = TurretMarkers[i];
+		}
 	}
+
+	/// <summary>The battle field: the area the turrets watch (round the spawners and the characters, at the
+	/// origin), and the turrets' three places in it (FacilitiesManager.FACILITIES_POS).</summary>
+	static readonly Vector3 PlayArea = new Vector3(40, 10, 40);
+	static readonly Vector3[] TurretMarkers = { new Vector3(-4, 0, 4), new Vector3(4, 0, 4), new Vector3(0, 0, -5) };
 
 	// ---- helpers
 
@@ -275,8 +345,9 @@ public static class Scenes
 	}
 
 	/// <summary>`press NAME`: an EZ GUI control of that name, else the OnGUI button of that label drawn last
-	/// frame, else a gamepad button whose handler is NAME: the cursor goes there and A is pressed. With no
-	/// NAME, the gamepad's A button alone (any key passes the loading screen and the ending).</summary>
+	/// frame, else a gamepad button whose handler is NAME: the cursor goes there and A is pressed, else the
+	/// control inside an object of that name. With no NAME, the gamepad's A button alone (any key passes the
+	/// loading screen and the ending).</summary>
 	public static bool Press(string name)
 	{
 		if (name.Length == 0)
@@ -293,10 +364,18 @@ public static class Scenes
 		}
 		ButtonParams button = GamepadButtons().FirstOrDefault(b => b.method == name || b.method + " " + b.args == name);
 		if (button == null)
-			return false;
+			return PressIn(name);
 		JoystickCtrl.Active.curButton = button;
 		Host.PressKey(KeyCode.JoystickButton0);
 		return true;
+	}
+
+	/// <summary>The control inside the shown object of that name (a skill by its name: its entry's button SkillBg).</summary>
+	static bool PressIn(string name)
+	{
+		GameObject holder = GameObject.Find(name);
+		AutoSpriteControlBase control = holder != null ? holder.GetComponentInChildren<AutoSpriteControlBase>() : null;
+		return control != null && UIManager.Press(control);
 	}
 
 	/// <summary>The buttons registered in JoystickCtrl's button groups (the gamepad's cursor moves among them).</summary>

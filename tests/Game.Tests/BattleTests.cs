@@ -1,0 +1,123 @@
+using UnityEngine;
+using Xunit;
+
+// Battles as the Player builds them: the bullet pools, a turret at its marker, the skill panel's buttons, the end of an
+// endless battle and of a mission.
+public class BattleTests : GameTest
+{
+	static Actor Hero()
+	{
+		return LevelInfo.Active.m_currentCharObjects[0].GetComponent<Actor>();
+	}
+
+	[Fact]
+	public void AnEnemysBulletsComeBackToItsPoolAfterTheyFly()
+	{
+		Host.Start("Wave_1");
+		Gun gun = FightTests.FirstEnemy().GetEquipObject(Actor.EquipEnum.Weapon).GetComponent<Gun>();
+		Host.RunFrame();
+		for (int round = 0; round < 5; round++)	// 5 x 15 shots at the hero, from a pool of 15
+		{
+			for (int shot = 0; shot < 15; shot++)
+			{
+				gun.SetTarget(Hero().gameObject);
+				gun.SendBullets();
+			}
+			Assert.Null(gun.GetBullet());	// all in flight
+			Host.RunFrames(5);
+			Assert.NotNull(gun.GetBullet());	// back in the pool, hidden, once they hit
+		}
+	}
+
+	[Fact]
+	public void ATurretAtItsMarkerShootsTheEnemy()
+	{
+		int gunner = (int)Global.CharIndex.Gunner;
+		DataCache.CurrentPlayerInfo.SetFacilitiesPosType(0, (int)FacilitiesManager.FACILITIES_TYPE.LASER_GUN, gunner);
+		Host.Start("Wave_1");
+		Actor enemy = FightTests.FirstEnemy();
+		Hero().gameObject.SetActive(false);		// only the turret fights
+		FacilitiesShoot turret = (FacilitiesShoot)Object.FindObjectOfType(typeof(FacilitiesShoot));
+		Assert.Equal(GameObject.Find("FacilitiesPos1").transform.position, turret.transform.position);
+		float hp = enemy.Hitpoint;
+		for (int i = 0; i < 150 && enemy.Hitpoint == hp; i++)
+			Host.RunFrame();
+		Assert.True(enemy.Hitpoint < hp);
+		Assert.Equal(turret.gameObject, enemy.GetComponent<BaseCharacterAi>().Attacker);
+	}
+
+	[Fact]
+	public void ASkillsButtonUsesItsSkillWhichThenCoolsDown()
+	{
+		DataCache.CurrentPlayerInfo.AddEquippedSkill(Global.CharIndex.Gunner, "Skill_MINE");
+		DataCache.CurrentPlayerInfo.SetWaveLevel((int)Global.CharIndex.Gunner, 2);	// wave 1 keeps the skills for its tutorial
+		Host.Start("Wave_2");
+		FightTests.FirstEnemy();
+		Skill mine = Hero().GetSkill(0);
+		int mines = Object.FindObjectsOfType(typeof(MineAi)).Length;
+		Assert.True(Scenes.Press("Skill_MINE"));
+		Host.RunFrames(5);
+		Assert.Equal(mines + 1, Object.FindObjectsOfType(typeof(MineAi)).Length);
+		Assert.False(mine.IsCoolDown());
+		int left = mine.GetLeftCoolDown();
+		Assert.Contains("SkillText: " + left, Scenes.Screen());
+		Assert.True(Scenes.Press("Skill_MINE"));	// cooling down: no second mine
+		Assert.Equal(mines + 1, Object.FindObjectsOfType(typeof(MineAi)).Length);
+		Host.RunSeconds(2);
+		Assert.Equal(left - 2, mine.GetLeftCoolDown());
+	}
+
+	[Fact]
+	public void AnEndlessBattleLostSavesItsScoreAndBestWaveWhichTheShopShows()
+	{
+		PlayerInfo player = DataCache.CurrentPlayerInfo;
+		player.MapLocked = false;		// a save where the endless map was bought
+		UIShop.SingleDiffLeve = 1;
+		Host.Start("Scene2_daytime");
+		FightTests.FirstEnemy();
+		EndlessLevel level = EndlessLevel.Active;
+		for (int i = 0; i < 600 && level.CurrentWave < 2; i++)
+			Host.RunFrame();
+		Actor hero = Hero();
+		for (int i = 0; i < 90 && !hero.IsDead(); i++)
+		{
+			hero.OnApplyDamage(100000);
+			Host.RunFrame();
+		}
+		ShopTests.Press("TapNo");	// no revive
+		int score = level.CalculateScore(EndlessLevel.PlayerIndex.P1);
+		Assert.True(score > 0);
+		Assert.Equal(score, player.GetEndlessHighScoreSingle(1));
+		Assert.Equal(1, player.GetEndlessHighestWaveSingle(1));
+		Assert.Equal(0, player.GetEndlessHighScoreSingle(0));
+
+		ShopTests.OpenShop();
+		foreach (string button in new[] { "NextGroup", "NextGroup", "ArrowRight", "GoToSinglePlayUI" })
+			ShopTests.Press(button);
+		string screen = Scenes.Screen();
+		Assert.Contains("Text_HighScore: High Score: " + score, screen);
+		Assert.Contains("Text_BestWave: Best Wave: 1", screen);
+	}
+
+	[Fact]
+	public void AMissionWonWithItsBlueprintPickedUpGrantsItAndTheMissionTablesReward()
+	{
+		PlayerInfo player = DataCache.CurrentPlayerInfo;
+		player.SetWaveLevel((int)Global.CharIndex.Gunner, 20);
+		UIShop.SELECT_MISSION_INDEX = 4;		// mission 5, whose blueprint is the first of BlueprintNameList
+		string blueprint = Global.BlueprintNameList[Global.MissionData[4, 2]];
+		Host.Start(Global.Scene3Array[4]);
+		FightTests.FirstEnemy();
+		int gold = player.Gold, collected = 0;
+		for (int i = 0; i < 600 && player.Gold == gold; i++)
+		{
+			collected = LevelInfo.GetGainGlod();
+			Host.RunFrame();
+		}
+		Assert.True(Global.isJustWin);
+		Assert.Equal(blueprint, MissionLevel.Active.BulePrintName);	// picked up
+		Assert.True(LevelInfo.HasBlueprint(blueprint));
+		Assert.Equal(gold + collected + DataTables.GetMissionWaveData(5).m_GainMoney, player.Gold);
+		Assert.Equal(LevelInfo.GetCurLevelMaxCombos(), MissionLevel.Active.m_comboNum[0]);
+	}
+}
