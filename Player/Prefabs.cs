@@ -5,6 +5,7 @@
 // placeholder.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Prefabs
@@ -62,8 +63,9 @@ public static class Prefabs
 	}
 	static bool registered;
 
-	/// <summary>A weapon by its kind, the last part of its name: the rifle a machine gun, the shotgun, the
-	/// rocket gun firing exploding bullets, the laser a ray. Its slot (A/B) and owner as its name says.</summary>
+	/// <summary>A weapon by its kind, the last part of its name: the rifle and the laser machine guns (the
+	/// Gunner's code treats its weapon as a Gun), the shotgun, the rocket gun firing exploding bullets. Its
+	/// slot (A/B) and owner as its name says.</summary>
 	static void Weapon(string path, Global.CharIndex owner, string name)
 	{
 		string kind = name.Substring(name.LastIndexOf('_') + 1);
@@ -77,13 +79,25 @@ public static class Prefabs
 					weapon = Gun<ExplodeGun>(go, global::Gun.Type.ExplodeGun);
 					((ExplodeGun)weapon).m_userPrefab = Field("ExplodeGun.m_userPrefab", bullet => Add<ExplodeBullet>(bullet));
 					break;
-				case "Laser": weapon = Add<RayWeapon>(go); break;
 				default: weapon = Gun<MachineGun>(go, global::Gun.Type.Machinegun); break;
 			}
 			weapon.m_weaponSkill = weapon.buffPrefab = null;	// no passive skill, no buff of its own
 			weapon.m_OwnerType = owner;
 			weapon.m_weaponType = name.Contains("_B_") ? Global.WeaponType.Weapon_2 : Global.WeaponType.Weapon_1;
+			Values(weapon, name);
 		});
+	}
+
+	/// <summary>The equipment's price, unlock wave, name and description, and its order: its row in EquipmentValues.</summary>
+	static void Values(Equipment equipment, string name)
+	{
+		string item = name.Substring(name.IndexOf('_') + 1);
+		int[] values = EquipmentValues.Items[item];
+		equipment.m_softCurrency = values[0];
+		equipment.m_unlockLevel = values[1];
+		equipment.m_nameTextId = values[2];
+		equipment.m_describeId = values[3];
+		equipment.m_Order = EquipmentValues.Items.Keys.ToList().IndexOf(item);
 	}
 
 	static T Gun<T>(GameObject go, global::Gun.Type type) where T : global::Gun
@@ -102,6 +116,7 @@ public static class Prefabs
 			armor.m_class = owner;
 			armor.m_category = part;
 			armor.m_style = name.Split('_')[1];
+			Values(armor, name);
 		});
 	}
 
@@ -137,9 +152,15 @@ public static class Prefabs
 		{
 			Actor actor = Add<Actor>(go);
 			actor.m_characterType = type;
-			// The default equipment is taken by its prefab's name; unset, the first of DataCache's lists is worn.
-			actor.m_equipWeapon_A_Default = actor.m_equipWeapon_B_Default = actor.m_equipHatDefault = null;
-			actor.m_equipUpperDefault = actor.m_equipPantsDefault = actor.m_equipTrinketDefault = null;
+			// The default equipment, worn on a new save: the first of each kind in DataCache's lists (weapon B the
+			// first of slot B).
+			List<string> weapons = DataCache.m_stringWeapon[(int)type];
+			actor.m_equipWeapon_A_Default = Actor.GetEquipPerfabObject(weapons[0], Actor.EquipEnum.Weapon, type);
+			actor.m_equipWeapon_B_Default = Actor.GetEquipPerfabObject(weapons.Find(w => w.Contains("_B_")), Actor.EquipEnum.Weapon, type);
+			actor.m_equipHatDefault = Actor.GetEquipPerfabObject(DataCache.m_stringArmor[(int)type, 0][0], Actor.EquipEnum.Hat, type);
+			actor.m_equipUpperDefault = Actor.GetEquipPerfabObject(DataCache.m_stringArmor[(int)type, 1][0], Actor.EquipEnum.Upper, type);
+			actor.m_equipPantsDefault = Actor.GetEquipPerfabObject(DataCache.m_stringArmor[(int)type, 2][0], Actor.EquipEnum.Pants, type);
+			actor.m_equipTrinketDefault = Actor.GetEquipPerfabObject(DataCache.m_stringTrinket[0], Actor.EquipEnum.Trinket, type);
 			Model(actor);
 			Add<Component>(go, ai);
 			Actors(go, Global.CHARACTER_TAG, Global.Char_Layer);

@@ -57,6 +57,16 @@ public static class Scenes
 		// The purchase panels' prefabs linked their Yes button to this script; the script names the handler (methodToInvoke).
 		foreach (GameObject panel in new[] { select.m_purchaseConfirmGameSubmenu, select.m_purchaseNotEnough })
 			panel.transform.FindChild("Yes").GetComponent<UIButton>().scriptWithMethodToInvoke = select;
+		// Their No buttons close them; both start hidden, as does the user-info menu.
+		Link(select.m_purchaseConfirmGameSubmenu, "No", select, "HideExploaderPurchaseConfirm");
+		Link(select.m_purchaseNotEnough, "No", select, "HideNotEnough");
+		select.m_purchaseConfirmGameSubmenu.SetActive(false);
+		select.m_purchaseNotEnough.SetActive(false);
+		select.m_userInfoInputSubmenu.SetActive(false);
+		// The About screen's hidden button (its fourth tap opens the user-info menu), and that menu's OK and Cancel.
+		Link(select.m_AboutSubmenu, "HiddenButton", select, "ShowUserInfoInputMenu");
+		Link(select.m_userInfoInputSubmenu, "OK", select, "ConfirmUserInfo");
+		Link(select.m_userInfoInputSubmenu, "Cancel", select, "HideUserInfoInputMenu");
 	}
 
 	static void Shop(string name)
@@ -81,6 +91,9 @@ public static class Scenes
 		Child(shop.m_TapNameText.transform.parent.gameObject, "BG").AddComponent<Animation>();
 		if (NetworkLevelLoad.ACTIVE == null)
 			Root("NetworkLevelLoad", typeof(NetworkLevelLoad));
+		// The "Unlock the multiplayer map?" prompt's answers.
+		Link(shop.m_unlockMapSubmenu, "Yes", shop, "BuyUnlockMap");
+		Link(shop.m_unlockMapSubmenu, "No", shop, "HideUnlockMapSubmenu");
 	}
 
 	/// <summary>A wave: its spawner sends the enemies, MissionManager ends it when they are all beaten.</summary>
@@ -210,6 +223,14 @@ public static class Scenes
 		GameObject child = new GameObject(name);
 		child.transform.parent = parent.transform;
 		return child;
+	}
+
+	/// <summary>A panel's button linked to its handler, as the editor linked it (scriptWithMethodToInvoke, methodToInvoke).</summary>
+	static void Link(GameObject panel, string button, MonoBehaviour script, string method)
+	{
+		UIButton control = panel.transform.FindChild(button).GetComponent<UIButton>();
+		control.scriptWithMethodToInvoke = script;
+		control.methodToInvoke = method;
 	}
 
 	static T Add<T>(GameObject go, Action<T> set = null) where T : Component

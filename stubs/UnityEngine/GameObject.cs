@@ -70,8 +70,17 @@ namespace UnityEngine
 		{
 			foreach (Component c in components)
 				if (type.IsInstanceOfType(c) && Alive(c)) return c;
-			if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
+			if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !ChildHoldsKind(type)) return AddComponent(type);
 			return null;
+		}
+		/// <summary>Whether a child already holds a component of the type's kind, its script base class (as the
+		/// EZ GUI controls share one): a placeholder holding its control in a child, as a list tile holds its
+		/// button, isn't given one of its own.</summary>
+		bool ChildHoldsKind(Type type)
+		{
+			Type kind = type.BaseType;
+			return kind != null && kind.Assembly != typeof(GameObject).Assembly
+				&& Tree(tr, true).Skip(1).SelectMany(g => g.components).Any(c => kind.IsInstanceOfType(c) && Alive(c));
 		}
 		public T[] GetComponents<T>() where T : Component { return components.OfType<T>().Where(c => Alive(c)).ToArray(); }
 		public T GetComponentInChildren<T>() where T : Component

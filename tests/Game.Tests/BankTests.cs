@@ -4,7 +4,8 @@ using Xunit;
 public class BankTests : GameTest
 {
 	// A gem pack bought in the shop's bank: billing answers unpaid, through NativeCodeListener's failure
-	// callback; only a test's paid setting grants the pack.
+	// callback; only the paid answer, which the test sends to the listener as the billing plug-in would,
+	// grants the pack.
 	[Fact]
 	public void AGemPackEndsUnpaidAndIsGrantedOnlyWhenPaid()
 	{
@@ -19,15 +20,8 @@ public class BankTests : GameTest
 		Assert.Contains("ResultStr: " + DataTables.GetTextDataByID(195, UIShop.LanguageType), UIManager.VisibleTexts());
 
 		Host.RunSeconds(2);		// the result closes itself
-		try
-		{
-			GooglePlay.TestPaid = true;
-			ShopTests.Press(pack);
-		}
-		finally
-		{
-			GooglePlay.TestPaid = false;
-		}
+		GameObject.Find("NativeCodeListener").SendMessage("BuyGoogleItemReslutOk", GooglePlay.Instance.prefix + UIShop.BankButtonType.HARD_1.ToString().ToLower());
+		Host.RunSeconds(1);
 		Assert.Equal(gems + PurchaseManager.GemNumber[0], player.Silicon);
 	}
 }

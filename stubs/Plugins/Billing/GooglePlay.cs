@@ -7,9 +7,6 @@ public class GooglePlay : MonoBehaviour
 {
 	public static GooglePlay Instance;
 
-	// Set only by tests: purchases then end paid through NativeCodeListener's success callbacks.
-	public static bool TestPaid = false;
-
 	public string prefix = string.Empty;
 
 	void Awake()
@@ -35,12 +32,12 @@ public class GooglePlay : MonoBehaviour
 
 	public void BuyGoogleItem(UIShop.BankButtonType type)
 	{
-		Answer(TestPaid ? "BuyGoogleItemReslutOk" : "BuyGoogleItemReslutNo", prefix + type.ToString().ToLower());
+		Answer("BuyGoogleItemReslutNo", prefix + type.ToString().ToLower());
 	}
 
 	public void BuyUnlockMap()
 	{
-		Answer(TestPaid ? "UnlockMapOK" : "BuyGoogleItemReslutNo", string.Empty);
+		Answer("BuyGoogleItemReslutNo", string.Empty);
 	}
 
 	// The store's answer goes to the listener object by name, as the native bridge sends it.

@@ -1,8 +1,9 @@
 // Stand-in for EZ GUI's panels (the EZ GUI plug-in can't be had here): UIPanelBase, UIPanel,
 // UIPanelManager (only its SHOW_MODE), EZTransition and AnimParams. StartTransition runs the mode's
 // transition as timed state for its duration under the frame loop (IsTransitioning meanwhile): a
-// bring-in activates the panel first, a dismiss deactivates it when the transition ends. A new
-// transition ends the one under way. The transitions' animParams are kept; nothing moves.
+// bring-in activates the panel first, a dismiss deactivates it when the transition ends; its children
+// keep the active flags the scripts gave them. A new transition ends the one under way. The
+// transitions' animParams are kept; nothing moves.
 using UnityEngine;
 
 [System.Serializable]
@@ -42,12 +43,12 @@ public class UIPanelBase : MonoBehaviour, IUIObject
 		}
 		bool dismiss = mode != UIPanelManager.SHOW_MODE.BringInForward;
 		if (!dismiss)
-			gameObject.SetActiveRecursively(true);
+			gameObject.SetActive(true);
 		running = EZAnimation.Wait(gameObject, GetTransition(mode).animParams[0].duration, delegate(EZAnimation anim)
 		{
 			running = null;
 			if (dismiss)
-				gameObject.SetActiveRecursively(false);
+				gameObject.SetActive(false);
 		});
 	}
 }
