@@ -59,4 +59,66 @@ public class ShopTests : GameTest
 		Press("EquipAComponent");
 		Assert.Equal(component, DataCache.CurrentPlayerInfo.GetWeaponComponentName(who, weapon));
 	}
+
+	// A weapon and an outfit part bought at their prefabs' prices: the coins go down by the price and the item
+	// is still owned when the save is loaded again; with too few coins the preview offers no Buy button, and
+	// a buy that comes anyway (BuyOutfites) takes nothing and grants nothing.
+	[Fact]
+	public void BuyingChargesThePriceKeepsTheItemAndIsRefusedWithTooFewCoins()
+	{
+		PlayerInfo player = DataCache.CurrentPlayerInfo;
+		player.AddGold(1000);
+		OpenShop();
+		Global.CharIndex who = UIShop.SelectCharacterType;
+		string rocket = DataCache.m_stringWeapon[(int)who].Last(), hat = DataCache.m_stringArmor[(int)who, 0].Last();
+		int coins = player.GetRealGold();
+		Press("ChangeSelectEquipWeapon");
+		Press("TapWeaponItem " + rocket);
+		Press("BuyWeapon");
+		int price = Actor.GetEquipPerfabObject(rocket, Actor.EquipEnum.Weapon, who).GetComponent<Equipment>().m_softCurrency;
+		Assert.True(price > 0);
+		Assert.Equal(coins - price, player.GetRealGold());
+		Press("TapOutFits");
+		Press("TapOutfitsItem " + hat);
+		Press("BuyOutfites");
+		coins -= price + Actor.GetEquipPerfabObject(hat, Actor.EquipEnum.Hat, who).GetComponent<Equipment>().m_softCurrency;
+		Assert.Equal(coins, player.GetRealGold());
+
+		DataCache.InitData();		// a restart: the save loaded again
+		player = DataCache.CurrentPlayerInfo;
+		Assert.Equal(coins, player.GetRealGold());
+		Assert.Equal(PlayerInfo.EquipmentStatus.Equipped, player.GetEquipStatus(rocket));
+		Assert.Equal(PlayerInfo.EquipmentStatus.Equipped, player.GetEquipStatus(hat));
+
+		player.SubGold(player.GetRealGold() - 1);
+		OpenShop();
+		string upper = DataCache.m_stringArmor[(int)who, 1].Last();
+		Press("TapOutFits");
+		Press("ChangeSelectEquipForTorso");
+		Press("TapOutfitsItem " + upper);
+		Assert.False(Scenes.Press("BuyOutfites"));
+		UIShop.Active.SendMessage("BuyOutfites");
+		Assert.Equal(1, player.GetRealGold());
+		Assert.NotEqual(PlayerInfo.EquipmentStatus.Equipped, player.GetEquipStatus(upper));
+	}
+
+	// Switching the outfit part or weapon B rebuilds the list: each tile keeps its one button, so the pad's
+	// entries name the new list's items.
+	[Fact]
+	public void SwitchedListsNameTheirItems()
+	{
+		OpenShop();
+		Global.CharIndex who = UIShop.SelectCharacterType;
+		Press("ChangeSelectEquipWeapon");
+		Assert.Equal(DataCache.m_stringWeapon[(int)who].Where(w => w.Contains("_B_")), ListedItems("TapWeaponItem"));
+		Press("TapOutFits");
+		Press("ChangeSelectEquipForTorso");
+		Press("ChangeSelectEquipForPants");
+		Assert.Equal(DataCache.m_stringArmor[(int)who, 2], ListedItems("TapOutfitsItem"));
+	}
+
+	static object[] ListedItems(string handler)
+	{
+		return JoystickCtrl.Active.scrollBG.Cast<ButtonParams>().Where(b => b.method == handler).Select(b => b.args).ToArray();
+	}
 }
