@@ -41,6 +41,10 @@ public static class Prefabs
 					EquipComponent component = Add<EquipComponent>(go);
 					component.m_componentType = type;
 					component.affectBuff = null;
+					// its name and two description rows of Txt/TextDatabase, by type
+					component.m_nameTextId = 570 + (int)type;
+					component.m_describeId_1 = 578 + (int)type;
+					component.m_describeId_2 = 586 + (int)type;
 				});
 			}
 		}
@@ -125,6 +129,8 @@ public static class Prefabs
 			Skill skill = Add<Skill>(go, script);
 			skill.m_skillType = type;
 			skill.m_isPassiveSkill = skill is PassiveSkill;
+			skill.m_nameTextId = 143 + (int)type;	// its name and description rows of Txt/TextDatabase
+			skill.m_describeId = 153 + (int)type;
 			if (skill is PlaceSkill)
 				((PlaceSkill)skill).m_SomethingPerfab = Field("PlaceSkill.m_SomethingPerfab/" + type, thing =>
 					Add<Component>(thing, type == global::Skill.SKILL_TYPE.MINE ? typeof(MineAi) : typeof(Robot)));
@@ -176,7 +182,12 @@ public static class Prefabs
 		{
 			int type = i;
 			manager.FacilitiesPerfab[i] = Field("FacilitiesManager.FacilitiesPerfab/" + i, go =>
-				Add<FacilitiesBase>(go, scripts[type]).m_type = (FacilitiesManager.FACILITIES_TYPE)type);
+			{
+				FacilitiesBase facility = Add<FacilitiesBase>(go, scripts[type]);
+				facility.m_type = (FacilitiesManager.FACILITIES_TYPE)type;
+				facility.NameTextId = 163 + type;	// its name and description rows of Txt/TextDatabase
+				facility.DescribeTextId = 167 + type;
+			});
 		}
 	}
 

@@ -48,6 +48,9 @@ public class AchievementManager {
 
 	public const int ACHIEVEMENT_DESC_TEXT_ID = 518;
 
+	// 成就个数：成就菜单列出的就是这些
+	public const int ACHIEVEMENT_COUNT = (int)Achievement.Achievement_ExtremeBlack + 1;
+
 	// 奖励：金币大于0时奖励金币，否则奖励宝石
 	public static int[] AchievementRewardsCoins = {
 		100, 500, 0, 0, 0,
@@ -57,8 +60,7 @@ public class AchievementManager {
 		1000, 0, 0,
 		500, 0, 0, 500, 0, 0,
 		500, 500, 500, 0, 0, 0, 0,
-		1000, 0, 0,
-		0, 0 };
+		1000, 0, 0 };
 
 	public static int[] AchievementRewardsGems = {
 		0, 0, 5, 10, 20,
@@ -68,8 +70,7 @@ public class AchievementManager {
 		0, 5, 10,
 		0, 5, 10, 0, 10, 10,
 		0, 0, 0, 5, 5, 10, 10,
-		0, 10, 5,
-		0, 0 };
+		0, 10, 5 };
 
 	public static String GetAchievementIdString(Achievement achievement)
 	{

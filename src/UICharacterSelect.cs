@@ -1923,7 +1923,7 @@ public class UICharacterSelect : MonoBehaviour {
     }
     int CountRewardNumber()
     {
-        int achievementCount = 38;
+        int achievementCount = AchievementManager.ACHIEVEMENT_COUNT;
         int rewardCount = 0;
         for (int i = 0; i < achievementCount; i++)
         {
@@ -2029,7 +2029,7 @@ public class UICharacterSelect : MonoBehaviour {
         List<GameObject> list_1 = new List<GameObject>();
         List<GameObject> list_2 = new List<GameObject>();
         int ownNumber = 0;
-        int maxNumber = 38;
+        int maxNumber = AchievementManager.ACHIEVEMENT_COUNT;
 
         GameObject resObj = Resources.Load("UI/Global/Item_AchievementRewards") as GameObject;
         GameObject objContainer = null;

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Application: level loading through the Host's scene registry, platform, quit.
 // platform is Android, the game's own device build: the scripts take their device path (no editor-only
 // shortcut such as the shop's "No payment!" branch), touch input, and billing through the store stand-in.
+// systemLanguage is this machine's language (LANG, e.g. ko_KR.UTF-8), English when it names none of the enum's.
 namespace UnityEngine
 {
 	public enum RuntimePlatform
@@ -18,7 +19,19 @@ namespace UnityEngine
 	public sealed partial class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				string lang = System.Environment.GetEnvironmentVariable("LANG") ?? "";
+				foreach (var (prefix, language) in languages)
+					if (lang.StartsWith(prefix))
+						return language;
+				return SystemLanguage.English;
+			}
+		}
+		static readonly (string, SystemLanguage)[] languages = { ("ar", SystemLanguage.Arabic), ("zh", SystemLanguage.Chinese),
+			("ja", SystemLanguage.Japanese), ("ko", SystemLanguage.Korean), ("tr", SystemLanguage.Turkish) };
 		public static bool runInBackground { get; set; }
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 		public static string loadedLevelName { get; internal set; } = "";

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +22,22 @@ public class DataTablesTests : GameTest
 
 		// a text id is its row: a missing or repeated row shifts every text after it
 		Assert.Equal("Equip Skills", DataTables.GetTextDataByID((int)TEXT.MENU_EQUIP_SKILL, TextDataEnum.ENGLISH));
-		Assert.Equal("Equip Skills", DataTables.GetTextDataByID((int)TEXT.MENU_EQUIP_SKILL, TextDataEnum.JAPANESE));
-		Assert.Equal("Co-op Mode", DataTables.GetTextDataByID((int)TEXT.MENU_GUEST_MODE, TextDataEnum.CHINESE));
+		Assert.Equal("Co-op Mode", DataTables.GetTextDataByID((int)TEXT.MENU_GUEST_MODE, TextDataEnum.ENGLISH));
+		// each language's column holds its own text
+		Assert.NotEqual("Equip Skills", DataTables.GetTextDataByID((int)TEXT.MENU_EQUIP_SKILL, TextDataEnum.JAPANESE));
+	}
+
+	[Fact]
+	public void FirstStartOnAKoreanDeviceListsTheAchievementsInKorean()
+	{
+		Environment.SetEnvironmentVariable("LANG", "ko_KR.UTF-8");
+		Host.Start(Scenes.FirstScene);
+		Host.RunSeconds(7);
+		Program.Run("press ShowAchievements");
+		Assert.Equal(TextDataEnum.KOREAN, UICharacterSelect.LanguageType);
+		string[] descs = Scenes.Screen().Split('\n').Where(l => l.Trim().StartsWith("DescText: ")).ToArray();
+		Assert.Equal(AchievementManager.ACHIEVEMENT_COUNT, descs.Length);
+		Assert.Contains(descs, d => d.Contains(DataTables.GetTextDataByID(AchievementManager.ACHIEVEMENT_DESC_TEXT_ID, TextDataEnum.KOREAN)));
+		Assert.DoesNotContain(descs, d => Regex.IsMatch(d, "DescText: (text \\d+)?$"));	// a filler row, or none
 	}
 }

@@ -20,6 +20,7 @@ public abstract class GameTest
 		if (Network.isServer || Network.isClient) Network.Disconnect();
 		Global.IsNetWork = false;
 		LevelInfo.GAME_PAUSE = false;
+		Environment.SetEnvironmentVariable("LANG", "C.UTF-8");	// an English device's
 		UILoading.LOAD_SCENE = Global.CharacterSceneName;
 		UILoading.GAME_MODE = "Single";
 	}
