@@ -1009,6 +1009,7 @@ public class UICharacterSelect : MonoBehaviour {
         UpdateButtonList();
         UpdateOperationSubMenu();
         UpdateAboutText();
+        InitBuyExpoladerButton();
     }
     public void UpdateOperationSubMenu()
     {
