@@ -37,7 +37,7 @@ public class DataTablesTests : GameTest
 		Assert.Equal(TextDataEnum.KOREAN, UICharacterSelect.LanguageType);
 		string[] descs = Scenes.Screen().Split('\n').Where(l => l.Trim().StartsWith("DescText: ")).ToArray();
 		Assert.Equal(AchievementManager.ACHIEVEMENT_COUNT, descs.Length);
-		Assert.Contains(descs, d => d.Contains(DataTables.GetTextDataByID(AchievementManager.ACHIEVEMENT_DESC_TEXT_ID, TextDataEnum.KOREAN)));
+		Assert.Contains(descs, d => d.EndsWith("DescText: 첫 번째 적을 처치하세요."));	// the first one's, "Kill your first enemy."
 		Assert.DoesNotContain(descs, d => Regex.IsMatch(d, "DescText: (text \\d+)?$"));	// a filler row, or none
 	}
 }
