@@ -42,6 +42,10 @@ public static class Prefabs
 					EquipComponent component = Add<EquipComponent>(go);
 					component.m_componentType = type;
 					component.affectBuff = null;
+					// its name and two description rows of Txt/TextDatabase, by type
+					component.m_nameTextId = 570 + (int)type;
+					component.m_describeId_1 = 578 + (int)type;
+					component.m_describeId_2 = 586 + (int)type;
 				});
 			}
 		}
@@ -150,6 +154,8 @@ public static class Prefabs
 			skill.m_isPassiveSkill = skill is PassiveSkill;
 			skill.UI_NAME = go.name;	// its button in the battle's skill panel (UIGameManager.m_SkillCollect) has its name
 			SkillValues(skill, type);
+			skill.m_nameTextId = 143 + (int)type;	// its name and description rows of Txt/TextDatabase
+			skill.m_describeId = 153 + (int)type;
 			if (skill is PlaceSkill)
 				((PlaceSkill)skill).m_SomethingPerfab = Field("PlaceSkill.m_SomethingPerfab/" + type, thing =>
 					Add<Component>(thing, type == global::Skill.SKILL_TYPE.MINE ? typeof(MineAi) : typeof(Robot)));
@@ -230,6 +236,8 @@ public static class Prefabs
 				facility.m_type = (FacilitiesManager.FACILITIES_TYPE)type;
 				if (facility is FacilitiesShoot || facility is FacilitiesRay)
 					Turret(facility);
+				facility.NameTextId = 163 + type;	// its name and description rows of Txt/TextDatabase
+				facility.DescribeTextId = 167 + type;
 			});
 		}
 	}
