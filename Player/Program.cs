@@ -25,7 +25,7 @@ public static class Program
 				case "--width": Screen.SetResolution(int.Parse(args[++i]), Screen.height, true); break;
 				case "--height": Screen.SetResolution(Screen.width, int.Parse(args[++i]), true); break;
 				case "--server": Scenes.SetServerAddress(args[++i]); break;
-				case "--lan-bind": Global.LANBindAddress = args[++i]; break;
+				case "--lan-bind": Global.LANBindAddress = Network.localAddress = args[++i]; break;
 				default: file = args[i]; break;
 			}
 		}

@@ -80,6 +80,7 @@ namespace UnityEngine
 				suspendAwake++;
 				try { scenes[index].build(name); }
 				finally { suspendAwake--; }
+				NetworkView.NumberSceneViews();
 				ActivatePending();
 				if (notify)
 					foreach (GameObject go in AllObjects())
@@ -333,6 +334,8 @@ namespace UnityEngine
 			finally { buildingAsset--; }
 			return prefabs[path] = go;
 		}
+		/// <summary>The Resources path a prefab was loaded by (Network.Instantiate names it to the peers).</summary>
+		internal static string PrefabPath(GameObject prefab) { return prefabs.FirstOrDefault(p => p.Value == prefab).Key; }
 		/// <summary>A blank placeholder GameObject (an asset unless asset is false).</summary>
 		internal static GameObject Placeholder(string name, bool asset = true)
 		{
