@@ -81,6 +81,22 @@ public static class Scenes
 		Child(shop.m_TapNameText.transform.parent.gameObject, "BG").AddComponent<Animation>();
 		if (NetworkLevelLoad.ACTIVE == null)
 			Root("NetworkLevelLoad", typeof(NetworkLevelLoad));
+		// The naming panels' buttons (Lock opened the password panel, whose OK button set the password) and the
+		// handlers they were linked to; the script names none of these handlers on the buttons.
+		foreach (GameObject naming in new[] { shop.m_SM_LanNaming, shop.m_SM_Naming })
+		{
+			string lan = naming == shop.m_SM_LanNaming ? "Lan" : "Wan";
+			Link(naming.transform.FindChild("Lock").GetComponent<UIRadioBtn>(), shop, "ShowPassWordInputMenu");
+			Link(naming.transform.FindChild("Button_Host").GetComponent<UIButton>(), shop, "Show" + lan + "HostSetting");
+			Link(naming.transform.FindChild("Button_Search").GetComponent<UIButton>(), shop, "Show" + lan + "Search");
+		}
+		Link(shop.m_SM_Password.transform.FindChild("OK").GetComponent<UIButton>(), shop, "ConfimPassword");
+	}
+
+	static void Link(AutoSpriteControlBase control, MonoBehaviour script, string method)
+	{
+		control.scriptWithMethodToInvoke = script;
+		control.methodToInvoke = method;
 	}
 
 	/// <summary>A wave: its spawner sends the enemies, MissionManager ends it when they are all beaten.</summary>

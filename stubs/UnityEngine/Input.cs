@@ -69,6 +69,8 @@ namespace UnityEngine
 		{
 			held.Add(k);
 			down.Add(k);
+			if (k == KeyCode.Return)
+				inputString += "\r";
 			nextReleases.Add(() => held.Remove(k));
 		}
 		internal static void Tap(float x, float y)
