@@ -111,14 +111,16 @@ public static class Scenes
 	static void Endless(string name)
 	{
 		Game();
-		Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = new[] { Prefabs.Field("EndlessLevel.m_waveSpawners/0", Spawner) });
+		EndlessLevel endless = Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = new[] { Prefabs.Field("EndlessLevel.m_waveSpawners/0", Spawner) });
+		// The co-op link effect between the two characters plays its animation (CharacterAi).
+		endless.m_connectEffectPrefab.AddComponent<Animation>();
 	}
 
 	/// <summary>A mission: a wave with MissionLevel keeping the mission's score.</summary>
 	static void Mission(string name)
 	{
 		Wave(name);
-		Root("MissionLevel", typeof(MissionLevel));
+		Root("MissionLevel", typeof(MissionLevel)).GetComponent<MissionLevel>().m_connectEffectPrefab.AddComponent<Animation>();
 	}
 
 	/// <summary>What every battle holds: the level (the selected character), its UI and controls, facilities, pathfinding.</summary>
