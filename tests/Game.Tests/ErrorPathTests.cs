@@ -20,18 +20,24 @@ public class ErrorPathTests : GameTest
 		SearchTheLan();
 		Assert.Contains("ResultStr: No game found.", Scenes.Screen());
 
-		// another machine's game announces itself (from a second loopback address); joining it fails
+		// another machine's game, with a password, announces itself (from a second loopback address): a wrong
+		// password is refused here; with the right one, joining fails, as nothing listens there
 		Global.LANBindAddress = "127.0.0.2";
+		Global.RoomPassword = "secret";
 		LANBroadcastService other = new GameObject("OtherHost").AddComponent<LANBroadcastService>();
 		other.StartAnnounceBroadCasting();
 		Global.LANBindAddress = "127.0.0.1";
 		SearchTheLan();
 		other.StopAllLANFunction();
 		Match join = Regex.Match(Scenes.Screen(), @"PressConnectToHost 127\.0\.0\.2\|[^,\n]*");	// its Join entry
-		Assert.True(join.Success && Scenes.Press(join.Value));
-		Host.RunFrame();
-		Assert.Contains("Text: Connecting...", Scenes.Screen());
-		Host.RunFrame();
+		foreach (string password in new[] { "wrong", "secret" })
+		{
+			Assert.True(join.Success && Scenes.Press(join.Value));
+			foreach (string command in new[] { "frames 30", "press NameBar", "type " + password, "key Return", "press OK" })
+				Program.Run(command);
+			if (password == "wrong")
+				Assert.Contains("ResultStr: Wrong password.", Scenes.Screen());
+		}
 		string screen = Scenes.Screen();
 		Assert.Contains("ResultStr: Could not connect to the game.", screen);
 		Assert.DoesNotContain("Connecting...", screen);

@@ -30,7 +30,7 @@ public class LanTests : GameTest
 		Assert.Equal("SECRET", found[0].password);
 		Assert.Equal(2, found[0].diffcult);
 
-		// What the shop's Start does once a partner has joined (none can on one machine).
+		// What the shop's Start does once a partner has joined (here none has).
 		NetworkLevelLoad.ACTIVE.OnStartLoadNetWorkGame();
 		Host.RunFrames(3);
 		Assert.StartsWith("Scene2_", Application.loadedLevelName);
