@@ -164,17 +164,16 @@ namespace UnityEngine
 			string path = Host.PrefabPath((GameObject)prefab);
 			GameObject go = (GameObject)Object.Instantiate(prefab, position, rotation);
 			int[] ids = go.GetComponentsInChildren<NetworkView>(true).Select(v => AllocateViewID().id).ToArray();
-			byte[] data = Message(Kind.Instantiate, w =>
-			{
-				w.Write(me.index);
-				w.Write(group);
-				w.Write(path);
-				WriteValues(w, new object[] { position, rotation });
-				WriteValues(w, ids.Cast<object>().ToArray());
-			});
-			Created(go, ids, group);
 			if (path != null)
-				Send(data, me.index, group, true, v => true);
+				Send(Message(Kind.Instantiate, w =>
+				{
+					w.Write(me.index);
+					w.Write(group);
+					w.Write(path);
+					WriteValues(w, new object[] { position, rotation });
+					WriteValues(w, ids.Cast<object>().ToArray());
+				}), me.index, group, true, p => true);
+			Created(go, ids, group);
 			return go;
 		}
 
@@ -438,7 +437,7 @@ namespace UnityEngine
 		// An RPC: this machine's call goes out over a link, one from a client is passed on by the server.
 		internal static void SendRPC(NetworkView view, string name, int mode, int target, object[] args)
 		{
-			if (links.Count > 0)
+			if (isServer || isClient)
 				SendRPC(RPCMessage(view, name, mode, target, args), me.index, view.group, mode, target);
 		}
 

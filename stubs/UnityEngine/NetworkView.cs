@@ -13,7 +13,6 @@ namespace UnityEngine
 {
 	public sealed partial class NetworkView : Behaviour
 	{
-		static int sceneViews;
 		internal int id;
 		public int group { get; set; }
 		public bool isMine { get { return id == 0 || Network.peerType == NetworkPeerType.Disconnected || NetworkViewID.Owner(id) == Network.player.index; } }
@@ -33,10 +32,10 @@ namespace UnityEngine
 		/// <summary>Called by the frame loop once the scene builder is done: numbers its views in the order it made them.</summary>
 		internal static void NumberSceneViews()
 		{
-			sceneViews = 0;
+			int number = 0;
 			foreach (NetworkView view in All())
 				if (view.id == 0)
-					view.id = ++sceneViews;
+					view.id = ++number;
 		}
 
 		internal static IEnumerable<NetworkView> All()

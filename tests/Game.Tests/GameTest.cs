@@ -18,6 +18,7 @@ public abstract class GameTest
 		DataCache.InitData();		// a fresh save from that empty store
 		// what a new start has, where earlier tests left a co-op game or a paused wave
 		if (Network.isServer || Network.isClient) Network.Disconnect();
+		Network.isMessageQueueRunning = true;	// a co-op level load ends by turning it back on
 		Global.IsNetWork = false;
 		LevelInfo.GAME_PAUSE = false;
 		UILoading.LOAD_SCENE = Global.CharacterSceneName;
