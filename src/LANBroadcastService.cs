@@ -201,9 +201,12 @@ public class LANBroadcastService : MonoBehaviour
     {
         IPEndPoint objRemoteEndpoint = new IPEndPoint(IPAddress.Any, 0); 
         // After the socket is closed (and nulled or replaced), a receive that is still pending on it
-        // returns here without calling EndReceive.
+        // returns here without its data, also when the main thread closes it while this runs.
         if (objUDPClient == null || objResult.AsyncState != objUDPClient) return;
-        byte[] bytReceived = objUDPClient.EndReceive( objResult, ref objRemoteEndpoint);
+        byte[] bytReceived;
+        try { bytReceived = ((UdpClient)objResult.AsyncState).EndReceive( objResult, ref objRemoteEndpoint); }
+        catch (SocketException) { return; }
+        catch (ObjectDisposedException) { return; }
         if (bytReceived.Length > 0)
         {
             bool bAllow = true;
