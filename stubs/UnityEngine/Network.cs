@@ -92,11 +92,16 @@ namespace UnityEngine
 			catch (SocketException)
 			{
 				tcp.Close();
-				Post("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
-				return NetworkConnectionError.NoError;
+				return Unreachable();
 			}
 			connecting = new Link(tcp);
 			connecting.Send(Message(Kind.Hello, w => w.Write(password ?? "")));
+			return NetworkConnectionError.NoError;
+		}
+		// The attempt starts fine and fails a frame later, as Unity's does.
+		static NetworkConnectionError Unreachable()
+		{
+			Post("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
 			return NetworkConnectionError.NoError;
 		}
 		// A host of the master server's list is connected directly (no NAT facilitator on one machine).
@@ -104,9 +109,7 @@ namespace UnityEngine
 		public static NetworkConnectionError Connect(HostData hostData) { return Connect(hostData, ""); }
 		public static NetworkConnectionError Connect(HostData hostData, string password)
 		{
-			if (hostData == null)
-				return NetworkConnectionError.ConnectionFailed;
-			return Connect(hostData.ip[0], hostData.port, password);
+			return hostData == null ? Unreachable() : Connect(hostData.ip[0], hostData.port, password);
 		}
 
 		public static void Disconnect() { Disconnect(200); }
