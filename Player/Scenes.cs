@@ -94,6 +94,16 @@ public static class Scenes
 		// The "Unlock the multiplayer map?" prompt's answers.
 		Link(shop.m_unlockMapSubmenu, "Yes", shop, "BuyUnlockMap");
 		Link(shop.m_unlockMapSubmenu, "No", shop, "HideUnlockMapSubmenu");
+		// The naming panels' buttons (Lock opened the password panel, whose OK button set the password) and the
+		// handlers they were linked to; the script names none of these handlers on the buttons.
+		foreach (GameObject naming in new[] { shop.m_SM_LanNaming, shop.m_SM_Naming })
+		{
+			string lan = naming == shop.m_SM_LanNaming ? "Lan" : "Wan";
+			Link(naming.transform.FindChild("Lock").GetComponent<UIRadioBtn>(), shop, "ShowPassWordInputMenu");
+			Link(naming, "Button_Host", shop, "Show" + lan + "HostSetting");
+			Link(naming, "Button_Search", shop, "Show" + lan + "Search");
+		}
+		Link(shop.m_SM_Password, "OK", shop, "ConfimPassword");
 		MapArrows(shop);
 	}
 
@@ -119,7 +129,7 @@ public static class Scenes
 	static void Endless(string name)
 	{
 		Game();
-		Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = EndlessWaveLevels.Select((enemyLevel, i) =>
+		EndlessLevel endless = Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = EndlessWaveLevels.Select((enemyLevel, i) =>
 			Prefabs.Field("EndlessLevel.m_waveSpawners/" + i, group =>
 			{
 				Spawner(group);
@@ -127,6 +137,8 @@ public static class Scenes
 				spawner.m_usePrefabLevel = false;
 				spawner.m_enemyLevel = new[] { enemyLevel };
 			})).ToArray());
+		// The co-op link effect between the two characters plays its animation (CharacterAi).
+		endless.m_connectEffectPrefab.AddComponent<Animation>();
 	}
 	static readonly int[] EndlessWaveLevels = { 1, 5, 10, 20, 40 };
 
@@ -134,7 +146,7 @@ public static class Scenes
 	static void Mission(string name)
 	{
 		Wave(name);
-		Root("MissionLevel", typeof(MissionLevel));
+		Root("MissionLevel", typeof(MissionLevel)).GetComponent<MissionLevel>().m_connectEffectPrefab.AddComponent<Animation>();
 		MissionBlueprints((Spawner)Object.FindObjectOfType(typeof(Spawner)));
 	}
 
@@ -294,7 +306,11 @@ public static class Scenes
 	/// <summary>A panel's button linked to its handler, as the editor linked it (scriptWithMethodToInvoke, methodToInvoke).</summary>
 	static void Link(GameObject panel, string button, MonoBehaviour script, string method)
 	{
-		UIButton control = panel.transform.FindChild(button).GetComponent<UIButton>();
+		Link(panel.transform.FindChild(button).GetComponent<UIButton>(), script, method);
+	}
+
+	static void Link(AutoSpriteControlBase control, MonoBehaviour script, string method)
+	{
 		control.scriptWithMethodToInvoke = script;
 		control.methodToInvoke = method;
 	}

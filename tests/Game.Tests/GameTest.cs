@@ -13,14 +13,16 @@ public abstract class GameTest
 	protected GameTest()
 	{
 		Host.Reset();
+		Environment.SetEnvironmentVariable("LANG", "C.UTF-8");	// an English device's
 		Host.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "PlayerPrefs.txt");
 		Host.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
 		DataCache.InitData();		// a fresh save from that empty store
 		// what a new start has, where earlier tests left a co-op game or a paused wave
 		if (Network.isServer || Network.isClient) Network.Disconnect();
+		Network.isMessageQueueRunning = true;	// a co-op level load ends by turning it back on
 		Global.IsNetWork = false;
+		UIGameLogo.LanguageType = UICharacterSelect.LanguageType = TextDataEnum.ENGLISH;
 		LevelInfo.GAME_PAUSE = false;
-		Environment.SetEnvironmentVariable("LANG", "C.UTF-8");	// an English device's
 		UILoading.LOAD_SCENE = Global.CharacterSceneName;
 		UILoading.GAME_MODE = "Single";
 	}
