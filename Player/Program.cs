@@ -26,6 +26,7 @@ public static class Program
 				case "--height": Screen.SetResolution(Screen.width, int.Parse(args[++i]), true); break;
 				case "--server": Scenes.SetServerAddress(args[++i]); break;
 				case "--lan-bind": Global.LANBindAddress = args[++i]; break;
+				case "--debug": Scenes.WithDebugTools = true; break;
 				default: file = args[i]; break;
 			}
 		}

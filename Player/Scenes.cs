@@ -14,6 +14,8 @@ using Object = UnityEngine.Object;
 public static class Scenes
 {
 	public const string FirstScene = "Logo";
+	/// <summary>--debug: the scenes hold the game's tools for its testers (DebugTool).</summary>
+	public static bool WithDebugTools;
 
 	public static void Register()
 	{
@@ -21,7 +23,7 @@ public static class Scenes
 		Host.RegisterScene(Global.LoadSceneName, Loading);
 		Host.RegisterScene(Global.CharacterSceneName, CharacterSelect);
 		Host.RegisterScene(Global.ShopSceneName, Shop);
-		Host.RegisterScene("Wave_*", Wave);
+		Host.RegisterScene("Wave_*", Wave, Global.MAX_LEVEL);	// Wave_1..Wave_MAX_LEVEL; later levels replay them (Global.LoadNextLevel)
 		Host.RegisterScene("Scene2_daytime", Endless);
 		Host.RegisterScene("Scene2_night", Endless);
 		foreach (string mission in Global.Scene3Array.Distinct())
@@ -57,6 +59,7 @@ public static class Scenes
 		// The purchase panels' prefabs linked their Yes button to this script; the script names the handler (methodToInvoke).
 		foreach (GameObject panel in new[] { select.m_purchaseConfirmGameSubmenu, select.m_purchaseNotEnough })
 			panel.transform.FindChild("Yes").GetComponent<UIButton>().scriptWithMethodToInvoke = select;
+		DebugTool(typeof(Cheat));
 	}
 
 	static void Shop(string name)
@@ -168,6 +171,16 @@ public static class Scenes
 		GameObject camera = Root("Main Camera", typeof(Camera), typeof(AudioListener));
 		camera.tag = "MainCamera";
 		Root("UIManager", typeof(UIManager));
+		DebugTool(typeof(DebugInfo));
+	}
+
+	/// <summary>With --debug, a root object holding one of the game's tools for its testers: DebugInfo (the last
+	/// taps' positions) in every scene, the cheat menu on the character screen (opened by tapping the two
+	/// corners it reads, x &lt; 300 and x &gt; width - 300, both at y &lt; 300); without --debug, nothing.</summary>
+	static void DebugTool(Type tool)
+	{
+		if (WithDebugTools)
+			Root(tool.Name, tool);
 	}
 
 	/// <summary>The level: it creates the characters and keeps the lists of characters and enemies. Only the
@@ -270,8 +283,9 @@ public static class Scenes
 	}
 
 	/// <summary>`press NAME`: an EZ GUI control of that name, else the OnGUI button of that label drawn last
-	/// frame, else a gamepad button whose handler is NAME: the cursor goes there and A is pressed. With no
-	/// NAME, the gamepad's A button alone (any key passes the loading screen and the ending).</summary>
+	/// frame (NAME#N: the Nth text of that label, as `screen` lists them), else a gamepad button whose handler
+	/// is NAME: the cursor goes there and A is pressed. With no NAME, the gamepad's A button alone (any key
+	/// passes the loading screen and the ending).</summary>
 	public static bool Press(string name)
 	{
 		if (name.Length == 0)
@@ -281,7 +295,7 @@ public static class Scenes
 		}
 		if (UIManager.Press(name))
 			return true;
-		if (Host.GuiTexts.Contains(name))
+		if (Host.GuiTexts.Contains(name) || NthGuiText(name))
 		{
 			Host.ClickGui(name);
 			return true;
@@ -292,6 +306,14 @@ public static class Scenes
 		JoystickCtrl.Active.curButton = button;
 		Host.PressKey(KeyCode.JoystickButton0);
 		return true;
+	}
+
+	/// <summary>"LABEL#N": the last frame drew LABEL at least N times (press clicks the Nth button or field).</summary>
+	static bool NthGuiText(string name)
+	{
+		int hash = name.LastIndexOf('#');
+		return hash > 0 && int.TryParse(name.Substring(hash + 1), out int n) && n > 0
+			&& Host.GuiTexts.Count(t => t == name.Substring(0, hash)) >= n;
 	}
 
 	/// <summary>The buttons registered in JoystickCtrl's button groups (the gamepad's cursor moves among them).</summary>

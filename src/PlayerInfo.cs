@@ -3560,6 +3560,7 @@ public class PlayerInfo
 		{
 			m_weaponComponent[i].Clear();
 			m_weaponStatus[i].Clear();
+			m_blueprint[i].Clear();
 			for (int j = 0; j < 3; j++)
 			{
 				m_armorComponent[i, j].Clear();

@@ -1,6 +1,8 @@
 // Stand-in for Unity's immediate-mode GUI: records what each frame's OnGUI draws (Host.GuiTexts); a Button
-// returns true in the frame a queued click (Host.ClickGui) names its text; a text field takes typed text.
+// returns true in the frame a queued click (Host.ClickGui) names its text ("text#N": the Nth drawn with it); a
+// text field takes typed text, a typed '\b' (Backspace) deleting its last character.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -26,16 +28,21 @@ namespace UnityEngine
 		public static void Box(Rect position, string text) { drawn.Add(text); }
 		public static bool Button(Rect position, string text)
 		{
+			bool clicked = Clicked(text);
 			drawn.Add(text);
-			return clicks.Remove(text);
+			return clicked;
 		}
+		/// <summary>A queued click names the text, or "text#N" for the Nth text drawn with it this frame.</summary>
+		static bool Clicked(string text) { return clicks.Remove(text) || clicks.Remove(text + "#" + (drawn.Count(t => t == text) + 1)); }
 		public static string TextField(Rect position, string text, int maxLength)
 		{
 			int index = fieldIndex++;
-			if (clicks.Remove(text ?? "")) focusedField = index;
+			if (Clicked(text ?? "")) focusedField = index;
 			if (index == focusedField && typed.Length > 0)
 			{
-				text = (text ?? "") + typed;
+				text = text ?? "";
+				foreach (char c in typed)	// a '\b' (Backspace) deletes the last character
+					text = c != '\b' ? text + c : text.Length > 0 ? text.Remove(text.Length - 1) : text;
 				if (maxLength >= 0 && text.Length > maxLength) text = text.Substring(0, maxLength);
 				typed = "";
 			}

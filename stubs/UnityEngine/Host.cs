@@ -40,15 +40,16 @@ namespace UnityEngine
 		static string prefsPath = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
 		/// <summary>Folder of Resources (TextAssets are Resources/&lt;path&gt;.txt).</summary>
 		public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-		/// <summary>Application.levelCount: the number of scenes in the build (default: the registered builders).</summary>
-		public static int LevelCount { get { return levelCount ?? scenes.Count; } set { levelCount = value; } }
+		/// <summary>Application.levelCount: the number of scenes in the build (default: the scenes the registered builders serve).</summary>
+		public static int LevelCount { get { return levelCount ?? scenesServed; } set { levelCount = value; } }
 		static int? levelCount;
+		static int scenesServed;
 		/// <summary>Labels, button texts and field texts drawn by OnGUI in the last frame.</summary>
 		public static List<string> GuiTexts { get; internal set; } = new List<string>();
 
 		// ---- scenes
-		/// <summary>Registers the builder of a scene; a name ending in '*' serves every name with that prefix.</summary>
-		public static void RegisterScene(string name, Action<string> build) { scenes.Add((name, build)); }
+		/// <summary>Registers the builder of a scene; a name ending in '*' serves every name with that prefix, count scenes of the build.</summary>
+		public static void RegisterScene(string name, Action<string> build, int count = 1) { scenes.Add((name, build)); scenesServed += count; }
 
 		/// <summary>Loads the first scene.</summary>
 		public static void Start(string firstScene) { LoadScene(firstScene, false); }

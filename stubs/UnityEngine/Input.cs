@@ -70,6 +70,11 @@ namespace UnityEngine
 			held.Add(k);
 			down.Add(k);
 			nextReleases.Add(() => held.Remove(k));
+			if (k == KeyCode.Backspace)	// inputString carries it, and the focused GUI text field takes it
+			{
+				inputString += "\b";
+				GUI.typed += "\b";
+			}
 		}
 		internal static void Tap(float x, float y)
 		{
