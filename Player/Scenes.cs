@@ -312,7 +312,7 @@ public static class Scenes
 	static bool NthGuiText(string name)
 	{
 		int hash = name.LastIndexOf('#');
-		return hash > 0 && int.TryParse(name.Substring(hash + 1), out int n) && n > 0
+		return hash >= 0 && int.TryParse(name.Substring(hash + 1), out int n) && n > 0
 			&& Host.GuiTexts.Count(t => t == name.Substring(0, hash)) >= n;
 	}
 
