@@ -72,6 +72,11 @@ namespace UnityEngine
 			if (k == KeyCode.Return)
 				inputString += "\r";
 			nextReleases.Add(() => held.Remove(k));
+			if (k == KeyCode.Backspace)	// inputString carries it, and the focused GUI text field takes it
+			{
+				inputString += "\b";
+				GUI.typed += "\b";
+			}
 		}
 		internal static void Tap(float x, float y)
 		{
