@@ -423,6 +423,21 @@ public static class Scenes
 			.Where(b => b.gameObjSelf != null && b.gameObjSelf.activeInHierarchy);
 	}
 
+	/// <summary>In a battle, each character (this Player's, or in co-op the partner's): where it stands and the clips it
+	/// plays (walking, shooting), as the screen would show them.</summary>
+	static IEnumerable<string> Characters()
+	{
+		if (LevelInfo.Active == null || UIGameManager.Active == null)
+			return new string[0];
+		return LevelInfo.Active.m_currentCharObjects.Where(c => c != null).Select(c =>
+		{
+			Animation anim = AnimationManager.GetBaseAnim(c.transform);
+			string clips = anim == null ? "" : string.Join(" ", anim.Cast<AnimationState>().Where(s => s.enabled).Select(s => s.name));
+			return string.Format("[character] {0} at {1:0.0} {2:0.0}: {3}", !Global.IsNetWork || c.networkView.isMine ? "here" : "partner",
+				c.transform.position.x, c.transform.position.z, clips);
+		});
+	}
+
 	/// <summary>The scene's name and every visible text: EZ GUI texts, GUI labels and buttons; then the
 	/// gamepad buttons' handlers, which `press` also takes.</summary>
 	public static string Screen()
@@ -432,6 +447,8 @@ public static class Scenes
 			sb.Append("\n  " + text);
 		foreach (string text in Host.GuiTexts)
 			sb.Append("\n  [gui] " + text);
+		foreach (string character in Characters())
+			sb.Append("\n  " + character);
 		string[] handlers = GamepadButtons().Select(b => b.args == null ? b.method : b.method + " " + b.args).Distinct().ToArray();
 		if (handlers.Length > 0)
 			sb.Append("\n  [gamepad] " + string.Join(", ", handlers));

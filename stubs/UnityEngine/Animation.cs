@@ -18,8 +18,8 @@ namespace UnityEngine
 
 	public sealed partial class AnimationState : TrackedReference
 	{
-		internal string name;
-		internal bool enabled;
+		public string name;
+		public bool enabled;
 		internal float time;
 		public float length { get; internal set; } = 1;
 		public float speed { get; set; } = 1;
@@ -29,9 +29,10 @@ namespace UnityEngine
 		public AnimationBlendMode blendMode { get; set; }
 	}
 
-	public sealed partial class Animation : Behaviour
+	public sealed partial class Animation : Behaviour, System.Collections.IEnumerable
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
+		public System.Collections.IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 		readonly Queue<string> queued = new Queue<string>();
 		public WrapMode wrapMode { get; set; }
 
