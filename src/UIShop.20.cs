@@ -127,8 +127,8 @@ public partial class UIShop : MonoBehaviour {
 			return;
 		}
 		// A locked map shows the unlock prompt instead of the submenu, after m_MultiState has
-		// already been set to LAN; a multiplayer mission doesn't need the map.
-		if(DataCache.CurrentPlayerInfo.MapLocked && this.m_panelGroupState != UIShop.PanelGroupState.GROUP_MAP_TO_MISSON_SELECT) {
+		// already been set to LAN.
+		if(DataCache.CurrentPlayerInfo.MapLocked) {
 			this.ShowUnlockMapSubmenu();
 			return;
 		}
@@ -349,7 +349,7 @@ public partial class UIShop : MonoBehaviour {
 			this.GroupToMissionSelect();
 			return;
 		}
-		if(DataCache.CurrentPlayerInfo.MapLocked && this.m_panelGroupState != UIShop.PanelGroupState.GROUP_MAP_TO_MISSON_SELECT) {
+		if(DataCache.CurrentPlayerInfo.MapLocked) {
 			this.ShowUnlockMapSubmenu();
 			return;
 		}

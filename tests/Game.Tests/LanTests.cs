@@ -36,19 +36,4 @@ public class LanTests : GameTest
 		Assert.StartsWith("Scene2_", Application.loadedLevelName);
 		Assert.True(Global.IsNetWork);
 	}
-
-	// From wave 6 a multiplayer mission's LAN button opens the naming panel: the co-op map stays a purchase.
-	[Fact]
-	public void AMultiplayerMissionsLanButtonNeedsNoMap()
-	{
-		DataCache.CurrentPlayerInfo.SetWaveLevel((int)UIShop.SelectCharacterType, 6);
-		ShopTests.OpenShop();
-		foreach (string name in new[] { "NextGroup", "NextGroup", "ArrowRight", "ArrowRight", "PressLanButton", "PressStartButton" })
-			ShopTests.Press(name);
-		Assert.True(DataCache.CurrentPlayerInfo.MapLocked);
-		string screen = Scenes.Screen();
-		Assert.Contains("Text_Mission: Mission", screen);
-		Assert.Contains("ShowLanHostSetting", screen);
-		Assert.DoesNotContain("Unlock the multiplayer map?", screen);
-	}
 }
