@@ -193,12 +193,7 @@ public static class Scenes
 			foreach (string sprite in new[] { "SkillActive", "SkillNoActive", "SkillIcon" })
 				Add<PackedSprite>(Child(entry, sprite));
 			Add<SpriteText>(Child(entry, "SkillText"));
-			Add<UIButton>(Child(entry, "SkillBg"), button =>
-			{
-				button.scriptWithMethodToInvoke = ui;
-				button.methodToInvoke = "UseSkill";
-				button.ButtonStrParam = skill;
-			});
+			Link(Add<UIButton>(Child(entry, "SkillBg"), button => button.ButtonStrParam = skill), ui, "UseSkill");
 		}
 	}
 
