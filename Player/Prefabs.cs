@@ -64,8 +64,41 @@ public static class Prefabs
 		}
 		foreach (string trinket in DataCache.m_stringTrinket)
 			Host.RegisterPrefab("Character_Equipment/Trinket/" + trinket, go => Add<Trinket>(go).m_passiveSkill = null);
+		foreach (string power in MissionLevel.PowerBuff)
+			Host.RegisterPrefab("Buff/" + power, go => PowerBuff(go, power));
 	}
 	static bool registered;
+
+	/// <summary>A co-op power-up (MissionLevel.PowerBuff, CharacterAi.AddPowerBuff): its name gives its kind and its
+	/// percent ("AttackUp_15"); its type is "PowerBuff" and the kind, the texts CharacterAi shows, and it lasts until
+	/// the power falls (CharacterAi.DelPowerBuff).</summary>
+	static void PowerBuff(GameObject go, string name)
+	{
+		string[] parts = name.Split('_');
+		float percent = parts.Length > 1 ? int.Parse(parts[1]) / 100f : 0;
+		Buff buff;
+		if (parts[0] == "DoubleCombo")
+			buff = Add<Buff>(go, typeof(DoubleComboBuff));
+		else if (parts[0].EndsWith("Immunity"))
+		{
+			ImmunityBuff immunity = Add<ImmunityBuff>(go);
+			immunity.m_immuneCare = parts[0] == "SlowImmunity" ? Buff.BuffCareEnum.CANNOT_SLOW : Buff.BuffCareEnum.CANNOT_POISON;
+			buff = immunity;
+		}
+		else
+		{
+			AttributeBuff attribute = Add<AttributeBuff>(go);
+			if (parts[0] == "SpeedUp")
+				attribute.m_MoveSpeedPercentFix = percent;
+			else if (parts[0] == "AttackUp")
+				attribute.m_AttackPercentFix = percent;
+			else
+				attribute.m_ReduceDamagePercentFix = percent;
+			buff = attribute;
+		}
+		buff.m_buffType = "PowerBuff" + parts[0];
+		buff.m_buffTime = float.PositiveInfinity;
+	}
 
 	/// <summary>A weapon by its kind, the last part of its name: the rifle and the laser machine guns (the
 	/// Gunner's code treats its weapon as a Gun), the shotgun, the rocket gun firing exploding bullets. Its

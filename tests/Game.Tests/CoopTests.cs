@@ -16,7 +16,7 @@ public class CoopTests : GameTest
 		string folder = Path.GetDirectoryName(Host.PlayerPrefsPath);
 		Directory.CreateDirectory(folder);
 		string session = Path.Combine(folder, "host.txt");
-		File.WriteAllLines(session, new[] { "frames 2", "press LocalStartServer", "wait 5", "press Start Game", "wait 5", "quit" });
+		File.WriteAllLines(session, new[] { "frames 2", "press LocalStartServer", "wait 5", "press Start Game", "wait 10", "quit" });
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true };
 		foreach (string arg in new[] { "Player.dll", "--scene", "ConnectGUI", "--lan-bind", "127.0.0.2", "--prefs", Path.Combine(folder, "host.prefs"), session })
 			start.ArgumentList.Add(arg);
@@ -44,6 +44,10 @@ public class CoopTests : GameTest
 			Assert.False(enemy.networkView.isMine);
 			Vector3 at = enemy.transform.position;
 			Until(() => !enemy || enemy.transform.position != at);
+			// Standing together, the characters gain power, and with it the power-ups: speed first.
+			CharacterAi mine = LevelInfo.Active.m_currentCharObjects.Single(c => c.networkView.isMine).GetComponent<CharacterAi>();
+			Until(() => mine.m_powerLevel == 1);
+			Assert.Equal("Run Up +7%", mine.m_powerUpText);
 			// The host's Player quits: the lost connection shows here.
 			Until(() => UIManager.VisibleTexts().Contains("Text: The connection was lost."));
 			Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
