@@ -125,7 +125,7 @@ public static class Prefabs
 		});
 	}
 
-	/// <summary>The equipment's price, unlock wave, name and description, and its order: its row in EquipmentValues.</summary>
+	/// <summary>The equipment's price, unlock wave, name, description and value, and its order: its row in EquipmentValues.</summary>
 	static void Values(Equipment equipment, string name)
 	{
 		string item = name.Substring(name.IndexOf('_') + 1);
@@ -134,6 +134,10 @@ public static class Prefabs
 		equipment.m_unlockLevel = values[1];
 		equipment.m_nameTextId = values[2];
 		equipment.m_describeId = values[3];
+		if (equipment is Armor)
+			equipment.m_hp = values[4];
+		else
+			equipment.m_attackPower = values[4];
 		equipment.m_Order = EquipmentValues.Items.Keys.ToList().IndexOf(item);
 	}
 

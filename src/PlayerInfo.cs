@@ -3560,7 +3560,6 @@ public class PlayerInfo
 		{
 			m_weaponComponent[i].Clear();
 			m_weaponStatus[i].Clear();
-			m_blueprint[i].Clear();
 			for (int j = 0; j < 3; j++)
 			{
 				m_armorComponent[i, j].Clear();
@@ -3934,6 +3933,7 @@ public class PlayerInfo
 				tempString = PlayerPrefs.GetString(key);
 			}
 			string[] strings = tempString.Split(new char[] { '|' });
+			m_blueprint[i].Clear();
 			for (int j = 0; j < Global.BlueprintString.Length; j++)
 			{
 				string name = Global.BlueprintString[j];

@@ -314,9 +314,9 @@ public partial class UIShop : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The committed text goes to name and then to SetPlayerName. An empty commit writes
-	/// m_lastInputName back into the field through SetInputText, whose ref argument is a throwaway
-	/// caret position of 0.
+	/// An empty commit writes m_lastInputName back into the field through SetInputText, whose ref
+	/// argument is a throwaway caret position of 0. The field's text is then the name saved and the
+	/// one the search sends (m_lastInputName).
 	/// </summary>
 	private void InputNameLostFouces(IKeyFocusable control) {
 		this.name = control.Content;
@@ -324,7 +324,8 @@ public partial class UIShop : MonoBehaviour {
 			int num = 0;
 			control.SetInputText(this.m_lastInputName, ref num);
 		}
-		DataCache.CurrentPlayerInfo.SetPlayerName(this.name);
+		this.m_lastInputName = control.Content;
+		DataCache.CurrentPlayerInfo.SetPlayerName(this.m_lastInputName);
 	}
 
 	/// <summary>

@@ -13,9 +13,10 @@ public class DebugToolsTests : GameTest, IDisposable
 		Cheat.isCheat = Cheat.IsCanSelectLevel = false;
 	}
 
-	// Reset Data loaded the save over the blueprints still held (LoadBlueprint adding a key twice) and stopped there.
+	// Reset Data loaded the save over the blueprints still held (LoadBlueprint adding a key twice) and stopped there;
+	// the blueprint table it reloads stays, so the blueprints found are kept, now and after a restart.
 	[Fact]
-	public void CheatsResetDataAfterAllBlueprintsAreFoundStartsTheSaveAgain()
+	public void CheatsResetDataAfterAllBlueprintsAreFoundStartsTheSaveAgainKeepingTheBlueprintTable()
 	{
 		Scenes.WithDebugTools = true;
 		Host.Start(Global.CharacterSceneName);
@@ -27,8 +28,10 @@ public class DebugToolsTests : GameTest, IDisposable
 		Assert.True(DataCache.CurrentPlayerInfo.GetBlueprintStatus(Global.CharIndex.Gunner, "A_Laser"));
 		ShopTests.Press("Reset Data");
 		Assert.Equal(Global.DefaultGold, DataCache.CurrentPlayerInfo.GetRealGold());
+		ShopTests.Press("Get All Blueprints");
+		Assert.True(DataCache.CurrentPlayerInfo.GetBlueprintStatus(Global.CharIndex.Gunner, "A_Laser"));
 		DataCache.InitData();		// the save as the next start reads it
-		Assert.False(DataCache.CurrentPlayerInfo.GetBlueprintStatus(Global.CharIndex.Gunner, "A_Laser"));
+		Assert.True(DataCache.CurrentPlayerInfo.GetBlueprintStatus(Global.CharIndex.Gunner, "A_Laser"));
 	}
 
 	// Application.levelCount counts each wave scene, so the list reaches the last one; the shop's Start goes there

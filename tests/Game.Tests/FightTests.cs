@@ -28,11 +28,13 @@ public class FightTests : GameTest
 		weapon.buffPrefab = (GameObject)Resources.Load("FightTests/Slow");	// the weapon's own buff: a short slow
 		int level = DataCache.CurrentPlayerInfo.GetWeaponLevel(weapon.m_OwnerType, weapon.m_weaponType);
 		float atkPow = DataTables.GetWeaponData(weapon.m_OwnerType, weapon.m_weaponType, level).m_atkPow;
-		float hp = enemy.Hitpoint, speed = enemy.GetActorAttr(Attribute.AttributeEnum.MOVE_SPEED);
+		float hp = enemy.Hitpoint = 1000, speed = enemy.GetActorAttr(Attribute.AttributeEnum.MOVE_SPEED);	// it outlasts the bullet
 
 		for (int i = 0; i < 300 && enemy.Hitpoint == hp; i++)
 			Host.RunFrame();
-		float damage = hero.GetActorAttrOnlyBase(Attribute.AttributeEnum.ATTACK_POW) + atkPow - enemy.GetActorAttr(Attribute.AttributeEnum.DEFENCE);
+		// the prefab's attack (its editor value) and the weapon table's
+		float prefabAtk = Actor.GetEquipPerfabObject(DataCache.m_stringWeapon[(int)weapon.m_OwnerType][0], Actor.EquipEnum.Weapon, weapon.m_OwnerType).GetComponent<Weapon>().m_attackPower;
+		float damage = hero.GetActorAttrOnlyBase(Attribute.AttributeEnum.ATTACK_POW) + prefabAtk + atkPow - enemy.GetActorAttr(Attribute.AttributeEnum.DEFENCE);
 		Assert.Equal(damage, hp - enemy.Hitpoint);
 		Assert.Equal(speed / 2, enemy.GetActorAttr(Attribute.AttributeEnum.MOVE_SPEED));
 		Host.RunSeconds(0.6f);

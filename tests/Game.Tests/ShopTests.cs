@@ -62,7 +62,7 @@ public class ShopTests : GameTest
 
 	// A weapon and an outfit part bought at their prefabs' prices: the coins go down by the price and the item
 	// is still owned when the save is loaded again; with too few coins the preview offers no Buy button, and
-	// a buy that comes anyway (BuyOutfites) takes nothing and grants nothing.
+	// a buy that comes anyway (BuyOutfites) takes nothing and grants nothing. In a battle the hat adds its hp.
 	[Fact]
 	public void BuyingChargesThePriceKeepsTheItemAndIsRefusedWithTooFewCoins()
 	{
@@ -100,6 +100,15 @@ public class ShopTests : GameTest
 		UIShop.Active.SendMessage("BuyOutfites");
 		Assert.Equal(1, player.GetRealGold());
 		Assert.NotEqual(PlayerInfo.EquipmentStatus.Equipped, player.GetEquipStatus(upper));
+
+		Host.Start("Wave_1");
+		FightTests.FirstEnemy();
+		Actor hero = GameObject.FindGameObjectWithTag(Global.CHARACTER_TAG).GetComponent<Actor>();
+		Equipment worn = hero.GetEquipObject(Actor.EquipEnum.Hat).GetComponent<Equipment>();
+		Assert.StartsWith(hat, worn.name);
+		float outfits = new[] { Actor.EquipEnum.Upper, Actor.EquipEnum.Pants }.Sum(part => hero.GetEquipObject(part).GetComponent<Equipment>().m_hp);
+		Assert.True(worn.m_hp > 0);
+		Assert.Equal(hero.GetActorAttrOnlyBase(Attribute.AttributeEnum.MaxHP) + worn.m_hp + outfits, hero.GetActorAttr(Attribute.AttributeEnum.MaxHP));
 	}
 
 	// Switching the outfit part or weapon B rebuilds the list: each tile keeps its one button, so the pad's
