@@ -59,8 +59,8 @@ public static class Scenes
 		// The purchase panels' prefabs linked their Yes button to this script; the script names the handler (methodToInvoke).
 		foreach (GameObject panel in new[] { select.m_purchaseConfirmGameSubmenu, select.m_purchaseNotEnough })
 			panel.transform.FindChild("Yes").GetComponent<UIButton>().scriptWithMethodToInvoke = select;
-		// Their No buttons close them; both start hidden, as does the user-info menu.
-		Link(select.m_purchaseConfirmGameSubmenu, "No", select, "HideExploaderPurchaseConfirm");
+		// The "not enough" panel's No button closes it (the confirm panel's No is the gamepad's pairing, HideExploaderPurchaseConfirm);
+		// both start hidden, as does the user-info menu.
 		Link(select.m_purchaseNotEnough, "No", select, "HideNotEnough");
 		select.m_purchaseConfirmGameSubmenu.SetActive(false);
 		select.m_purchaseNotEnough.SetActive(false);
@@ -69,6 +69,10 @@ public static class Scenes
 		Link(select.m_AboutSubmenu, "HiddenButton", select, "ShowUserInfoInputMenu");
 		Link(select.m_userInfoInputSubmenu, "OK", select, "ConfirmUserInfo");
 		Link(select.m_userInfoInputSubmenu, "Cancel", select, "HideUserInfoInputMenu");
+		// The options', About's and achievements' Return buttons close them, as the gamepad's B does (HandleEscapeButton).
+		Link(select.m_OperationSubmenu, "ReturnButton", select, "HideOperation");
+		Link(select.m_AboutSubmenu, "ReturnButton", select, "HideAbout");
+		Link(select.m_achievementSubmenu, "ReturnButton", select, "HideRewardMenu");
 		DebugTool(typeof(Cheat));
 	}
 
@@ -97,14 +101,16 @@ public static class Scenes
 		// The "Unlock the multiplayer map?" prompt's answers.
 		Link(shop.m_unlockMapSubmenu, "Yes", shop, "BuyUnlockMap");
 		Link(shop.m_unlockMapSubmenu, "No", shop, "HideUnlockMapSubmenu");
-		// The naming panels' buttons (Lock opened the password panel, whose OK button set the password) and the
-		// handlers they were linked to; the script names none of these handlers on the buttons.
+		// The naming panels start hidden (their bring-in shows them). Their Lock opened the password panel, whose OK
+		// button set the password: the script pairs neither with a handler. Host and Search keep their links: their
+		// gamepad pairing is dropped once a password is set (InitHostSetButtonParams empties lanwanBG).
 		foreach (GameObject naming in new[] { shop.m_SM_LanNaming, shop.m_SM_Naming })
 		{
 			string lan = naming == shop.m_SM_LanNaming ? "Lan" : "Wan";
 			Link(naming.transform.FindChild("Lock").GetComponent<UIRadioBtn>(), shop, "ShowPassWordInputMenu");
 			Link(naming, "Button_Host", shop, "Show" + lan + "HostSetting");
 			Link(naming, "Button_Search", shop, "Show" + lan + "Search");
+			naming.SetActive(false);
 		}
 		Link(shop.m_SM_Password, "OK", shop, "ConfimPassword");
 		MapArrows(shop);
@@ -385,10 +391,10 @@ public static class Scenes
 		return url.Substring(0, start) + host + ":" + Global.MasterServerPort + (end < 0 ? "" : url.Substring(end));
 	}
 
-	/// <summary>`press NAME`: an EZ GUI control of that name, else the OnGUI button of that label drawn last
-	/// frame (NAME#N: the Nth text of that label, as `screen` lists them), else a gamepad button whose handler
-	/// is NAME: the cursor goes there and A is pressed, else the control inside an object of that name. With no
-	/// NAME, the gamepad's A button alone (any key passes the loading screen and the ending).</summary>
+	/// <summary>`press NAME`: an EZ GUI control of that name (NAME#N: the Nth shown one) tapped, else the OnGUI
+	/// button of that label drawn last frame (NAME#N: the Nth text of that label, as `screen` lists them), else a
+	/// gamepad button whose handler is NAME: the cursor goes there and A is pressed, else the control inside an
+	/// object of that name. With no NAME, the gamepad's A button alone (any key passes the loading screen and the ending).</summary>
 	public static bool Press(string name)
 	{
 		if (name.Length == 0)
@@ -396,7 +402,10 @@ public static class Scenes
 			Host.PressKey(KeyCode.JoystickButton0);
 			return true;
 		}
-		if (UIManager.Press(name))
+		int hash = name.LastIndexOf('#');
+		AutoSpriteControlBase control = UIManager.FindControl(name)
+			?? (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth) ? UIManager.FindControl(name.Substring(0, hash), nth) : null);
+		if (control != null && Tap(control))
 			return true;
 		if (Host.GuiTexts.Contains(name) || NthGuiText(name))
 		{
@@ -416,7 +425,24 @@ public static class Scenes
 	{
 		GameObject holder = GameObject.Find(name);
 		AutoSpriteControlBase control = holder != null ? holder.GetComponentInChildren<AutoSpriteControlBase>() : null;
-		return control != null && UIManager.Press(control);
+		return control != null && Tap(control);
+	}
+
+	/// <summary>A tap on an EZ GUI control. Where its scene link (scriptWithMethodToInvoke) is missing, an enabled control
+	/// then does what the game's gamepad pairing for it names (JoystickCtrl.AddToButtonGroup's handler and argument):
+	/// the call the gamepad's A button makes on it.</summary>
+	static bool Tap(AutoSpriteControlBase control)
+	{
+		ButtonParams paired = control.scriptWithMethodToInvoke == null && control.controlIsEnabled ? GamepadButtons()
+			.LastOrDefault(b => b.commonButton == control || b.radioButton == control || b.gameObjSelf == control.gameObject) : null;
+		if (!UIManager.Press(control))
+			return false;
+		if (paired != null)
+		{
+			JoystickCtrl.Active.curButton = paired;
+			JoystickCtrl.Active.HandleKeyYes();
+		}
+		return true;
 	}
 
 	/// <summary>"LABEL#N": the last frame drew LABEL at least N times (press clicks the Nth button or field).</summary>

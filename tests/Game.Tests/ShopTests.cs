@@ -44,6 +44,33 @@ public class ShopTests : GameTest
 		Assert.Equal(gems - 50, player.GetRealSilicon());
 	}
 
+	// The options' language buttons have no link of their own: a tap does what the gamepad pairs with them.
+	[Fact]
+	public void TappingALanguageButtonChangesTheLanguage()
+	{
+		Host.Start(Global.CharacterSceneName);
+		Press("Option");
+		Press("4KR");
+		Assert.Equal(TextDataEnum.KOREAN, UICharacterSelect.LanguageType);
+	}
+
+	// A tap on the weapon preview's Buy button (no link of its own) buys the weapon, as the gamepad's BuyWeapon does.
+	[Fact]
+	public void TappingBuyOnTheWeaponPreviewBuysTheWeapon()
+	{
+		PlayerInfo player = DataCache.CurrentPlayerInfo;
+		player.AddGold(1000);
+		OpenShop();
+		Global.CharIndex who = UIShop.SelectCharacterType;
+		string rocket = DataCache.m_stringWeapon[(int)who].Last();
+		Press("ButtonSystem");
+		Press("Button#2");		// the B weapons' second tile
+		int coins = player.GetRealGold();
+		Press("ButtonBuy");
+		Assert.Equal(coins - Actor.GetEquipPerfabObject(rocket, Actor.EquipEnum.Weapon, who).GetComponent<Equipment>().m_softCurrency, player.GetRealGold());
+		Assert.Equal(PlayerInfo.EquipmentStatus.Equipped, player.GetEquipStatus(rocket));
+	}
+
 	[Fact]
 	public void PadAOnTheComponentEquipButtonEquipsThePreviewedComponent()
 	{

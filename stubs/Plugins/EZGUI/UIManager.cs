@@ -4,8 +4,8 @@
 // typed text (Input.inputString) goes to the focused text field, Return commits it. The special check
 // layer is ignored: the missing prefabs' layers aren't known.
 // Helpers for the Player's `press NAME` and `screen`:
-//   UIManager.FindControl(name)  the shown control whose GameObject is called name; else the first
-//                                shown control of the scroll-list item that shows the text name
+//   UIManager.FindControl(name, nth)  the nth (from 1) shown control whose GameObject is called name;
+//                                else the first shown control of the scroll-list item that shows the text name
 //   UIManager.Press(name)        presses it as a tap would (OnInput with PRESS, then TAP); false
 //                                when there is no such control or input is locked
 //   UIManager.VisibleTexts()     "objectName: text" for every shown SpriteText and text field
@@ -123,11 +123,14 @@ public class UIManager : MonoBehaviour
 		return true;
 	}
 
-	public static AutoSpriteControlBase FindControl(string name)
+	public static AutoSpriteControlBase FindControl(string name, int nth = 1)
 	{
+		int found = 0;
 		foreach (AutoSpriteControlBase c in FindObjectsOfType(typeof(AutoSpriteControlBase)))
-			if (c.gameObject.name == name && Shown(c.gameObject, c.IsHidden()))
+			if (c.gameObject.name == name && Shown(c.gameObject, c.IsHidden()) && ++found == nth)
 				return c;
+		if (nth > 1)
+			return null;
 		foreach (SpriteText t in FindObjectsOfType(typeof(SpriteText)))
 		{
 			if (t.Text != name || !Shown(t.gameObject, t.IsHidden()))
