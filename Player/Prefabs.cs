@@ -149,7 +149,12 @@ public static class Prefabs
 	/// back when the bullet hides. It leaves no aura (a link to a buff that isn't known).</summary>
 	static GameObject BulletPrefab(string field)
 	{
-		return Field(field, go => Add<Bullet>(go).m_auraPrefab = null);
+		return BulletPrefab<Bullet>(field);
+	}
+
+	static GameObject BulletPrefab<T>(string field) where T : Bullet
+	{
+		return Field(field, go => Add<T>(go).m_auraPrefab = null);
 	}
 
 	/// <summary>An outfit part: its owner, part and style ("Owner_style_part") as its name says.</summary>
@@ -219,6 +224,7 @@ public static class Prefabs
 		{
 			Actor actor = Add<Actor>(go);
 			actor.m_characterType = type;
+			actor.m_attackInterval = 0;	// the weapon's interval (WeaponDatabase's AtkInterval) is the character's
 			// The default equipment, worn on a new save: the first of each kind in DataCache's lists (weapon B the
 			// first of slot B).
 			List<string> weapons = DataCache.m_stringWeapon[(int)type];
@@ -283,22 +289,231 @@ public static class Prefabs
 			((FacilitiesShoot)turret).m_bulletPerfab = BulletPrefab("FacilitiesShoot.m_bulletPerfab");
 	}
 
-	/// <summary>The enemies a spawner sends. The waves' spawner data can't be had: the spawner sends one plain
-	/// enemy (a Domo, the CharNum kind), with the Enemy script's defaults.</summary>
-	public static void Enemies(Spawner spawner)
+	/// <summary>What each wave sends (Wave_N's spawner, N up to Global.MAX_LEVEL; the later waves replay them with
+	/// the advanced versions): the kinds and how many of each, at the wave's level. A kind is new in the wave where the
+	/// loading screen introduces it (UILoading); the bosses come in waves 6, 13, 18, 25, 27, 30 and 33.</summary>
+	static readonly string[] Waves = {
+		"Domo 10", "Domo 10", "Domo 8, Alien_Gun 3", "Domo 10, Alien_Gun 4", "Domo 8, Alien_Gun 3, Plant_Paralysis 2",
+		"Domo 8, Domo_Boss 1", "Domo 10, Alien_Gun 4, Plant_Paralysis 3", "Domo 8, Domo_Poison 4, Alien_Gun 3",
+		"Domo 8, Domo_Poison 3, Giant_Slam 1", "Domo 10, Alien_Gun 5, Plant_Paralysis 3, Giant_Slam 1",
+		"Domo 8, Alien_Gun 4, LaserLauncher 1", "Domo 8, Domo_Poison 4, Buff_Slow 2",
+		"Alien_Gun 6, Plant_Paralysis 4, Giant_Slam 2, Domo_Boss 1", "Domo 10, Giant_Rush 1, Buff_Slow 2",
+		"Alien_Gun 8, Domo_Poison 5, LaserLauncher 1, Giant_Rush 1", "Domo 12, Plant_Paralysis 4, Giant_Slam 2, Buff_Slow 3",
+		"Domo 10, BadRobot 5", "Alien_Gun 8, BadRobot 4, LaserLauncherBoss 1", "Domo 10, BadRobot_splasher 3, Giant_Rush 2",
+		"Domo 10, Plant_Poison 4, BadRobot 4", "Alien_Gun 10, BadRobot_splasher 3, Plant_Poison 4, LaserLauncher 2",
+		"Domo 10, Alien_Cannon 4", "Alien_Gun 8, Alien_Cannon 4, Giant_Slam 2, Buff_Slow 3", "Domo 10, Alien_Cannon 3, Buff_Seal 3",
+		"Domo_Poison 8, BadRobot 6, Buff_Seal 2, Alien_Boss 1", "Domo 10, Alien_Random 5", "Alien_Random 6, Plant_Poison 4, Plant_Boss 1",
+		"Alien_Gun 10, BadRobot_splasher 4, Giant_Rush 2, Buff_Seal 3", "Domo 12, Giant_Spin 2",
+		"Alien_Cannon 6, Giant_Spin 2, LaserLauncher 2, Giant_Boss 1", "Domo 12, Alien_Random 6, Plant_Paralysis 5, Buff_Slow 4",
+		"Domo 12, Buff_Vampire 3", "Alien_Gun 10, Buff_Vampire 3, BadRobot 6, BlackHoleLauncher 1",
+		"Domo 14, Alien_Cannon 6, Giant_Spin 3, Buff_Seal 3", "Domo 12, Alien_Random 6, MissileLauncher 2",
+	};
+
+	/// <summary>A spawner sends the wave's kinds: as many of each as the table says, or one of each (an endless group, whose
+	/// numbers EndlessLevel multiplies by its wave), at the wave's level unless a level is given.</summary>
+	public static void Enemies(Spawner spawner, int wave, bool oneEach = false, int level = 0)
 	{
-		spawner.m_enemyPrefabs = new[] { Field("Spawner.m_enemyPrefabs/0", go =>
+		string[][] row = Waves[wave - 1].Split(", ").Select(kind => kind.Split(' ')).ToArray();
+		spawner.m_enemyPrefabs = row.Select(kind => EnemyPrefab(kind[0], false)).ToArray();
+		spawner.m_enemyNumber = row.Select(kind => oneEach ? 1 : int.Parse(kind[1])).ToArray();
+		spawner.m_usePrefabLevel = false;
+		spawner.m_enemyLevel = row.Select(kind => level > 0 ? level : wave).ToArray();
+		spawner.m_spawnerConditionForLoop = null;	// a link to another spawner: none
+	}
+
+	/// <summary>An enemy kind's prefab ("Enemy/KIND"), or its advanced version ("Enemy/KIND_Adv", the same kind, which the
+	/// spawners send past MAX_LEVEL and in endless's second round): the actor with its model, tagged and layered as an
+	/// enemy, and the kind's script with its editor values.</summary>
+	static GameObject EnemyPrefab(string kind, bool advanced)
+	{
+		return Field("Enemy/" + kind + (advanced ? "_Adv" : ""), go =>
 		{
 			Actor actor = Add<Actor>(go);
-			actor.m_characterType = Global.CharIndex.CharNum;
-			Model(actor);
-			Enemy enemy = Add<Enemy>(go);
-			enemy.m_advancedVersion = enemy.m_buffPrefabViaWeapon = null;	// no advanced version, no buff
-			enemy.m_userPrefab = BulletPrefab("Enemy.m_userPrefab");
+			Enemy enemy = EnemyScript(go, kind);
+			enemy.m_advancedVersion = advanced ? null : EnemyPrefab(kind, true);
+			// A blank model whose bones answer any path, with the Animation its clips play on; a launcher's has none: its
+			// script waits for its crouch, accumulate and get-up clips to end, which AnimationManager loops, so it lacks them.
+			actor.m_meshPrefab = (GameObject)Resources.Load("Enemy/Model/" + kind);
+			if (!(enemy is Launcher))
+				actor.m_meshPrefab.GetComponent<Animation>();
+			enemy.m_dieEffect = enemy.m_dieEffectNvidia = Effect("Enemy.m_dieEffect");
 			Actors(go, Global.ENEMY_TAG, Global.Enemy_Layer);
-		}) };
-		spawner.m_enemyNumber = new[] { 1 };
-		spawner.m_spawnerConditionForLoop = null;	// a link to another spawner: none
+		});
+	}
+
+	/// <summary>A kind's script, its actor's type (the kind's row in the kill statistics, and the bone its weapon hangs
+	/// on, Actor.GetWeaponTransfrom), its attack type (the weapon Enemy.CreateWeapon gives it), bullets, effects,
+	/// children and values.</summary>
+	static Enemy EnemyScript(GameObject go, string kind)
+	{
+		const Global.CharIndex domo = Global.CharIndex.CharNum;
+		switch (kind)
+		{
+			// the plain one: slow and short of reach, so that the first wave's hero beats some before they shoot
+			case "Domo": return Sturdy(Reach(Shooter<Enemy>(go, domo, BaseCharacterAi.AttackType.OneShot), 2.5f, 1), 20);
+			case "Domo_Poison": return Shooter<Enemy>(go, Global.CharIndex.Domo_Poison, BaseCharacterAi.AttackType.LayMine, Poison());
+			case "Domo_Boss": return Boss(Shooter<Giant>(go, domo, BaseCharacterAi.AttackType.OneShot));
+			case "Alien_Gun": return Shooter<Enemy>(go, Global.CharIndex.Alien_Gun, BaseCharacterAi.AttackType.OneShot);
+			case "Alien_Random": return Shooter<RandomShotEnemy>(go, Global.CharIndex.Alien_Gun, BaseCharacterAi.AttackType.OneShot);
+			case "Alien_Cannon": return Shooter<MultiShotEnemy>(go, Global.CharIndex.Alien_Cannon, BaseCharacterAi.AttackType.MultiShot);
+			case "Alien_Boss":
+				ParallelShotEnemy alien = Boss(Shooter<ParallelShotEnemy>(go, Global.CharIndex.Alien_Cannon, BaseCharacterAi.AttackType.OneShot));
+				alien.m_missile = BulletPrefab<ExplodeBullet>("ParallelShotEnemy.m_missile");
+				return alien;
+			case "BadRobot":
+				Enemy robot = Reach(Script<Enemy>(go, Global.CharIndex.BadRobot, BaseCharacterAi.AttackType.Melee), 1.5f);
+				robot.m_isSelfExplode = true;	// it explodes on the target it reaches
+				return robot;
+			case "BadRobot_splasher": return Shooter<Splasher>(go, Global.CharIndex.BadRobot, BaseCharacterAi.AttackType.OneShot);
+			case "Plant_Paralysis": return Plant(go, WeaponBuff<DizzyBuff>("Paralysis", 1));
+			case "Plant_Poison": return Plant(go, Poison());
+			case "Plant_Boss": return Boss(Plant(go, WeaponBuff<DizzyBuff>("Paralysis", 1)));
+			case "Buff_Slow":
+				AttributeBuff slow = WeaponBuff<AttributeBuff>("Slow", 2);
+				slow.m_MoveSpeedPercentFix = -0.5f;
+				return Flash(go, Global.CharIndex.Buff_Defence, FlashEnemy.FlashType.Flash_Seal, slow);
+			case "Buff_Seal": return Flash(go, Global.CharIndex.Buff_Seal, FlashEnemy.FlashType.Flash_Seal, null);
+			case "Buff_Vampire": return Flash(go, Global.CharIndex.Buff_Attack, FlashEnemy.FlashType.Flash_Life_Suck, null);
+			case "Giant_Slam": return Reach(Giant<GiantSlam>(go, BaseCharacterAi.AttackType.Melee_Hold), 3);
+			case "Giant_Rush": return Giant<GiantSpin>(go, BaseCharacterAi.AttackType.Melee_Hold, GiantSpin.Type.Charge_Slam);
+			case "Giant_Spin": return Giant<GiantSpin>(go, BaseCharacterAi.AttackType.Melee_Hold, GiantSpin.Type.Spin);
+			case "Giant_Boss":
+				GiantSpin boss = Boss(Giant<GiantSpin>(go, BaseCharacterAi.AttackType.Melee_Hold, GiantSpin.Type.Spin_Charge_Slam));
+				boss.m_bulletPrefab = BulletPrefab<Bullet>("GiantSpin.m_bulletPrefab");
+				return boss;
+			case "LaserLauncher": return Launcher<LaserLauncher>(go, Global.CharIndex.LaserLauncher, "child/bone_body/projectile");
+			case "LaserLauncherBoss":
+				DoubleLaserLauncher twin = Boss(Launcher<DoubleLaserLauncher>(go, Global.CharIndex.LaserLauncherBoss,
+					"child/Dummy001/Dummy005/projectile3", "child/Dummy001/Dummy009/projectile2",
+					"child/Dummy001/Shell1", "child/Dummy001/Shell2", "child/Dummy001/Shell3", "child/Dummy001/Shell4"));
+				twin.m_bulletPrefab = BulletPrefab<Bullet>("DoubleLaserLauncher.m_bulletPrefab");
+				return twin;
+			case "BlackHoleLauncher":
+				FourfoldLaserLauncher four = Boss(Launcher<FourfoldLaserLauncher>(go, Global.CharIndex.BlackHoleLauncher,
+					"child/Dummy001/Dummy009/projectile2", "child/Dummy001/Dummy002/projectile1", "child/Dummy001/Dummy007/projectile4",
+					"child/Dummy001/Dummy005/projectile3", "child/Dummy001/projectile"));
+				four.m_bulletPrefab = BulletPrefab<ExplodeBullet>("FourfoldLaserLauncher.m_bulletPrefab");
+				four.m_bulletPrefabRocket = BulletPrefab<Bullet>("FourfoldLaserLauncher.m_bulletPrefabRocket");
+				four.m_bulletPrefabBomb = BulletPrefab<ExplodeBullet>("FourfoldLaserLauncher.m_bulletPrefabBomb");
+				four.m_bulletPrefabBomb.GetComponent<Bullet>().m_speed = 6;	// thrown in an arc that lands around it
+				four.m_fireEffectPrefab = Effect("FourfoldLaserLauncher.m_fireEffectPrefab");
+				return four;
+			case "MissileLauncher":
+				MissileLauncher missile = Launcher<MissileLauncher>(go, Global.CharIndex.RocketLauncherBoss);
+				missile.m_userPrefab = BulletPrefab<ExplodeBullet>("MissileLauncher.m_userPrefab");
+				missile.m_fireEffectPrefab = Effect("MissileLauncher.m_fireEffectPrefab");
+				return missile;
+		}
+		throw new ArgumentException("no enemy kind " + kind);
+	}
+
+	/// <summary>How near the enemy comes to attack (its actor's attack radius), and how fast it moves.</summary>
+	static T Reach<T>(T enemy, float radius, float speed = 4) where T : Enemy
+	{
+		Actor actor = enemy.GetComponent<Actor>();
+		actor.m_attackRadius = radius;
+		actor.m_moveSpeed = speed;
+		return enemy;
+	}
+
+	/// <summary>The enemy's base hit points (Enemy's curve gives its hit points at its level).</summary>
+	static T Sturdy<T>(T enemy, float baseHp) where T : Enemy
+	{
+		enemy.m_baseHp = baseHp;
+		return enemy;
+	}
+
+	/// <summary>The kind's script on its actor, with no buff on its weapon.</summary>
+	static T Script<T>(GameObject go, Global.CharIndex type, BaseCharacterAi.AttackType attack) where T : Enemy
+	{
+		go.GetComponent<Actor>().m_characterType = type;
+		T enemy = Add<T>(go);
+		enemy.m_attackType = attack;
+		enemy.m_buffPrefabViaWeapon = null;
+		return enemy;
+	}
+
+	/// <summary>An enemy firing bullets (its m_userPrefab, which its gun or its own pool fires), the weapon's buff on them.</summary>
+	static T Shooter<T>(GameObject go, Global.CharIndex type, BaseCharacterAi.AttackType attack, Buff buff = null) where T : Enemy
+	{
+		T enemy = Script<T>(go, type, attack);
+		enemy.m_userPrefab = BulletPrefab("Enemy.m_userPrefab");
+		enemy.m_buffPrefabViaWeapon = buff ? buff.gameObject : null;
+		return enemy;
+	}
+
+	/// <summary>A boss: LevelInfo plays the boss music while one stands; its values weigh more (Enemy's curves).</summary>
+	static T Boss<T>(T enemy) where T : Enemy
+	{
+		enemy.m_isBoss = true;
+		enemy.m_baseHp = 40;
+		enemy.m_bossBonus = 3;
+		return enemy;
+	}
+
+	/// <summary>A plant (Plant, a multi-shot enemy): its spores leave an aura with the weapon's buff where it hides.</summary>
+	static Plant Plant(GameObject go, Buff buff)
+	{
+		Plant plant = Shooter<Plant>(go, Global.CharIndex.Plant_Paralysis, BaseCharacterAi.AttackType.MultiShot, buff);
+		Bullet spore = BulletPrefab<Bullet>("Plant.m_userPrefab/" + buff.name).GetComponent<Bullet>();
+		spore.m_auraPrefab = Field("Bullet.m_auraPrefab/" + buff.name, aura => Add<Aura>(aura).m_buffPrefab = buff.gameObject);
+		plant.m_userPrefab = spore.gameObject;
+		return plant;
+	}
+
+	/// <summary>A flashing carrier (FlashEnemy): its ray (a continuous weapon) carries its buff, or drains the target's life.</summary>
+	static FlashEnemy Flash(GameObject go, Global.CharIndex type, FlashEnemy.FlashType flash, Buff buff)
+	{
+		bool drain = flash == FlashEnemy.FlashType.Flash_Life_Suck;
+		FlashEnemy enemy = Script<FlashEnemy>(go, type, drain ? BaseCharacterAi.AttackType.Continous_Attack : BaseCharacterAi.AttackType.Continous_Buff);
+		enemy.m_flashType = flash;
+		enemy.m_buffPrefabViaWeapon = buff ? buff.gameObject : null;
+		enemy.m_userPrefab = Field("FlashEnemy.m_userPrefab", ray => Add<LeechRay>(ray));
+		return enemy;
+	}
+
+	/// <summary>A giant: its shield shows where its face takes a blow, its slam's effect (its m_userPrefab) where it lands.</summary>
+	static T Giant<T>(GameObject go, BaseCharacterAi.AttackType attack, GiantSpin.Type spin = GiantSpin.Type.Spin) where T : Giant
+	{
+		T giant = Script<T>(go, typeof(T) == typeof(GiantSlam) ? Global.CharIndex.Giant_Slam : Global.CharIndex.Giant_Spin, attack);
+		giant.m_defenceShield = Effect("Giant.m_defenceShield");
+		giant.m_userPrefab = Effect("Giant.m_userPrefab");
+		if (giant is GiantSpin)
+			((GiantSpin)(Giant)giant).m_giantType = spin;
+		return giant;
+	}
+
+	/// <summary>A launcher: its laser "child/Laser" and the points it fires from (its FindChild paths), its shield.</summary>
+	static T Launcher<T>(GameObject go, Global.CharIndex type, params string[] points) where T : Launcher
+	{
+		T launcher = Script<T>(go, type, BaseCharacterAi.AttackType.OneShot);
+		foreach (string path in points.Concat(new[] { "child/Laser" }))
+		{
+			Transform parent = go.transform;
+			foreach (string part in path.Split('/'))
+				parent = parent.Find(part) ?? Child(parent.gameObject, part).transform;
+		}
+		launcher.m_defenceShield = Effect("Launcher.m_defenceShield");
+		return launcher;
+	}
+
+	/// <summary>A buff an enemy's weapon carries, lasting seconds.</summary>
+	static T WeaponBuff<T>(string name, float seconds) where T : Buff
+	{
+		return Field("Enemy.m_buffPrefabViaWeapon/" + name, go => Add<T>(go).m_buffTime = seconds).GetComponent<T>();
+	}
+
+	static Buff Poison()
+	{
+		ChangeAttrIntervalPoisonBuff poison = WeaponBuff<ChangeAttrIntervalPoisonBuff>("Poison", 3);
+		poison.m_damageHpValue = 5;
+		return poison;
+	}
+
+	/// <summary>An effect that shows a moment and goes (EffectAutoDestruct).</summary>
+	static GameObject Effect(string field)
+	{
+		return Field(field, go => Add<EffectAutoDestruct>(go));
 	}
 
 	/// <summary>LevelInfo.m_tutorialManager, the tutorial a save's wave 1 runs: its TutorialManager, whose dialogs

@@ -119,12 +119,19 @@ public static class Scenes
 		Link(arrow, "ArrowRight", shop, "ChangeMapSelectAdd");
 	}
 
-	/// <summary>A wave: its spawner sends the enemies, MissionManager ends it when they are all beaten.</summary>
+	/// <summary>A wave: its spawner sends the wave's enemies, MissionManager ends it when they are all beaten.</summary>
 	static void Wave(string name)
+	{
+		Battle(int.Parse(name.Substring(name.IndexOf('_') + 1)));
+	}
+
+	static Spawner Battle(int wave, int level = 0)
 	{
 		Game();
 		Root("MissionManager", typeof(MissionManager));
-		Spawner(null);
+		Spawner spawner = Spawner(null);
+		Prefabs.Enemies(spawner, wave, false, level);
+		return spawner;
 	}
 
 	/// <summary>Endless battle: EndlessLevel sends wave after wave, each a group of spawners (its m_waveSpawners),
@@ -133,24 +140,25 @@ public static class Scenes
 	{
 		Game();
 		EndlessLevel endless = Add<EndlessLevel>(new GameObject("EndlessLevel"), level => level.m_waveSpawners = EndlessWaveLevels.Select((enemyLevel, i) =>
-			Prefabs.Field("EndlessLevel.m_waveSpawners/" + i, group =>
-			{
-				Spawner(group);
-				Spawner spawner = group.GetComponentInChildren<Spawner>();
-				spawner.m_usePrefabLevel = false;
-				spawner.m_enemyLevel = new[] { enemyLevel };
-			})).ToArray());
+			Prefabs.Field("EndlessLevel.m_waveSpawners/" + i, group => Prefabs.Enemies(Spawner(group), EndlessWaves[i], true, enemyLevel))).ToArray());
 		// The co-op link effect between the two characters plays its animation (CharacterAi).
 		endless.m_connectEffectPrefab.AddComponent<Animation>();
 	}
 	static readonly int[] EndlessWaveLevels = { 1, 5, 10, 20, 40 };
+	/// <summary>The waves whose kinds each group sends, one of each.</summary>
+	static readonly int[] EndlessWaves = { 5, 12, 18, 27, 33 };
+	/// <summary>The waves whose enemies each mission's goal names (its text, Global.MissionData): every enemy, the last enemy,
+	/// alien gunners, giants, the blueprint's guards, poison plants, launchers, robots, buffed enemies, the final guard.</summary>
+	static readonly int[] MissionWaves = { 6, 10, 23, 30, 18, 27, 21, 17, 31, 33 };
 
-	/// <summary>A mission: a wave with MissionLevel keeping the mission's score.</summary>
+	/// <summary>A mission: a battle with MissionLevel keeping the mission's score; its spawner sends the kinds of the wave
+	/// that its goal names (MissionWaves), as many, at the level of the wave that unlocks it (Global.MissionData).</summary>
 	static void Mission(string name)
 	{
-		Wave(name);
+		int mission = UIShop.SELECT_MISSION_INDEX;
+		Spawner spawner = Battle(MissionWaves[mission], Global.MissionData[mission, 0]);
 		Root("MissionLevel", typeof(MissionLevel)).GetComponent<MissionLevel>().m_connectEffectPrefab.AddComponent<Animation>();
-		MissionBlueprints((Spawner)Object.FindObjectOfType(typeof(Spawner)));
+		MissionBlueprints(spawner);
 	}
 
 	/// <summary>The mission's spawner drops the mission's blueprints (Global.MissionData: twice the blueprint's
@@ -176,6 +184,19 @@ public static class Scenes
 		ui.m_reviveMenu.SetActive(false);
 		Add<UIRevive>(Child(ui.m_reviveMenu, "Revive"));
 		SkillPanel(ui);
+		// The weapon button (its prefab m_changeEquipPerfab) switches to the other weapon, LevelInfo.ChangeEquip, as the
+		// gamepad's RB does (UserControlPlay); the code pairs it with nothing.
+		ui.m_changeEquipPerfab.name = "ChangeWeapon";
+		Link(ui.m_changeEquipPerfab.GetComponent<UIButton>(), (LevelInfo)Object.FindObjectOfType(typeof(LevelInfo)), "ChangeEquip");
+		// The camera looks down on the field from behind the characters (screen up is world +x, screen right -z, as
+		// CharacterAi moves them); the ground, on the layer the taps' rays meet (UserControlPlay, UserPack), has its top at BackGroundY.
+		Camera.main.transform.position = new Vector3(-10, 14, 0);
+		Camera.main.transform.eulerAngles = new Vector3(55, 90, 0);
+		GameObject ground = Root("Background", typeof(BoxCollider));
+		ground.tag = Global.BACKGROUND_TAG;
+		ground.layer = LayerMask.NameToLayer(Global.Bg_Layer);
+		ground.GetComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+		ground.transform.position = new Vector3(0, Global.BackGroundY - 0.5f, 0);
 		Root("UserControlPlay", typeof(UserControlPlay));
 		Root("UserPack", typeof(UserPack));
 	}
@@ -197,14 +218,16 @@ public static class Scenes
 		}
 	}
 
-	/// <summary>A spawner, tagged as the scripts find it (in the scene, or in a group when parent is given).</summary>
-	static void Spawner(GameObject parent)
+	/// <summary>A spawner, tagged as the scripts find it (in the scene, or in a group when parent is given), at the far
+	/// side of the field from the characters; it starts as the wave's banner ends.</summary>
+	static Spawner Spawner(GameObject parent)
 	{
 		GameObject spawner = new GameObject("Spawner");
 		if (parent != null)
 			spawner.transform.parent = parent.transform;
+		spawner.transform.position = new Vector3(12, 0, 0);
 		spawner.tag = Global.SPAWNER_TAG;
-		Prefabs.Enemies(Add<Spawner>(spawner));
+		return Add<Spawner>(spawner, s => s.m_waitingTime = 3);
 	}
 
 	static void EndingScene(string name)
@@ -411,10 +434,11 @@ public static class Scenes
 		return true;
 	}
 
-	/// <summary>The control inside the shown object of that name (a skill by its name: its entry's button SkillBg).</summary>
+	/// <summary>The control inside the shown object of that name, or the instance of a prefab of that name (a skill by its
+	/// name: its entry's button SkillBg; the weapon button ChangeWeapon).</summary>
 	static bool PressIn(string name)
 	{
-		GameObject holder = GameObject.Find(name);
+		GameObject holder = GameObject.Find(name) ?? GameObject.Find(name + "(Clone)");
 		AutoSpriteControlBase control = holder != null ? holder.GetComponentInChildren<AutoSpriteControlBase>() : null;
 		return control != null && UIManager.Press(control);
 	}
@@ -454,6 +478,25 @@ public static class Scenes
 		});
 	}
 
+	/// <summary>In a battle, each enemy: its kind (boss, advanced), its hit points and where it stands on the screen (the
+	/// camera's projection, as `touch` takes it), and whether the tutorial's hand points at it; and the music that last started.</summary>
+	static IEnumerable<string> Enemies()
+	{
+		if (LevelInfo.Active == null || UIGameManager.Active == null)
+			return new string[0];
+		AudioSource music = ((AudioManager)Object.FindObjectOfType(typeof(AudioManager))).GetComponent<AudioSource>();
+		return LevelInfo.Active.m_currentEnemyActors.Where(a => a != null).Select(a =>
+		{
+			Enemy enemy = a.GetComponent<Enemy>();
+			Vector3 at = Camera.main.WorldToScreenPoint(a.transform.position);
+			bool pointed = TutorialManager.Active && TutorialManager.Active.GetActiveType() == TutorialManager.TutorialIndex.Tutorial_SelectEnemy
+				&& TutorialManager.Active.GetSelectEnemy() == a.gameObject;
+			return string.Format("[enemy] {0}{1}{2}{3} hp {4:0}/{5:0} at {6:0} {7:0}{8}", a.name.Replace("(Clone)", ""), enemy.m_isBoss ? " boss" : "",
+				enemy.m_isAdv ? " advanced" : "", a.IsVanishing() ? " vanished" : "", a.Hitpoint, a.GetActorAttr(Attribute.AttributeEnum.MaxHP),
+				at.x, at.y, pointed ? " (the tutorial's hand points here)" : "");
+		}).Concat(music.clip != null ? new[] { "[music] " + music.clip.name } : new string[0]);
+	}
+
 	/// <summary>The scene's name and every visible text: EZ GUI texts, GUI labels and buttons; then the
 	/// gamepad buttons' handlers, which `press` also takes.</summary>
 	public static string Screen()
@@ -463,7 +506,7 @@ public static class Scenes
 			sb.Append("\n  " + text);
 		foreach (string text in Host.GuiTexts)
 			sb.Append("\n  [gui] " + text);
-		foreach (string character in Characters())
+		foreach (string character in Characters().Concat(Enemies()))
 			sb.Append("\n  " + character);
 		string[] handlers = GamepadButtons().Select(b => b.args == null ? b.method : b.method + " " + b.args).Distinct().ToArray();
 		if (handlers.Length > 0)

@@ -598,7 +598,7 @@ public class BaseCharacterAi : MonoBehaviour{
     public virtual float GetBasicDefence(int level)
     {
         if (m_Actor)
-            return m_Actor.m_attackPower;
+            return m_Actor.m_defence;
         return -1;
     }
 

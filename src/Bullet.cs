@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// 子弹：发射者从对象池取出子弹，设置目标/方向/落点、伤害与拥有者后激活它。
-/// 子弹每帧按 Time.deltaTime 飞行，碰到目标（或飞行路上对方阵营的角色）时造成伤害、
-/// 附加武器buff，然后回到对象池（隐藏）；不是从池里取出的子弹命中后销毁。
+/// 子弹每帧按 Time.deltaTime 飞行：给了方向的沿方向直飞（要求追踪时才转向目标），只给了目标的追踪目标；
+/// 碰到目标（或飞行路上对方阵营的角色）时造成伤害、附加武器buff，然后回到对象池（隐藏）；不是从池里取出的子弹命中后销毁。
 /// </summary>
 public class Bullet : MonoBehaviour
 {
@@ -26,7 +26,7 @@ public class Bullet : MonoBehaviour
 	protected float m_damage;
 	protected Vector3 m_velocity = Vector3.zero;
 	protected Vector3 m_gravity = Vector3.zero;
-	protected bool m_isStraight;			// 直线飞行，不追踪目标
+	protected bool m_track;				// 追踪目标
 
 	// 落点模式（地雷、导弹）
 	protected bool m_usePosition;
@@ -60,16 +60,16 @@ public class Bullet : MonoBehaviour
 		SetDirection(dir, target, false);
 	}
 
-	public void SetDirection(Vector3 dir, GameObject target, bool isStraight)
+	public void SetDirection(Vector3 dir, GameObject target, bool track)
 	{
-		SetDirection(dir, target, isStraight, Vector3.zero);
+		SetDirection(dir, target, track, Vector3.zero);
 	}
 
-	public void SetDirection(Vector3 dir, GameObject target, bool isStraight, Vector3 gravity)
+	public void SetDirection(Vector3 dir, GameObject target, bool track, Vector3 gravity)
 	{
 		m_target = target;
 		m_velocity = dir * m_speed;
-		m_isStraight = isStraight;
+		m_track = track;
 		m_gravity = gravity;
 	}
 
@@ -128,8 +128,9 @@ public class Bullet : MonoBehaviour
 			m_target = null;
 		}
 
-		if (m_target && !m_isStraight)
+		if (m_target && (m_track || m_velocity == Vector3.zero))
 		{
+			m_track = true;
 			Vector3 want = (TargetCenter(m_target) - transform.position).normalized * m_speed;
 			m_velocity = (m_velocity == Vector3.zero) ? want : Vector3.Slerp(m_velocity, want, Mathf.Min(1.0f, m_turnRate * dt));
 		}
@@ -284,7 +285,7 @@ public class Bullet : MonoBehaviour
 		m_target = null;
 		m_velocity = Vector3.zero;
 		m_gravity = Vector3.zero;
-		m_isStraight = false;
+		m_track = false;
 		m_usePosition = false;
 		m_arrived = false;
 		m_timer = 0;

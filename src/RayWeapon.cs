@@ -29,6 +29,13 @@ public class RayWeapon : Weapon
 		}
 	}
 
+	// 持续武器：拥有者每次攻击冷却结束时设定目标和伤害（FlashEnemy.UpdateAttack），射线随即作用
+	public override void SetDamage(float damage)
+	{
+		base.SetDamage(damage);
+		UpdateAttack();
+	}
+
 	public override void UpdateAttack(GameObject target, float damage)
 	{
 		FlashEnemy flashEnemy = m_owner.GetComponent<FlashEnemy>();

@@ -36,7 +36,7 @@ namespace UnityEngine
 		readonly Queue<string> queued = new Queue<string>();
 		public WrapMode wrapMode { get; set; }
 
-		public AnimationState this[string name] { get { return State(name, !System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9]+$")); } }
+		public AnimationState this[string name] { get { return name == null ? null : State(name, !System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9]+$")); } }
 		AnimationState State(string name, bool create)
 		{
 			AnimationState s = states.FirstOrDefault(a => a.name == name);

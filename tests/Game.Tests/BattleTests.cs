@@ -13,7 +13,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void AnEnemysBulletsComeBackToItsPoolAfterTheyFly()
 	{
-		Host.Start("Wave_1");
+		FightTests.StartWave(2);
 		Gun gun = FightTests.FirstEnemy().GetEquipObject(Actor.EquipEnum.Weapon).GetComponent<Gun>();
 		Host.RunFrame();
 		for (int round = 0; round < 5; round++)	// 5 x 15 shots at the hero, from a pool of 15
@@ -24,7 +24,7 @@ public class BattleTests : GameTest
 				gun.SendBullets();
 			}
 			Assert.Null(gun.GetBullet());	// all in flight
-			Host.RunFrames(5);
+			Host.RunFrames(30);	// across the field, from the spawner to the hero
 			Assert.NotNull(gun.GetBullet());	// back in the pool, hidden, once they hit
 		}
 	}
@@ -34,9 +34,10 @@ public class BattleTests : GameTest
 	{
 		int gunner = (int)Global.CharIndex.Gunner;
 		DataCache.CurrentPlayerInfo.SetFacilitiesPosType(0, (int)FacilitiesManager.FACILITIES_TYPE.LASER_GUN, gunner);
-		Host.Start("Wave_1");
+		FightTests.StartWave(2);
 		Actor enemy = FightTests.FirstEnemy();
 		Hero().gameObject.SetActive(false);		// only the turret fights
+		enemy.transform.position = Vector3.zero;	// where the characters stand, in the turret's reach
 		FacilitiesShoot turret = (FacilitiesShoot)Object.FindObjectOfType(typeof(FacilitiesShoot));
 		Assert.Equal(GameObject.Find("FacilitiesPos1").transform.position, turret.transform.position);
 		float hp = enemy.Hitpoint;
@@ -71,12 +72,13 @@ public class BattleTests : GameTest
 	public void AnEndlessBattleLostSavesItsScoreAndBestWaveWhichTheShopShows()
 	{
 		PlayerInfo player = DataCache.CurrentPlayerInfo;
-		player.MapLocked = false;		// a save where the endless map was bought
+		player.MapLocked = false;		// a save where the endless map was bought, past wave 1's tutorial
+		player.SetWaveLevel((int)Global.CharIndex.Gunner, 2);
 		UIShop.SingleDiffLeve = 1;
 		Host.Start("Scene2_daytime");
 		FightTests.FirstEnemy();
 		EndlessLevel level = EndlessLevel.Active;
-		for (int i = 0; i < 600 && level.CurrentWave < 2; i++)
+		for (int i = 0; i < 1200 && level.CurrentWave < 2; i++)
 			Host.RunFrame();
 		Actor hero = Hero();
 		for (int i = 0; i < 90 && !hero.IsDead(); i++)
@@ -109,8 +111,16 @@ public class BattleTests : GameTest
 		Host.Start(Global.Scene3Array[4]);
 		FightTests.FirstEnemy();
 		int gold = player.Gold, collected = 0;
-		for (int i = 0; i < 600 && player.Gold == gold; i++)
+		for (int i = 0; i < 1200 && player.Gold == gold; i++)
 		{
+			// each enemy is beaten beside the hero, where its drops are picked up
+			foreach (Actor enemy in LevelInfo.Active.m_currentEnemyActors.ToArray())
+			{
+				if ((enemy.LastPos - Hero().LastPos).magnitude > 1)
+					enemy.transform.position = Hero().LastPos + new Vector3(0.5f, 0, 0);
+				else
+					enemy.OnApplyDamage(1e6f);
+			}
 			collected = LevelInfo.GetGainGlod();
 			Host.RunFrame();
 		}

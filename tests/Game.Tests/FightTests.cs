@@ -1,10 +1,20 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // A normal wave as the game plays it (the Player's Wave_N builder): the selected character, the Gunner on a
-// new save, fights the spawner's enemy with its weapon; MissionManager ends the wave.
+// new save, fights the spawner's enemies with its weapon; MissionManager ends the wave.
 public class FightTests : GameTest
 {
+	/// <summary>Plays that wave from a save there (past wave 1, whose tutorial pauses the battle); past MAX_LEVEL the
+	/// waves' scenes replay, as Global.LoadNextLevel loads them.</summary>
+	internal static void StartWave(int wave)
+	{
+		DataCache.CurrentPlayerInfo.SetWaveLevel((int)Global.CharIndex.Gunner, wave);
+		Host.Start("Wave_" + (wave > Global.MAX_LEVEL ? wave - Global.MAX_LEVEL : wave));
+	}
+
 	internal static Actor FirstEnemy()
 	{
 		for (int i = 0; i < 300 && (LevelInfo.Active == null || LevelInfo.Active.m_currentEnemyObjects.Count == 0); i++)
@@ -21,7 +31,7 @@ public class FightTests : GameTest
 			slow.m_MoveSpeedPercentFix = -0.5f;
 			slow.m_buffTime = 0.5f;
 		});
-		Host.Start("Wave_1");
+		StartWave(2);
 		Actor enemy = FirstEnemy();
 		Actor hero = GameObject.FindGameObjectWithTag(Global.CHARACTER_TAG).GetComponent<Actor>();
 		Weapon weapon = hero.GetEquipObject(Actor.EquipEnum.Weapon).GetComponent<Weapon>();
@@ -30,11 +40,12 @@ public class FightTests : GameTest
 		float atkPow = DataTables.GetWeaponData(weapon.m_OwnerType, weapon.m_weaponType, level).m_atkPow;
 		float hp = enemy.Hitpoint, speed = enemy.GetActorAttr(Attribute.AttributeEnum.MOVE_SPEED);
 
-		for (int i = 0; i < 300 && enemy.Hitpoint == hp; i++)
+		for (int i = 0; i < 600 && enemy.Hitpoint == hp; i++)
 			Host.RunFrame();
 		float damage = hero.GetActorAttrOnlyBase(Attribute.AttributeEnum.ATTACK_POW) + atkPow - enemy.GetActorAttr(Attribute.AttributeEnum.DEFENCE);
 		Assert.Equal(damage, hp - enemy.Hitpoint);
 		Assert.Equal(speed / 2, enemy.GetActorAttr(Attribute.AttributeEnum.MOVE_SPEED));
+		weapon.buffPrefab = null;	// the next shots slow no more
 		Host.RunSeconds(0.6f);
 		Assert.Equal(speed, enemy.GetActorAttr(Attribute.AttributeEnum.MOVE_SPEED));
 	}
@@ -42,12 +53,12 @@ public class FightTests : GameTest
 	[Fact]
 	public void AWaveWonThroughMissionManagerAddsItsRewardToTheGold()
 	{
-		Host.Start("Wave_1");
+		StartWave(2);
 		FirstEnemy();
 		PlayerInfo player = DataCache.CurrentPlayerInfo;
 		int wave = player.GetWaveLevel((int)UICharacterSelect.SelectCharacterType);
 		int gold = player.Gold, collected = 0, combos = 0;
-		for (int i = 0; i < 600 && player.Gold == gold; i++)
+		for (int i = 0; i < 1800 && player.Gold == gold; i++)
 		{
 			collected = LevelInfo.GetGainGlod();		// the coins picked up, and the best combo, as the wave ends
 			combos = LevelInfo.GetCurLevelMaxCombos();
@@ -57,5 +68,53 @@ public class FightTests : GameTest
 		int reward = DataTables.GetWaveData(wave).m_GainMoney;
 		Assert.Equal(gold + reward + collected + Global.GetComboBonus(reward, true, combos), player.Gold);
 		Assert.Equal(wave + 1, player.GetWaveLevel((int)UICharacterSelect.SelectCharacterType));
+	}
+
+	// The wave's spawner sends its kinds, as many as the wave table says, at the wave's level: wave 3, eight Domos and
+	// three Alien Gunners.
+	[Fact]
+	public void AWaveSendsItsKindsAsManyAsItsTableSaysAtItsLevel()
+	{
+		StartWave(3);
+		Spawner spawner = (Spawner)Object.FindObjectOfType(typeof(Spawner));
+		HashSet<Actor> sent = new HashSet<Actor>();
+		for (int i = 0; i < 900 && spawner.State < Spawner.SpawnerState.Finished; i++)
+		{
+			Host.RunFrame();
+			sent.UnionWith(LevelInfo.Active.m_currentEnemyActors);
+		}
+		Assert.Equal(8, sent.Count(a => a.name == "Domo(Clone)"));
+		Assert.Equal(3, sent.Count(a => a.name == "Alien_Gun(Clone)"));
+		Assert.All(sent, a => Assert.Equal(3, a.m_level));
+	}
+
+	// A boss stands in wave 6 (a Giant, the Domo Boss): while it stands LevelInfo plays the boss music.
+	[Fact]
+	public void ABossWavesBossBringsTheBossMusic()
+	{
+		StartWave(6);
+		Enemy boss = null;
+		for (int i = 0; i < 900 && boss == null; i++)
+		{
+			Host.RunFrame();
+			boss = LevelInfo.Active.m_currentEnemyObjects.Select(e => e.GetComponent<Enemy>()).FirstOrDefault(e => e.m_isBoss);
+		}
+		Assert.IsType<Giant>(boss);
+		Assert.True(LevelInfo.Active.HasBoss);
+		AudioSource music = ((AudioManager)Object.FindObjectOfType(typeof(AudioManager))).GetComponent<AudioSource>();
+		Assert.Equal(LevelInfo.Active.m_bossMusic, music.clip);
+	}
+
+	// Past MAX_LEVEL the waves replay with the advanced versions, their level raised (Spawner): wave 36 is wave 1's
+	// Domos, advanced.
+	[Fact]
+	public void AWavePastTheLastSendsTheAdvancedVersions()
+	{
+		StartWave(Global.MAX_LEVEL + 1);
+		Actor enemy = FirstEnemy();
+		Enemy script = enemy.GetComponent<Enemy>();
+		Assert.True(script.m_isAdv);
+		Assert.Equal("Domo_Adv(Clone)", enemy.name);
+		Assert.Equal(1 + script.m_advancedAddLevel, enemy.m_level);
 	}
 }

@@ -2,7 +2,8 @@
 // While searching it has its Seeker find a path every repathRate seconds to the Actor's
 // TargetMovePosition (its AvoidCharacterPos while the Actor avoids), or to target on an object with
 // no Actor, and in Walk it moves its transform along that path by the Actor's move speed (speed
-// without an Actor) times Time.deltaTime each Update, facing where it goes. Stay holds it in place.
+// without an Actor) times Time.deltaTime each Update, facing where it goes; at the path's end the Actor
+// stops (SetActorStop). Stay holds it in place.
 // A search that finds no path tells the Actor through CantFindTheWayToPoint.
 using UnityEngine;
 
@@ -123,6 +124,10 @@ public class AIFollow : MonoBehaviour
 		}
 		transform.position = pos;
 		if (pathIndex == path.Length)
+		{
 			path = null;
+			if (actor)
+				actor.SetActorStop(true);	// arrived: the Actor stands (scripts wait for IsActorMoveStop)
+		}
 	}
 }
