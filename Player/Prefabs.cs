@@ -354,7 +354,7 @@ public static class Prefabs
 		switch (kind)
 		{
 			// the plain one: slow and short of reach, so that the first wave's hero beats some before they shoot
-			case "Domo": return Sturdy(Reach(Shooter<Enemy>(go, domo, BaseCharacterAi.AttackType.OneShot), 2.5f, 1), 20);
+			case "Domo": return Sturdy(Reach(Shooter<Enemy>(go, domo, BaseCharacterAi.AttackType.OneShot), 2.5f, 1), 30);
 			case "Domo_Poison": return Shooter<Enemy>(go, Global.CharIndex.Domo_Poison, BaseCharacterAi.AttackType.LayMine, Poison());
 			case "Domo_Boss": return Boss(Shooter<Giant>(go, domo, BaseCharacterAi.AttackType.OneShot));
 			case "Alien_Gun": return Shooter<Enemy>(go, Global.CharIndex.Alien_Gun, BaseCharacterAi.AttackType.OneShot);

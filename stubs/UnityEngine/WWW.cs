@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW: a real HTTP GET (HttpClient), started when it is made. The coroutine
-// runner waits on its isDone; a failed request (e.g. nothing listening) leaves text empty.
+// runner waits on its isDone, which waits for the request to end (all servers are on this machine), so
+// that it ends in the same frame on every run; a failed request (e.g. nothing listening) leaves text empty.
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -12,7 +13,7 @@ namespace UnityEngine
 
 		public WWW(string url) { request = Task.Run(() => client.GetStringAsync(url)); }
 
-		public bool isDone { get { return request.IsCompleted; } }
+		public bool isDone { get { try { request.Wait(); } catch (System.AggregateException) { } return true; } }
 		public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
 	}
 }
