@@ -54,23 +54,6 @@ public class ShopTests : GameTest
 		Assert.Equal(TextDataEnum.KOREAN, UICharacterSelect.LanguageType);
 	}
 
-	// A tap on the weapon preview's Buy button (no link of its own) buys the weapon, as the gamepad's BuyWeapon does.
-	[Fact]
-	public void TappingBuyOnTheWeaponPreviewBuysTheWeapon()
-	{
-		PlayerInfo player = DataCache.CurrentPlayerInfo;
-		player.AddGold(1000);
-		OpenShop();
-		Global.CharIndex who = UIShop.SelectCharacterType;
-		string rocket = DataCache.m_stringWeapon[(int)who].Last();
-		Press("ButtonSystem");
-		Press("Button#2");		// the B weapons' second tile
-		int coins = player.GetRealGold();
-		Press("ButtonBuy");
-		Assert.Equal(coins - Actor.GetEquipPerfabObject(rocket, Actor.EquipEnum.Weapon, who).GetComponent<Equipment>().m_softCurrency, player.GetRealGold());
-		Assert.Equal(PlayerInfo.EquipmentStatus.Equipped, player.GetEquipStatus(rocket));
-	}
-
 	[Fact]
 	public void PadAOnTheComponentEquipButtonEquipsThePreviewedComponent()
 	{
@@ -87,7 +70,7 @@ public class ShopTests : GameTest
 		Assert.Equal(component, DataCache.CurrentPlayerInfo.GetWeaponComponentName(who, weapon));
 	}
 
-	// A weapon and an outfit part bought at their prefabs' prices: the coins go down by the price and the item
+	// A weapon (its Buy button tapped) and an outfit part bought at their prefabs' prices: the coins go down by the price and the item
 	// is still owned when the save is loaded again; with too few coins the preview offers no Buy button, and
 	// a buy that comes anyway (BuyOutfites) takes nothing and grants nothing. In a battle the hat adds its hp.
 	[Fact]
@@ -99,9 +82,9 @@ public class ShopTests : GameTest
 		Global.CharIndex who = UIShop.SelectCharacterType;
 		string rocket = DataCache.m_stringWeapon[(int)who].Last(), hat = DataCache.m_stringArmor[(int)who, 0].Last();
 		int coins = player.GetRealGold();
-		Press("ChangeSelectEquipWeapon");
-		Press("TapWeaponItem " + rocket);
-		Press("BuyWeapon");
+		Press("ButtonSystem");
+		Press("Button#2");		// the B weapons' second tile
+		Press("ButtonBuy");		// a tap on the preview's Buy button (no link of its own) does what the gamepad's BuyWeapon does
 		int price = Actor.GetEquipPerfabObject(rocket, Actor.EquipEnum.Weapon, who).GetComponent<Equipment>().m_softCurrency;
 		Assert.True(price > 0);
 		Assert.Equal(coins - price, player.GetRealGold());
