@@ -2,8 +2,8 @@
 // RockPay payment grants, ad activation report) and Unity's master server (the online co-op host list),
 // both on one port of 127.0.0.1. A connection whose first line is an HTTP GET is a web request; any other
 // speaks the master server's lines of tab-separated fields: "register" (type, name, comment, ip, port,
-// player limit) keeps that host listed till its connection ends, "list" (type) answers the hosts of that
-// type, one a line, and closes. `dotnet run --project stubs/Server [-- PORT]`.
+// player limit, players) keeps that host listed till its connection ends (a later one on it lists it anew),
+// "list" (type) answers the hosts of that type, one a line, and closes. `dotnet run --project stubs/Server [-- PORT]`.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -14,7 +14,7 @@ namespace UnityEngine
 	{
 		// ---- state
 		static readonly List<GameObject> objects = new List<GameObject>();
-		static readonly List<(string name, Action<string> build)> scenes = new List<(string, Action<string>)>();
+		static readonly List<(string name, Action<string> build, int count)> scenes = new List<(string, Action<string>, int)>();
 		static readonly Dictionary<string, Action<GameObject>> prefabSetups = new Dictionary<string, Action<GameObject>>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
@@ -48,8 +48,9 @@ namespace UnityEngine
 		public static List<string> GuiTexts { get; internal set; } = new List<string>();
 
 		// ---- scenes
-		/// <summary>Registers the builder of a scene; a name ending in '*' serves every name with that prefix, count scenes of the build.</summary>
-		public static void RegisterScene(string name, Action<string> build, int count = 1) { scenes.Add((name, build)); scenesServed += count; }
+		/// <summary>Registers the builder of a scene; a name ending in '*' serves the names of that prefix and a number 1..count,
+		/// count scenes of the build.</summary>
+		public static void RegisterScene(string name, Action<string> build, int count = 1) { scenes.Add((name, build, count)); scenesServed += count; }
 
 		/// <summary>Loads the first scene.</summary>
 		public static void Start(string firstScene) { LoadScene(firstScene, false); }
@@ -64,7 +65,8 @@ namespace UnityEngine
 		static void LoadScene(string name, bool notify)
 		{
 			int index = scenes.FindIndex(s => s.name == name);
-			if (index < 0) index = scenes.FindIndex(s => s.name.EndsWith("*") && name.StartsWith(s.name.Substring(0, s.name.Length - 1)));
+			if (index < 0) index = scenes.FindIndex(s => s.name.EndsWith("*") && name.StartsWith(s.name.Substring(0, s.name.Length - 1))
+				&& int.TryParse(name.Substring(s.name.Length - 1), out int n) && n >= 1 && n <= s.count);
 			if (index < 0)
 			{
 				Debug.LogError("Level '" + name + "' couldn't be loaded: no scene builder is registered for that name.");

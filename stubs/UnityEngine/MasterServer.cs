@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 
@@ -16,6 +17,7 @@ namespace UnityEngine
 	{
 		const int Timeout = 1000;		// ms
 		static TcpClient registration;
+		static string[] registered;		// the registration's line, but its player count
 		static HostData[] received = new HostData[0];
 
 		public static string ipAddress { get; set; }
@@ -27,7 +29,8 @@ namespace UnityEngine
 		{
 			NetworkPlayer me = Network.player;
 			UnregisterHost();
-			registration = Send("register", gameTypeName, gameName, comment, me.ipAddress, me.port.ToString(), (Network.maxConnections + 1).ToString());
+			registered = new[] { "register", gameTypeName, gameName, comment, me.ipAddress, me.port.ToString(), (Network.maxConnections + 1).ToString() };
+			registration = Send(registered.Append((Network.connections.Length + 1).ToString()).ToArray());
 			if (Answer(registration).Count == 1)
 				Network.Post("OnMasterServerEvent", MasterServerEvent.RegistrationSucceeded);
 			else
@@ -35,6 +38,13 @@ namespace UnityEngine
 				UnregisterHost();
 				Network.Post("OnFailedToConnectToMasterServer", NetworkConnectionError.ConnectionFailed);
 			}
+		}
+
+		// A player joined or left this host: its registration lists the host's players anew (while the server is there).
+		internal static void PlayersChanged()
+		{
+			try { if (registration != null) Write(registration, registered.Append((Network.connections.Length + 1).ToString()).ToArray()); }
+			catch (IOException) { }
 		}
 
 		// The master server drops the host with its connection.
@@ -51,9 +61,9 @@ namespace UnityEngine
 			using (TcpClient list = Send("list", gameTypeName))
 				foreach (string line in Answer(list, true))
 				{
-					string[] f = line.Split('\t');		// type, name, comment, ip, port, player limit
+					string[] f = line.Split('\t');		// type, name, comment, ip, port, player limit, players
 					hosts.Add(new HostData { gameName = f[1], comment = f[2], ip = new[] { f[3] }, port = int.Parse(f[4]),
-						guid = f[3] + ":" + f[4], connectedPlayers = 1, playerLimit = int.Parse(f[5]) });
+						guid = f[3] + ":" + f[4], connectedPlayers = int.Parse(f[6]), playerLimit = int.Parse(f[5]) });
 				}
 			received = hosts.ToArray();
 			Network.Post("OnMasterServerEvent", MasterServerEvent.HostListReceived);
@@ -70,8 +80,7 @@ namespace UnityEngine
 			{
 				if (!client.ConnectAsync(ipAddress, port).Wait(Timeout))
 					throw new TimeoutException();
-				byte[] line = Encoding.UTF8.GetBytes(string.Join("\t", fields) + "\n");
-				client.GetStream().Write(line, 0, line.Length);
+				Write(client, fields);
 				return client;
 			}
 			catch (Exception)
@@ -79,6 +88,12 @@ namespace UnityEngine
 				client.Close();
 				return null;
 			}
+		}
+
+		static void Write(TcpClient client, string[] fields)
+		{
+			byte[] line = Encoding.UTF8.GetBytes(string.Join("\t", fields) + "\n");
+			client.GetStream().Write(line, 0, line.Length);
 		}
 
 		// The server's answer: its first line, or every line till it closes; none when it can't be read in time.

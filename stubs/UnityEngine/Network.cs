@@ -140,6 +140,7 @@ namespace UnityEngine
 				return;
 			link.Close();
 			links.Remove(link);
+			MasterServer.PlayersChanged();
 			Post("OnPlayerDisconnected", target);
 		}
 
@@ -412,6 +413,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<int, byte[]> b in buffer)
 				link.Send(b.Value);
 			links.Add(link);
+			MasterServer.PlayersChanged();
 			SendAll("OnPlayerConnected", link.player);
 		}
 
@@ -427,6 +429,7 @@ namespace UnityEngine
 				return;
 			if (isServer)
 			{
+				MasterServer.PlayersChanged();
 				SendAll("OnPlayerDisconnected", link.player);
 				return;
 			}
