@@ -438,23 +438,30 @@ public static class Scenes
 		ButtonParams button = GamepadButtons().FirstOrDefault(b => b.method == name || b.method + " " + b.args == name);
 		if (button == null)
 			return PressIn(name);
-		JoystickCtrl.Active.curButton = button;
-		Host.PressKey(KeyCode.JoystickButton0);
+		PadA(button);
 		return true;
 	}
 
-	/// <summary>The control inside the shown object of that name, or the instance of a prefab of that name (a skill by its
-	/// name: its entry's button SkillBg; the weapon button ChangeWeapon).</summary>
+	/// <summary>The gamepad's cursor put on that button and its A pressed: JoystickCtrl sends the handler to the scene's
+	/// UI script, and a popup or result panel that reads A itself (UIRevive, EndlessLevelEnd, MissionLevel) acts on it.</summary>
+	static void PadA(ButtonParams button)
+	{
+		JoystickCtrl.Active.curButton = button;
+		Host.PressKey(KeyCode.JoystickButton0);
+	}
+
+	/// <summary>The shown control inside the shown object of that name, or the instance of a prefab of that name (a skill
+	/// by its name: its entry's button SkillBg; the weapon button ChangeWeapon).</summary>
 	static bool PressIn(string name)
 	{
 		GameObject holder = GameObject.Find(name) ?? GameObject.Find(name + "(Clone)");
-		AutoSpriteControlBase control = holder != null ? holder.GetComponentInChildren<AutoSpriteControlBase>() : null;
+		AutoSpriteControlBase control = holder != null ? holder.GetComponentsInChildren<AutoSpriteControlBase>().FirstOrDefault(c => !c.IsHidden()) : null;
 		return control != null && Tap(control);
 	}
 
 	/// <summary>A tap on an EZ GUI control. Where its scene link (scriptWithMethodToInvoke) is missing, an enabled control
 	/// then does what the game's gamepad pairing for it names (JoystickCtrl.AddToButtonGroup's handler and argument):
-	/// the call the gamepad's A button makes on it.</summary>
+	/// the gamepad's A button pressed with the cursor on it.</summary>
 	static bool Tap(AutoSpriteControlBase control)
 	{
 		ButtonParams paired = control.scriptWithMethodToInvoke == null && control.controlIsEnabled ? GamepadButtons()
@@ -462,10 +469,7 @@ public static class Scenes
 		if (!UIManager.Press(control))
 			return false;
 		if (paired != null)
-		{
-			JoystickCtrl.Active.curButton = paired;
-			JoystickCtrl.Active.HandleKeyYes();
-		}
+			PadA(paired);
 		return true;
 	}
 

@@ -72,6 +72,29 @@ public class FightTests : GameTest
 		Assert.Equal(wave + 1, player.GetWaveLevel((int)UICharacterSelect.SelectCharacterType));
 	}
 
+	// The revive popup's No has no link: a tap on it is the gamepad's A there, which the popup (UIRevive) reads. It gives
+	// up: the wave ends failed and its results show.
+	[Fact]
+	public void TappingTheRevivePopupsNoEndsTheWaveFailed()
+	{
+		StartWave(2);
+		Actor enemy = FirstEnemy();
+		float hp = enemy.Hitpoint;
+		for (int i = 0; i < 600 && enemy.Hitpoint == hp; i++)	// the hero fights first
+			Host.RunFrame();
+		Actor hero = GameObject.FindGameObjectWithTag(Global.CHARACTER_TAG).GetComponent<Actor>();
+		for (int i = 0; i < 90 && !hero.IsDead(); i++)
+		{
+			hero.OnApplyDamage(100000);
+			Host.RunFrame();
+		}
+		Host.RunSeconds(1);	// the popup, its buttons paired
+		Assert.True(Scenes.Press("Button_No"));
+		Host.RunSeconds(3);
+		Assert.Contains("WaveEndText: Wave 2 Failed", Scenes.Screen());
+		Assert.Equal(2, DataCache.CurrentPlayerInfo.GetWaveLevel((int)Global.CharIndex.Gunner));
+	}
+
 	// The wave's spawner sends its kinds, as many as the wave table says, at the wave's level: wave 3, eight Domos and
 	// three Alien Gunners.
 	[Fact]

@@ -49,6 +49,7 @@ public class ShopTests : GameTest
 	public void TappingALanguageButtonChangesTheLanguage()
 	{
 		Host.Start(Global.CharacterSceneName);
+		Host.RunSeconds(1);	// the gamepad takes its A button a second after it starts
 		Press("Option");
 		Press("4KR");
 		Assert.Equal(TextDataEnum.KOREAN, UICharacterSelect.LanguageType);
