@@ -113,6 +113,21 @@ public static class Scenes
 			naming.SetActive(false);
 		}
 		Link(shop.m_SM_Password, "OK", shop, "ConfimPassword");
+		// The password panel and the turret list start hidden too (their bring-in shows them).
+		shop.m_SM_Password.SetActive(false);
+		shop.m_SM_EquipFacilities.SetActive(false);
+		// The outfit slots choose the part whose list shows; their gamepad pairing (InitOutfitTopButtonParams) is made
+		// only for the slots shown a second after the tab's tap.
+		foreach (string part in new[] { "Hat", "Torso", "Pants" })
+			Link(shop.m_OutfitsPanel.gameObject, part, shop, "ChangeSelectEquipFor" + part);
+		// A locked mission cell (the cells' prefab, its upper and lower halves) shows that mission's unlock text; the
+		// placeholder's GetComponent adds its LockedMissionCell once.
+		GameObject cell = (GameObject)Resources.Load("UI/SHOP/Scene3_Difficulty");
+		foreach (string half in new[] { "Difficulty_Up", "Difficulty_Down" })
+		{
+			Transform locked = cell.transform.FindChild(half + "/BG_Locked");
+			Link(locked.GetComponent<UIButton>(), locked.GetComponent<LockedMissionCell>(), "Tap");
+		}
 		MapArrows(shop);
 	}
 
@@ -543,5 +558,17 @@ public static class Scenes
 		if (handlers.Length > 0)
 			sb.Append("\n  [gamepad] " + string.Join(", ", handlers));
 		return sb.ToString();
+	}
+}
+
+/// <summary>The link a locked mission cell (BG_Locked) held: its tap shows that mission's unlock text,
+/// UIShop.UpdateMissionDownPanelLocked with the cell's mission (its ButtonParam) and button, as an unlocked cell's
+/// tap reaches UpdateMissionDownPanle.</summary>
+public class LockedMissionCell : MonoBehaviour
+{
+	void Tap()
+	{
+		UIButton button = GetComponent<UIButton>();
+		UIShop.Active.UpdateMissionDownPanelLocked(button.ButtonParam, button);
 	}
 }
