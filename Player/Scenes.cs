@@ -113,6 +113,21 @@ public static class Scenes
 			naming.SetActive(false);
 		}
 		Link(shop.m_SM_Password, "OK", shop, "ConfimPassword");
+		// The password panel and the turret list start hidden too (their bring-in shows them).
+		shop.m_SM_Password.SetActive(false);
+		shop.m_SM_EquipFacilities.SetActive(false);
+		// The outfit slots choose the part whose list shows; their gamepad pairing (InitOutfitTopButtonParams) is made
+		// only for the slots shown a second after the tab's tap.
+		foreach (string part in new[] { "Hat", "Torso", "Pants" })
+			Link(shop.m_OutfitsPanel.gameObject, part, shop, "ChangeSelectEquipFor" + part);
+		// A locked mission cell (the cells' prefab, its upper and lower halves) shows that mission's unlock text; the
+		// placeholder's GetComponent adds its LockedMissionCell once.
+		GameObject cell = (GameObject)Resources.Load("UI/SHOP/Scene3_Difficulty");
+		foreach (string half in new[] { "Difficulty_Up", "Difficulty_Down" })
+		{
+			Transform locked = cell.transform.FindChild(half + "/BG_Locked");
+			Link(locked.GetComponent<UIButton>(), locked.GetComponent<LockedMissionCell>(), "Tap");
+		}
 		MapArrows(shop);
 	}
 
@@ -438,23 +453,30 @@ public static class Scenes
 		ButtonParams button = GamepadButtons().FirstOrDefault(b => b.method == name || b.method + " " + b.args == name);
 		if (button == null)
 			return PressIn(name);
-		JoystickCtrl.Active.curButton = button;
-		Host.PressKey(KeyCode.JoystickButton0);
+		PadA(button);
 		return true;
 	}
 
-	/// <summary>The control inside the shown object of that name, or the instance of a prefab of that name (a skill by its
-	/// name: its entry's button SkillBg; the weapon button ChangeWeapon).</summary>
+	/// <summary>The gamepad's cursor put on that button and its A pressed: JoystickCtrl sends the handler to the scene's
+	/// UI script, and a popup or result panel that reads A itself (UIRevive, EndlessLevelEnd, MissionLevel) acts on it.</summary>
+	static void PadA(ButtonParams button)
+	{
+		JoystickCtrl.Active.curButton = button;
+		Host.PressKey(KeyCode.JoystickButton0);
+	}
+
+	/// <summary>The shown control inside the shown object of that name, or the instance of a prefab of that name (a skill
+	/// by its name: its entry's button SkillBg; the weapon button ChangeWeapon).</summary>
 	static bool PressIn(string name)
 	{
 		GameObject holder = GameObject.Find(name) ?? GameObject.Find(name + "(Clone)");
-		AutoSpriteControlBase control = holder != null ? holder.GetComponentInChildren<AutoSpriteControlBase>() : null;
+		AutoSpriteControlBase control = holder != null ? holder.GetComponentsInChildren<AutoSpriteControlBase>().FirstOrDefault(c => !c.IsHidden()) : null;
 		return control != null && Tap(control);
 	}
 
 	/// <summary>A tap on an EZ GUI control. Where its scene link (scriptWithMethodToInvoke) is missing, an enabled control
 	/// then does what the game's gamepad pairing for it names (JoystickCtrl.AddToButtonGroup's handler and argument):
-	/// the call the gamepad's A button makes on it.</summary>
+	/// the gamepad's A button pressed with the cursor on it.</summary>
 	static bool Tap(AutoSpriteControlBase control)
 	{
 		ButtonParams paired = control.scriptWithMethodToInvoke == null && control.controlIsEnabled ? GamepadButtons()
@@ -462,10 +484,7 @@ public static class Scenes
 		if (!UIManager.Press(control))
 			return false;
 		if (paired != null)
-		{
-			JoystickCtrl.Active.curButton = paired;
-			JoystickCtrl.Active.HandleKeyYes();
-		}
+			PadA(paired);
 		return true;
 	}
 
@@ -539,5 +558,17 @@ public static class Scenes
 		if (handlers.Length > 0)
 			sb.Append("\n  [gamepad] " + string.Join(", ", handlers));
 		return sb.ToString();
+	}
+}
+
+/// <summary>The link a locked mission cell (BG_Locked) held: its tap shows that mission's unlock text,
+/// UIShop.UpdateMissionDownPanelLocked with the cell's mission (its ButtonParam) and button, as an unlocked cell's
+/// tap reaches UpdateMissionDownPanle.</summary>
+public class LockedMissionCell : MonoBehaviour
+{
+	void Tap()
+	{
+		UIButton button = GetComponent<UIButton>();
+		UIShop.Active.UpdateMissionDownPanelLocked(button.ButtonParam, button);
 	}
 }
