@@ -28,6 +28,7 @@ public class Aura : MonoBehaviour
 		}
 
 		m_timer -= Time.deltaTime;
+		Owner = Bullet.LivingOwner(Owner);
 		if (m_timer > 0 || Owner == null || LevelInfo.Active == null)
 		{
 			return;

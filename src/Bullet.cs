@@ -218,12 +218,20 @@ public class Bullet : MonoBehaviour
 
 	protected void ApplyDamage(GameObject target, float damage)
 	{
+		m_owner = LivingOwner(m_owner);
 		target.SendMessage("PlayHurtEffect", TargetCenter(target));
 		target.SendMessage("SetAttacker", m_owner);
 		target.SendMessage("OnApplyDamage", damage);
 
 		Buff.AddBuffViaWeapon(m_weaponSendBuff, m_owner, target);
 		Buff.AddBuffViaWeapon(m_weaponSendBuff2, m_owner, target);
+	}
+
+	// 死去的拥有者：单机时已销毁；联网时物体还留一秒等 NetworkDestroy，武器已先销毁，也当它已不在
+	public static GameObject LivingOwner(GameObject owner)
+	{
+		Actor actor = owner ? owner.GetComponent<Actor>() : null;
+		return (actor && !actor.GetEquipObject(Actor.EquipEnum.Weapon)) ? null : owner;
 	}
 
 	protected List<GameObject> GetVictims(Vector3 pos, float radius, int layer)
