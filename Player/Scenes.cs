@@ -489,8 +489,8 @@ public static class Scenes
 			.Where(b => b.gameObjSelf != null && b.gameObjSelf.activeInHierarchy);
 	}
 
-	/// <summary>In a battle, each character (this Player's, or in co-op the partner's): its hit points, where it stands and
-	/// the clips it plays (walking, shooting), as the screen would show them.</summary>
+	/// <summary>In a battle, each character (this Player's, or in co-op the partner's): its hit points, where it stands, the
+	/// weapon it holds and the clips it plays (walking, shooting), as the screen would show them.</summary>
 	static IEnumerable<string> Characters()
 	{
 		if (LevelInfo.Active == null || UIGameManager.Active == null)
@@ -500,8 +500,9 @@ public static class Scenes
 			Animation anim = AnimationManager.GetBaseAnim(c.transform);
 			string clips = anim == null ? "" : string.Join(" ", anim.Cast<AnimationState>().Where(s => s.enabled).Select(s => s.name));
 			Actor actor = c.GetComponent<Actor>();
-			return string.Format("[character] {0} hp {1:0}/{2:0} at {3:0.0} {4:0.0}: {5}", !Global.IsNetWork || c.networkView.isMine ? "here" : "partner",
-				actor.Hitpoint, actor.GetActorAttr(Attribute.AttributeEnum.MaxHP), c.transform.position.x, c.transform.position.z, clips);
+			return string.Format("[character] {0} hp {1:0}/{2:0} at {3:0.0} {4:0.0} with {6}: {5}", !Global.IsNetWork || c.networkView.isMine ? "here" : "partner",
+				actor.Hitpoint, actor.GetActorAttr(Attribute.AttributeEnum.MaxHP), c.transform.position.x, c.transform.position.z, clips,
+				actor.GetEquipObject(Actor.EquipEnum.Weapon).name.Replace("(Clone)", ""));
 		});
 	}
 

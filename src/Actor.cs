@@ -3154,7 +3154,10 @@ public class Actor : Attribute
 	{
 		if( networkView )
 		{
-			networkView.RPC("RPC_EventCharacterCreateWeapon", RPCMode.Others, weapon);
+			EquipComponent comp = null;
+			int compLevel = 0;
+			EquipComponent.GetMyComponentTypeAndLevel(weapon, EquipEnum.Weapon, ref comp, ref compLevel);
+			networkView.RPC("RPC_EventCharacterCreateWeapon", RPCMode.Others, weapon, comp ? comp.name : string.Empty, compLevel);
 			networkView.RPC("RPC_EventCharacterInitWeapon", RPCMode.Others,  weaponeLevel);
 		}
 	}
