@@ -600,6 +600,7 @@ public class CharacterAi : BaseCharacterAi {
 				if( networkView.isMine )
 				{
 					Mission_Perfect = ( !m_isHurt );
+					Mission_BestCombo = LevelInfo.GetCurLevelMaxCombos();
 					
 					networkView.RPC( "RPC_EventCallMissionPerfect", RPCMode.Others, Mission_Perfect );
 					networkView.RPC( "RPC_EventCallMissionBestComboNum", RPCMode.Others, Mission_BestCombo );

@@ -110,7 +110,7 @@ public class MissionLevelEnd : EndlessLevelEnd
 		m_itemName[(int)Category.Money].Text = DataTables.GetTextDataByID(128, language);
 		m_itemName[(int)Category.Combo].Text = DataTables.GetTextDataByID(241, language);
 		m_itemName[(int)Category.Perfect].Text = DataTables.GetTextDataByID(298, language);
-		// 单机时本机角色的最高连击就是本关的最高连击（联网时由 RPC 同步）
+		// 单机时本机角色的最高连击就是本关的最高连击（联网时各自的角色在 CharacterAi.SyncMissionData 里取得并由 RPC 同步给对方）
 		if (!Global.IsNetWork && level && LevelInfo.Active)
 		{
 			GameObject character = LevelInfo.Active.m_charObject[(int)UICharacterSelect.SelectCharacterType];
