@@ -4,7 +4,8 @@ using UnityEngine;
 /// 一波的结束控制：
 /// 胜利 —— 场景中所有刷怪点都已关闭（怪物全部刷完并被消灭）；
 /// 失败 —— 所有主角都死了：弹出续命菜单，放弃续命时 UIRevive 调用 End(false)；续命成功后
-///         UIRevive 调用 ResetLoseMissions 重新检查失败条件。没有续命菜单时直接失败。
+///         UIRevive 调用 ResetLoseMissions 重新检查失败条件。没有续命菜单时、联网时（同 EndlessLevel，
+///         两人都死了由服务器结束）直接失败。
 /// 结束前有一段延时（IsEnding 期间进度条闪烁），然后由 UIGameManager.StartWaveEnd 结算这一波。
 /// </summary>
 public class MissionManager : MonoBehaviour
@@ -77,7 +78,7 @@ public class MissionManager : MonoBehaviour
 		{
 			m_loseReported = true;
 			IsEnding = true;
-			if (UIGameManager.Active && UIGameManager.Active.m_reviveMenu)
+			if (!Global.IsNetWork && UIGameManager.Active && UIGameManager.Active.m_reviveMenu)
 			{
 				UIGameManager.Active.StartReviveMenu();
 			}

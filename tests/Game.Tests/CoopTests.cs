@@ -1,4 +1,4 @@
-// Co-op over the loopback link: this test is the host, a Player process the one who joins.
+// Co-op over the loopback link: this test and a Player process, one hosting, the other joining.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -11,19 +11,11 @@ using Xunit;
 public class CoopTests : GameTest
 {
 	[Fact]
-	public void APlayerJoinsAHostFoundThroughConnectGuiPlaysTheLevelAndSeesTheHostQuit()
+	public void APlayerJoinsAHostFoundThroughConnectGuiPlaysTheLevelSeesTheHostsWeaponSwitchAndTheHostQuit()
 	{
-		string folder = Path.GetDirectoryName(Host.PlayerPrefsPath);
-		Directory.CreateDirectory(folder);
-		string session = Path.Combine(folder, "host.txt");
-		File.WriteAllLines(session, new[] { "frames 2", "press LocalStartServer", "wait 5", "press Start Game", "wait 10", "quit" });
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true };
-		foreach (string arg in new[] { "Player.dll", "--scene", "ConnectGUI", "--lan-bind", "127.0.0.2", "--prefs", Path.Combine(folder, "host.prefs"), session })
-			start.ArgumentList.Add(arg);
 		StringBuilder printed = new StringBuilder();
-		Process host = Process.Start(start);
-		host.OutputDataReceived += (sender, line) => { lock (printed) printed.AppendLine(line.Data); };
-		host.BeginOutputReadLine();
+		Process host = StartPlayer(printed, "host", new[] { "frames 2", "press LocalStartServer", "wait 5", "press Start Game", "wait 8",
+			"press ChangeWeapon", "wait 4", "quit" }, "--scene", "ConnectGUI", "--lan-bind", "127.0.0.2");
 		try
 		{
 			Host.Start("ConnectGUI");
@@ -44,6 +36,12 @@ public class CoopTests : GameTest
 			Assert.False(enemy.networkView.isMine);
 			Vector3 at = enemy.transform.position;
 			Until(() => !enemy || enemy.transform.position != at);
+			// The host's weapon button: its character here takes the other weapon.
+			Actor partner = LevelInfo.Active.m_currentCharObjects.Single(c => !c.networkView.isMine).GetComponent<Actor>();
+			GameObject weapon = null;
+			Until(() => (weapon = partner.GetEquipObject(Actor.EquipEnum.Weapon)) != null);
+			string first = weapon.name;
+			Until(() => partner.GetEquipObject(Actor.EquipEnum.Weapon).name != first);
 			// Standing together, the characters gain power, and with it the power-ups: speed first.
 			CharacterAi mine = LevelInfo.Active.m_currentCharObjects.Single(c => c.networkView.isMine).GetComponent<CharacterAi>();
 			Until(() => mine.m_powerLevel == 1);
@@ -62,13 +60,74 @@ public class CoopTests : GameTest
 		}
 	}
 
-	// Runs frames until the condition holds (at most 15 s).
-	static void Until(Func<bool> condition)
+	[Fact]
+	public void ACoopMissionWhereBothCharactersDieEndsFailedOnBothPlayers()
+	{
+		// Both Players from copies of one save: the co-op map bought, the last mission reached, past the tutorials.
+		PlayerInfo save = DataCache.CurrentPlayerInfo;
+		save.SetFirstToGame(false);
+		save.MapLocked = false;
+		save.SetWaveLevel((int)Global.CharIndex.Gunner, 35);
+		for (int i = 0; i < save.m_tutorialStatus.Length; i++)
+			save.SetTutorialStatus(i, true);
+		Host.Start(Global.ShopSceneName);
+		Host.RunSeconds(2);
+		File.Copy(Host.PlayerPrefsPath, Path.Combine(Path.GetDirectoryName(Host.PlayerPrefsPath), "join.prefs"));
+		// The joiner searches from the multiplayer mission's LAN panel, as the README's session, and joins.
+		StringBuilder printed = new StringBuilder();
+		string[] route = { "wait 12", "press SelectGun", "wait 2", "touch 640 360", "wait 3", "press nextGroupButton", "wait 1",
+			"press nextGroupButton", "wait 1", "press ArrowRight", "wait 1", "press ArrowRight", "wait 1", "press Button_MultiPlayer_Lan",
+			"wait 1", "press startGroupButton", "wait 1", "press Button_Search", "wait 10", "press ButtonJoin" };
+		string[] screens = Enumerable.Repeat(new[] { "wait 5", "screen" }, 12).SelectMany(l => l).ToArray();
+		Process joiner = StartPlayer(printed, "join", route.Concat(screens).ToArray());
+		try
+		{
+			foreach (string button in new[] { "NextGroup", "NextGroup", "ArrowRight", "ArrowRight", "PressLanButton", "PressStartButton" })
+				ShopTests.Press(button);
+			Global.LANBindAddress = Network.localAddress = "127.0.0.2";	// this one hosts, as a Player with --lan-bind 127.0.0.2
+			ShopTests.Press("ShowLanHostSetting");
+			Until(() => Network.connections.Length == 1, 60);
+			ShopTests.Press("PressStartButton");
+			Until(() => LevelInfo.Active && LevelInfo.Active.m_currentCharObjects.Count == 2);
+			// This Player's character falls once it has fought, then the partner's to the enemies: the server ends the
+			// mission failed, on both.
+			Actor mine = LevelInfo.Active.m_currentCharObjects.Single(c => c.networkView.isMine).GetComponent<Actor>();
+			Until(() => LevelInfo.GetCurLevelMaxCombos() > 0);
+			Until(() => { mine.OnApplyDamage(mine.Hitpoint); return mine.IsDead(); });
+			Until(() => UIManager.VisibleTexts().Contains("Title_MissionCompleted: Mission 10 Failed"), 40);
+			Until(() => { lock (printed) return printed.ToString().Contains("Title_MissionCompleted: Mission 10 Failed"); }, 20);
+		}
+		finally
+		{
+			Global.LANBindAddress = Network.localAddress = "127.0.0.1";
+			if (!joiner.HasExited)
+				joiner.Kill();
+		}
+	}
+
+	// A Player process with its own save, running the session's commands; what it prints is added to printed.
+	static Process StartPlayer(StringBuilder printed, string name, string[] session, params string[] options)
+	{
+		string folder = Path.GetDirectoryName(Host.PlayerPrefsPath);
+		Directory.CreateDirectory(folder);
+		File.WriteAllLines(Path.Combine(folder, name + ".txt"), session);
+		ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true };
+		foreach (string arg in new[] { "Player.dll", "--prefs", Path.Combine(folder, name + ".prefs") }.Concat(options))
+			start.ArgumentList.Add(arg);
+		start.ArgumentList.Add(Path.Combine(folder, name + ".txt"));
+		Process player = Process.Start(start);
+		player.OutputDataReceived += (sender, line) => { lock (printed) printed.AppendLine(line.Data); };
+		player.BeginOutputReadLine();
+		return player;
+	}
+
+	// Runs frames until the condition holds (at most the given seconds).
+	static void Until(Func<bool> condition, int seconds = 15)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		while (!condition())
 		{
-			Assert.True(clock.Elapsed.TotalSeconds < 15, "timed out");
+			Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
 			Host.RunFrame();
 			Thread.Sleep(33);	// about the game's frame rate, as the host Player runs
 		}
