@@ -21,6 +21,7 @@ public abstract class GameTest
 		if (Network.isServer || Network.isClient) Network.Disconnect();
 		Network.isMessageQueueRunning = true;	// a co-op level load ends by turning it back on
 		Global.IsNetWork = false;
+		Global.RoomPassword = string.Empty;
 		UIGameLogo.LanguageType = UICharacterSelect.LanguageType = TextDataEnum.ENGLISH;
 		LevelInfo.GAME_PAUSE = false;
 		UILoading.LOAD_SCENE = Global.CharacterSceneName;
