@@ -30,7 +30,7 @@ namespace UnityEngine
 			NetworkPlayer me = Network.player;
 			UnregisterHost();
 			registered = new[] { "register", gameTypeName, gameName, comment, me.ipAddress, me.port.ToString(), (Network.maxConnections + 1).ToString() };
-			registration = Send(registered.Append((Network.connections.Length + 1).ToString()).ToArray());
+			registration = Send(Registration());
 			if (Answer(registration).Count == 1)
 				Network.Post("OnMasterServerEvent", MasterServerEvent.RegistrationSucceeded);
 			else
@@ -43,9 +43,12 @@ namespace UnityEngine
 		// A player joined or left this host: its registration lists the host's players anew (while the server is there).
 		internal static void PlayersChanged()
 		{
-			try { if (registration != null) Write(registration, registered.Append((Network.connections.Length + 1).ToString()).ToArray()); }
+			try { if (registration != null) Write(registration, Registration()); }
 			catch (IOException) { }
 		}
+
+		// The registration's line: its fields and the host's players (this one and those joined).
+		static string[] Registration() { return registered.Append((Network.connections.Length + 1).ToString()).ToArray(); }
 
 		// The master server drops the host with its connection.
 		public static void UnregisterHost()
