@@ -13,13 +13,21 @@ public class CoopTests : GameTest
 	[Fact]
 	public void APlayerJoinsAHostFoundThroughConnectGuiPlaysTheLevelSeesTheHostsWeaponSwitchAndTheHostQuit()
 	{
+		// Both Players from copies of one save: past the tutorials (which pause the play), the Gunner's two weapons got,
+		// the rifle in hand, as its first battle leaves them.
+		PlayerInfo save = DataCache.CurrentPlayerInfo;
+		for (int i = 0; i < save.m_tutorialStatus.Length; i++)
+			save.SetTutorialStatus(i, true);
+		save.SetWeaponStatus(Global.CharIndex.Gunner, "Gunner_B_1_Shotgun", PlayerInfo.EquipmentStatus.Equipped);
+		save.SetWeaponStatus(Global.CharIndex.Gunner, "Gunner_A_1_Rifle", PlayerInfo.EquipmentStatus.Equipped);
+		Host.Start("ConnectGUI");
+		Host.RunFrames(2);
+		File.Copy(Host.PlayerPrefsPath, Path.Combine(Path.GetDirectoryName(Host.PlayerPrefsPath), "host.prefs"));
 		StringBuilder printed = new StringBuilder();
 		Process host = StartPlayer(printed, "host", new[] { "frames 2", "press LocalStartServer", "wait 5", "press Start Game", "wait 8",
 			"press ChangeWeapon", "wait 4", "quit" }, "--scene", "ConnectGUI", "--lan-bind", "127.0.0.2");
 		try
 		{
-			Host.Start("ConnectGUI");
-			Host.RunFrames(2);
 			Program.Run("press LocalSearch");
 			Until(() => Host.GuiTexts.Contains("127.0.0.2"));
 			Program.Run("press 127.0.0.2");
@@ -31,21 +39,19 @@ public class CoopTests : GameTest
 			Until(() => LevelInfo.Active && LevelInfo.Active.m_currentCharObjects.Count == 2);
 			Assert.StartsWith("Scene2_", Application.loadedLevelName);
 			Assert.Single(LevelInfo.Active.m_currentCharObjects, c => c.networkView.isMine);
+			// Standing together, the characters gain power, and with it the power-ups: speed first.
+			CharacterAi mine = LevelInfo.Active.m_currentCharObjects.Single(c => c.networkView.isMine).GetComponent<CharacterAi>();
+			Until(() => mine.m_powerLevel == 1);
+			Assert.Equal("Run Up +7%", mine.m_powerUpText);
 			Enemy enemy = null;
 			Until(() => (enemy = (Enemy)UnityEngine.Object.FindObjectOfType(typeof(Enemy))) != null);
 			Assert.False(enemy.networkView.isMine);
 			Vector3 at = enemy.transform.position;
 			Until(() => !enemy || enemy.transform.position != at);
-			// The host's weapon button: its character here takes the other weapon.
+			// The host's character here holds the rifle its save has in hand; the host's weapon button: it takes the shotgun.
 			Actor partner = LevelInfo.Active.m_currentCharObjects.Single(c => !c.networkView.isMine).GetComponent<Actor>();
-			GameObject weapon = null;
-			Until(() => (weapon = partner.GetEquipObject(Actor.EquipEnum.Weapon)) != null);
-			string first = weapon.name;
-			Until(() => partner.GetEquipObject(Actor.EquipEnum.Weapon).name != first);
-			// Standing together, the characters gain power, and with it the power-ups: speed first.
-			CharacterAi mine = LevelInfo.Active.m_currentCharObjects.Single(c => c.networkView.isMine).GetComponent<CharacterAi>();
-			Until(() => mine.m_powerLevel == 1);
-			Assert.Equal("Run Up +7%", mine.m_powerUpText);
+			foreach (string weapon in new[] { "Gunner_A_1_Rifle(Clone)", "Gunner_B_1_Shotgun(Clone)" })
+				Until(() => partner.GetEquipObject(Actor.EquipEnum.Weapon) && partner.GetEquipObject(Actor.EquipEnum.Weapon).name == weapon);
 			// The host's Player quits: the lost connection shows here.
 			Until(() => UIManager.VisibleTexts().Contains("Text: The connection was lost."));
 			Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
