@@ -103,7 +103,7 @@ public class BaseCharacterAi : MonoBehaviour{
         {
             if (m_Actor.m_equipWeapon_B_Default && m_Actor.m_equipWeapon_B_Default.name != string.Empty)
             {
-                m_Actor.ChangeEquip(m_Actor.m_equipWeapon_B_Default.name, Actor.EquipEnum.Weapon, true);
+                m_Actor.ChangeEquip(m_Actor.m_equipWeapon_B_Default.name, Actor.EquipEnum.Weapon, !Global.IsNetWork || networkView.isMine);
             }
 
             if (m_Actor.m_equipWeapon_A_Default && m_Actor.m_equipWeapon_A_Default.name != string.Empty)
