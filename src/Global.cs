@@ -315,7 +315,7 @@ public class Global
 		return DataCache.CurrentPlayerInfo.GetSkillLevel(skillType, (int)actor.m_characterType);
 	}
 
-	// 续命：本机玩家的角色回血，回到场上，续命菜单关闭
+	// 续命：本机玩家的角色回血，回到场上，续命菜单关闭，倒下时关掉的技能、道具和战斗按钮恢复
 	public static void Revive(float hpPercent)
 	{
 		if (LevelInfo.Active == null)
@@ -341,6 +341,8 @@ public class Global
 		if (UIGameManager.Active)
 		{
 			UIGameManager.Active.EndReviveMenu(false, CurrencyType.Walnutrium, 0);
+			UIGameManager.Active.EnableAllSkillAndItem();
+			UIGameManager.Active.ShowPauseButton(false);
 		}
 	}
 

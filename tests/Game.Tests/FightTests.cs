@@ -78,6 +78,33 @@ public class FightTests : GameTest
 	public void TappingTheRevivePopupsNoEndsTheWaveFailed()
 	{
 		StartWave(2);
+		FallAfterAFight();
+		Assert.True(Scenes.Press("Button_No"));
+		Host.RunSeconds(3);
+		Assert.Contains("WaveEndText: Wave 2 Failed", Scenes.Screen());
+		Assert.Equal(2, DataCache.CurrentPlayerInfo.GetWaveLevel((int)Global.CharIndex.Gunner));
+	}
+
+	// Revived for gems (its OK, tapped likewise), the hero plays on with its skills: the fall had disabled them.
+	[Fact]
+	public void AHeroRevivedForGemsUsesItsSkillsAgain()
+	{
+		DataCache.CurrentPlayerInfo.AddEquippedSkill(Global.CharIndex.Gunner, "Skill_MINE");
+		DataCache.CurrentPlayerInfo.Silicon = 50;
+		StartWave(2);
+		FallAfterAFight();
+		Assert.True(Scenes.Press("Button_OK"));
+		Host.RunSeconds(1);
+		Assert.True(DataCache.CurrentPlayerInfo.Silicon < 50);
+		int mines = Object.FindObjectsOfType(typeof(MineAi)).Length;
+		Assert.True(Scenes.Press("Skill_MINE"));
+		Host.RunFrames(5);
+		Assert.Equal(mines + 1, Object.FindObjectsOfType(typeof(MineAi)).Length);
+	}
+
+	/// <summary>The hero fights, falls, and the revive popup shows with its buttons paired.</summary>
+	static void FallAfterAFight()
+	{
 		Actor enemy = FirstEnemy();
 		float hp = enemy.Hitpoint;
 		for (int i = 0; i < 600 && enemy.Hitpoint == hp; i++)	// the hero fights first
@@ -88,11 +115,7 @@ public class FightTests : GameTest
 			hero.OnApplyDamage(100000);
 			Host.RunFrame();
 		}
-		Host.RunSeconds(1);	// the popup, its buttons paired
-		Assert.True(Scenes.Press("Button_No"));
-		Host.RunSeconds(3);
-		Assert.Contains("WaveEndText: Wave 2 Failed", Scenes.Screen());
-		Assert.Equal(2, DataCache.CurrentPlayerInfo.GetWaveLevel((int)Global.CharIndex.Gunner));
+		Host.RunSeconds(1);
 	}
 
 	// The wave's spawner sends its kinds, as many as the wave table says, at the wave's level: wave 3, eight Domos and
