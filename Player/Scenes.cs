@@ -96,6 +96,9 @@ public static class Scenes
 		// The tab's name sits in a panel beside its animated background "BG" (UIShop.3.cs, UIShop.8.cs).
 		shop.m_TapNameText.transform.parent = new GameObject("TapName").transform;
 		Child(shop.m_TapNameText.transform.parent.gameObject, "BG").AddComponent<Animation>();
+		// Its intro plays in half a second: the new tab's panel comes in after it, within the second after which the
+		// shop pairs the panel's shown buttons with the gamepad (InitOutfitTopButtonParams).
+		shop.m_TapNameText.animation["TabNameIn"].speed = 2;
 		if (NetworkLevelLoad.ACTIVE == null)
 			Root("NetworkLevelLoad", typeof(NetworkLevelLoad));
 		// The "Unlock the multiplayer map?" prompt's answers.
@@ -113,9 +116,16 @@ public static class Scenes
 			naming.SetActive(false);
 		}
 		Link(shop.m_SM_Password, "OK", shop, "ConfimPassword");
-		// The password panel and the turret list start hidden too (their bring-in shows them).
+		// The password panel, the turret list, the outfit tab's panel and the map select's panels start hidden too (their
+		// bring-in shows them).
 		shop.m_SM_Password.SetActive(false);
 		shop.m_SM_EquipFacilities.SetActive(false);
+		shop.m_OutfitsPanel.gameObject.SetActive(false);
+		foreach (string panel in new[] { "BattleName", "Buttons", "Arrow" })
+			shop.m_SelectMap.transform.FindChild(panel).gameObject.SetActive(false);
+		// A filled skill slot's and turret slot's cancel button (the slots' prefabs) empties the slot of its ButtonParam.
+		Link((GameObject)Resources.Load("UI/SHOP/EquipSlot_Skill"), "CancelButton", shop, "CancelEquipSkill");
+		Link((GameObject)Resources.Load("UI/SHOP/EquipSlot_Turret"), "CancelButton", shop, "CancelFacilities");
 		// The outfit slots choose the part whose list shows; their gamepad pairing (InitOutfitTopButtonParams) is made
 		// only for the slots shown a second after the tab's tap.
 		foreach (string part in new[] { "Hat", "Torso", "Pants" })
@@ -201,13 +211,17 @@ public static class Scenes
 		Facilities();
 		// The revive menu's prefab holds the popup's script UIRevive in a child, beside the menu's texts and
 		// buttons (UIGameManager.StartReviveMenu, UIRevive.Awake); as a prefab it isn't live itself.
-		UIGameManager ui = Root("UIGameManager", typeof(UIGameManager)).GetComponent<UIGameManager>();
+		// The weapon button's prefab (m_changeEquipPerfab, an asset: only the battle's own button takes taps) switches to
+		// the other weapon, LevelInfo.ChangeEquip, as the gamepad's RB does (UserControlPlay); the code pairs it with nothing.
+		UIGameManager ui = Add<UIGameManager>(new GameObject("UIGameManager"),
+			u => u.m_changeEquipPerfab = Prefabs.Field("UIGameManager.m_changeEquipPerfab", go =>
+			{
+				go.name = "ChangeWeapon";
+				Prefabs.Add<UIButton>(go);
+			}));
 		ui.m_reviveMenu.SetActive(false);
 		Add<UIRevive>(Child(ui.m_reviveMenu, "Revive"));
 		SkillPanel(ui);
-		// The weapon button (its prefab m_changeEquipPerfab) switches to the other weapon, LevelInfo.ChangeEquip, as the
-		// gamepad's RB does (UserControlPlay); the code pairs it with nothing.
-		ui.m_changeEquipPerfab.name = "ChangeWeapon";
 		Link(ui.m_changeEquipPerfab.GetComponent<UIButton>(), (LevelInfo)Object.FindObjectOfType(typeof(LevelInfo)), "ChangeEquip");
 		// The camera looks down on the field from behind the characters (screen up is world +x, screen right -z, as
 		// CharacterAi moves them); the ground, on the layer the taps' rays meet (UserControlPlay, UserPack), has its top at BackGroundY.

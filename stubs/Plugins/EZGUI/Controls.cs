@@ -3,8 +3,8 @@
 // sprite that takes input through OnInput (UIManager.Press sends PRESS, then TAP). An enabled, shown
 // control acts on its whenToInvoke event (a TAP also serves RELEASE): a button sends methodToInvoke to
 // scriptWithMethodToInvoke (SendMessage), a radio button first flips its Value, a text field takes
-// the keyboard focus and calls its focus delegates. The game's own additions: ButtonParam,
-// ButtonStrParam (sent with methodToInvoke when set), SetDisableForActiveAnimation (kept in the ACTIVE
+// the keyboard focus and calls its focus delegates. The game's own additions: ButtonParam and
+// ButtonStrParam (sent with methodToInvoke: ButtonStrParam when set, else ButtonParam), SetDisableForActiveAnimation (kept in the ACTIVE
 // look, taking no input) and UIRadioBtn.SetState (the look: 0 on, 1 off).
 using UnityEngine;
 
@@ -36,6 +36,8 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 		UIButton button = this as UIButton;
 		if (button != null && !string.IsNullOrEmpty(button.ButtonStrParam))
 			scriptWithMethodToInvoke.SendMessage(methodToInvoke, button.ButtonStrParam);
+		else if (button != null)
+			scriptWithMethodToInvoke.SendMessage(methodToInvoke, button.ButtonParam);
 		else
 			scriptWithMethodToInvoke.SendMessage(methodToInvoke);
 	}
