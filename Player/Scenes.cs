@@ -209,8 +209,6 @@ public static class Scenes
 		Common();
 		Level(true);
 		Facilities();
-		// The revive menu's prefab holds the popup's script UIRevive in a child, beside the menu's texts and
-		// buttons (UIGameManager.StartReviveMenu, UIRevive.Awake); as a prefab it isn't live itself.
 		// The weapon button's prefab (m_changeEquipPerfab, an asset: only the battle's own button takes taps) switches to
 		// the other weapon, LevelInfo.ChangeEquip, as the gamepad's RB does (UserControlPlay); the code pairs it with nothing.
 		UIGameManager ui = Add<UIGameManager>(new GameObject("UIGameManager"),
@@ -219,10 +217,12 @@ public static class Scenes
 				go.name = "ChangeWeapon";
 				Prefabs.Add<UIButton>(go);
 			}));
+		Link(ui.m_changeEquipPerfab.GetComponent<UIButton>(), (LevelInfo)Object.FindObjectOfType(typeof(LevelInfo)), "ChangeEquip");
+		// The revive menu's prefab holds the popup's script UIRevive in a child, beside the menu's texts and
+		// buttons (UIGameManager.StartReviveMenu, UIRevive.Awake); as a prefab it isn't live itself.
 		ui.m_reviveMenu.SetActive(false);
 		Add<UIRevive>(Child(ui.m_reviveMenu, "Revive"));
 		SkillPanel(ui);
-		Link(ui.m_changeEquipPerfab.GetComponent<UIButton>(), (LevelInfo)Object.FindObjectOfType(typeof(LevelInfo)), "ChangeEquip");
 		// The camera looks down on the field from behind the characters (screen up is world +x, screen right -z, as
 		// CharacterAi moves them); the ground, on the layer the taps' rays meet (UserControlPlay, UserPack), has its top at BackGroundY.
 		Camera.main.transform.position = new Vector3(-10, 14, 0);
