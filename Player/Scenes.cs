@@ -116,9 +116,11 @@ public static class Scenes
 			naming.SetActive(false);
 		}
 		Link(shop.m_SM_Password, "OK", shop, "ConfimPassword");
-		// The password panel, the turret list, the outfit tab's panel and the map select's panels start hidden too (their
-		// bring-in shows them).
+		// The password panel, the turret list, the outfit tab's panel, the map select's panels and its wave and title texts
+		// start hidden too (their bring-in shows them).
 		shop.m_SM_Password.SetActive(false);
+		shop.m_WaveText.SetActive(false);
+		shop.m_EquipNameText.SetActive(false);
 		shop.m_SM_EquipFacilities.SetActive(false);
 		shop.m_OutfitsPanel.gameObject.SetActive(false);
 		foreach (string panel in new[] { "BattleName", "Buttons", "Arrow" })
@@ -533,9 +535,10 @@ public static class Scenes
 			Animation anim = AnimationManager.GetBaseAnim(c.transform);
 			string clips = anim == null ? "" : string.Join(" ", anim.Cast<AnimationState>().Where(s => s.enabled).Select(s => s.name));
 			Actor actor = c.GetComponent<Actor>();
+			GameObject weapon = actor.GetEquipObject(Actor.EquipEnum.Weapon);
 			return string.Format("[character] {0} hp {1:0}/{2:0} at {3:0.0} {4:0.0} with {6}: {5}", !Global.IsNetWork || c.networkView.isMine ? "here" : "partner",
 				actor.Hitpoint, actor.GetActorAttr(Attribute.AttributeEnum.MaxHP), c.transform.position.x, c.transform.position.z, clips,
-				actor.GetEquipObject(Actor.EquipEnum.Weapon).name.Replace("(Clone)", ""));
+				weapon ? weapon.name.Replace("(Clone)", "") : "no weapon yet");
 		});
 	}
 

@@ -117,6 +117,7 @@ namespace UnityEngine
 			{
 				StartPending();
 				Network.DeliverPending();
+				StartPending();		// what the RPCs made starts before any update of this frame
 				Message("FixedUpdate");
 				Physics.Step();
 				Message("Update");
