@@ -3327,6 +3327,7 @@ public class Actor : Attribute
 	[RPC]
 	protected void RPC_AddActorToList()
 	{
+		CancelInvoke("Event_ActorDie");	// revived before the fall that RPC_EventCallActorDie delays: it does not fall
 		if( LevelInfo.Active)
 		{
 			if (m_characterType < Global.CharIndex.Enemy_Head)

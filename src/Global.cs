@@ -337,6 +337,8 @@ public class Global
 		if (IsNetWork)
 		{
 			actor.CallSynCharacterHp(actor.Hitpoint);
+			actor.CallAddActorToList();
+			NetworkLevelLoad.ACTIVE.CallHideReviveButton();
 		}
 		if (UIGameManager.Active)
 		{

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -67,25 +68,28 @@ public class CoopTests : GameTest
 	}
 
 	[Fact]
-	public void ACoopMissionWhereBothCharactersDieEndsFailedOnBothPlayers()
+	public void InACoopMissionACharacterRevivedByItsPartnerStandsAgainThereAndTheMissionFailsWhenBothHaveFallen()
 	{
-		// Both Players from copies of one save: the co-op map bought, the last mission reached, past the tutorials.
+		// Both Players from copies of one save: the co-op map bought, the last mission reached, past the tutorials, gems
+		// for a partner's revive.
 		PlayerInfo save = DataCache.CurrentPlayerInfo;
 		save.SetFirstToGame(false);
 		save.MapLocked = false;
 		save.SetWaveLevel((int)Global.CharIndex.Gunner, 35);
+		save.AddSilicon(50);
 		for (int i = 0; i < save.m_tutorialStatus.Length; i++)
 			save.SetTutorialStatus(i, true);
 		Host.Start(Global.ShopSceneName);
 		Host.RunSeconds(2);
 		File.Copy(Host.PlayerPrefsPath, Path.Combine(Path.GetDirectoryName(Host.PlayerPrefsPath), "join.prefs"));
-		// The joiner searches from the multiplayer mission's LAN panel, as the README's session, and joins.
+		// The joiner searches from the multiplayer mission's LAN panel, as the README's session, and joins; in the battle
+		// it pays for its partner's revive with the gamepad's LB once that button shows.
 		StringBuilder printed = new StringBuilder();
 		string[] route = { "wait 12", "press SelectGun", "wait 2", "touch 640 360", "wait 3", "press nextGroupButton", "wait 1",
 			"press nextGroupButton", "wait 1", "press ArrowRight", "wait 1", "press ArrowRight", "wait 1", "press Button_MultiPlayer_Lan",
 			"wait 1", "press startGroupButton", "wait 1", "press Button_Search", "wait 10", "press ButtonJoin" };
-		string[] screens = Enumerable.Repeat(new[] { "wait 5", "screen" }, 12).SelectMany(l => l).ToArray();
-		Process joiner = StartPlayer(printed, "join", route.Concat(screens).ToArray());
+		string[] battle = Enumerable.Repeat(new[] { "wait 1", "key JoystickButton6", "screen" }, 70).SelectMany(l => l).ToArray();
+		Process joiner = StartPlayer(printed, "join", route.Concat(battle).ToArray());
 		try
 		{
 			foreach (string button in new[] { "NextGroup", "NextGroup", "ArrowRight", "ArrowRight", "PressLanButton", "PressStartButton" })
@@ -95,12 +99,22 @@ public class CoopTests : GameTest
 			Until(() => Network.connections.Length == 1, 60);
 			ShopTests.Press("PressStartButton");
 			Until(() => LevelInfo.Active && LevelInfo.Active.m_currentCharObjects.Count == 2);
-			// This Player's character falls once it has fought, then the partner's to the enemies: the server ends the
-			// mission failed, on both.
+			// This Player's character falls once it has fought; the partner revives it, and there it stands again.
 			Actor mine = LevelInfo.Active.m_currentCharObjects.Single(c => c.networkView.isMine).GetComponent<Actor>();
+			Actor partner = LevelInfo.Active.m_currentCharObjects.Single(c => !c.networkView.isMine).GetComponent<Actor>();
 			Until(() => LevelInfo.GetCurLevelMaxCombos() > 0);
 			Until(() => { mine.OnApplyDamage(mine.Hitpoint); return mine.IsDead(); });
-			Until(() => UIManager.VisibleTexts().Contains("Title_MissionCompleted: Mission 10 Failed"), 40);
+			Until(() => !mine.IsDead());
+			int revived;
+			lock (printed) revived = printed.Length;
+			Until(() => { lock (printed) return Regex.IsMatch(printed.ToString(revived, printed.Length - revived), @"\[character\] partner hp [1-9]"); });
+			// The partner falls to the enemies while this one stands: the mission goes on; this one falls too: the server
+			// ends the mission failed, on both.
+			Until(() => partner.IsDead(), 40);
+			Host.RunSeconds(2);
+			Assert.DoesNotContain("Title_MissionCompleted: Mission 10 Failed", UIManager.VisibleTexts());
+			Until(() => { mine.OnApplyDamage(mine.Hitpoint); return mine.IsDead(); });
+			Until(() => UIManager.VisibleTexts().Contains("Title_MissionCompleted: Mission 10 Failed"));
 			Until(() => { lock (printed) return printed.ToString().Contains("Title_MissionCompleted: Mission 10 Failed"); }, 20);
 		}
 		finally
