@@ -35,6 +35,17 @@ public class AstarDynamicScan : MonoBehaviour {
 	/// here, while ScanAll, SetAllStopActorUnWalkable and ResetLastOperation store and read Bounds.
 	/// </summary>
 	static ArrayList m_list = new ArrayList();
+	/// <summary>The grid m_list's entries were registered on: a level load brings another, and the actors it
+	/// unloaded never release theirs.</summary>
+	static AstarPath m_listGrid;
+	static void ForgetEarlierGrid()
+	{
+		if (!ReferenceEquals(m_listGrid, AstarPath.active))
+		{
+			m_list.Clear();
+			m_listGrid = AstarPath.active;
+		}
+	}
 	void Start () {
 		
 	}
@@ -44,6 +55,7 @@ public class AstarDynamicScan : MonoBehaviour {
 
     public static void AddNewDynamicScan(GameObject go)
     {
+        ForgetEarlierGrid();
         if (go == null)
         {
             return;
@@ -69,6 +81,7 @@ public class AstarDynamicScan : MonoBehaviour {
     }
 	public static void RemoveDynamicScan(GameObject go)
 	{
+        ForgetEarlierGrid();
         if (go == null)
         {
             return;

@@ -130,4 +130,23 @@ public class BattleTests : GameTest
 		Assert.Equal(gold + collected + DataTables.GetMissionWaveData(5).m_GainMoney, player.Gold);
 		Assert.Equal(LevelInfo.GetCurLevelMaxCombos(), MissionLevel.Active.m_comboNum[0]);
 	}
+
+	// A mission lost and restarted (its results' Button_Restart) stands on a new grid, which the lost battle's actors,
+	// unloaded with their scene, close nowhere: the hero, stopped on its spot as the battle starts, moves off and frees it.
+	[Fact]
+	public void AMissionRestartedAfterALossLeavesNoCellClosedByTheLostBattlesActors()
+	{
+		DataCache.CurrentPlayerInfo.SetWaveLevel((int)Global.CharIndex.Gunner, 22);
+		UIShop.SELECT_MISSION_INDEX = 5;
+		Host.Start(Global.Scene3Array[5]);
+		FightTests.FallAfterAFight();
+		Assert.True(Scenes.Press("Button_No"));
+		Host.RunSeconds(3);
+		ShopTests.Press("Button_Restart");
+		Actor hero = Hero();
+		Vector3 spot = hero.LastPos;
+		Assert.True(hero.IsActorMoveStop());
+		hero.SetUserSelectPoint(spot + new Vector3(0, 0, -4));	// a move order
+		Assert.True(AstarPath.IsPosNodeWalkable(spot));
+	}
 }

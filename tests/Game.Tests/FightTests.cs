@@ -103,7 +103,7 @@ public class FightTests : GameTest
 	}
 
 	/// <summary>The hero fights, falls, and the revive popup shows with its buttons paired.</summary>
-	static void FallAfterAFight()
+	internal static void FallAfterAFight()
 	{
 		Actor enemy = FirstEnemy();
 		float hp = enemy.Hitpoint;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-// Away from where the Player's scenes stand their actors: AstarDynamicScan's registry is static and keeps
-// the actors a level load destroyed (see STATUS), which would block cells near the origin again.
 public class PathTests : GameTest
 {
 	static readonly Vector3 At = new Vector3(30, 0, 30);
