@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -13,27 +11,10 @@ using Xunit;
 // the server gives (UIGameLogo.GetServerTime), never by this machine's clock; the master server lists the hosts.
 public class ServerTests : GameTest, IDisposable
 {
-	readonly int port;
-
-	public ServerTests()
-	{
-		Dispose();
-		port = FreePort();		// nothing listens there unless a test starts the stand-in
-		Scenes.SetServerAddress("127.0.0.1:" + port);
-	}
-
-	static int FreePort()
-	{
-		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-		return port;
-	}
+	public ServerTests() { Dispose(); }
 
 	public void Dispose()		// what a new start has
 	{
-		Scenes.SetServerAddress("127.0.0.1:" + GameServers.DefaultPort);
 		Global.ServerDateTime = "0";
 		Global.ServerInfoList.Clear();
 		Global.DailyBonusIndex = -1;
