@@ -62,7 +62,7 @@ public class AstarDynamicScan : MonoBehaviour {
         }
         // Scans a copy for the same instance ID, so an object is registered at most once and a
         // repeat call does nothing.
-        NewDynamic[] _newDynamics = m_list.ToArray(typeof(NewDynamic)) as NewDynamic[];
+        NewDynamic[] _newDynamics = GetNewDynamics();
         foreach (NewDynamic newDynamic in _newDynamics)
         {
             if (newDynamic.m_Id == go.GetInstanceID())
@@ -79,6 +79,18 @@ public class AstarDynamicScan : MonoBehaviour {
             AstarPath.active.SetNodes(false, go.collider.bounds, false);
         }
     }
+	private static NewDynamic[] GetNewDynamics()
+	{
+		ArrayList result = new ArrayList();
+		foreach (object entry in m_list)
+		{
+			if (entry is NewDynamic)
+			{
+				result.Add(entry);
+			}
+		}
+		return result.ToArray(typeof(NewDynamic)) as NewDynamic[];
+	}
 	public static void RemoveDynamicScan(GameObject go)
 	{
         ForgetEarlierGrid();
@@ -86,7 +98,7 @@ public class AstarDynamicScan : MonoBehaviour {
         {
             return;
         }
-        NewDynamic[] _newDynamics = m_list.ToArray(typeof(NewDynamic)) as NewDynamic[];
+        NewDynamic[] _newDynamics = GetNewDynamics();
         foreach (NewDynamic newDynamic in _newDynamics)
         {
             if (newDynamic.m_Id == go.GetInstanceID())
@@ -276,7 +288,10 @@ public class AstarDynamicScan : MonoBehaviour {
 		Bounds[] _currentBounds = m_list.ToArray(typeof(Bounds)) as Bounds[];
 		foreach (Bounds bounds in _currentBounds)
 		{
-			AstarPath.active.SetNodes(true, bounds, false);
+			if (AstarPath.active)
+			{
+				AstarPath.active.SetNodes(true, bounds, false);
+			}
 		}
 		m_list.RemoveRange(0, m_list.Count);
 	}
