@@ -76,7 +76,6 @@ public class AudioManager : MonoBehaviour
     {
         if (m_audioSource && sound && AudioListener.volume != 0f)
         {
-            m_audioSource.volume = volumeValue;
             m_audioSource.PlayOneShot(sound, volumeValue);
         }
     }
