@@ -482,6 +482,8 @@ public class BaseCharacterAi : MonoBehaviour{
             Quaternion z_dir = UnityEngine.Random.rotation;
             z_dir.z = 0;
             z_dir.x = 0;
+            float z_len = Mathf.Sqrt(z_dir.y * z_dir.y + z_dir.w * z_dir.w);
+            z_dir = z_len > 0.0f ? new Quaternion(0, z_dir.y / z_len, 0, z_dir.w / z_len) : Quaternion.identity;
 
             forward = z_dir * forward;
 
