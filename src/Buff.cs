@@ -290,8 +290,9 @@ public class Buff : MonoBehaviour
             //特殊的眩晕武器
             float percent = 0;
             Actor weaSenderActor = sender.GetComponent<Actor>();
-            Weapon weaComp = weaSenderActor.GetEquipObject(Actor.EquipEnum.Weapon).GetComponent<Weapon>();
-            EquipComponent attackComp = weaComp.Comp;
+            var weaObj = weaSenderActor ? weaSenderActor.GetEquipObject(Actor.EquipEnum.Weapon) : null;
+            Weapon weaComp = weaObj ? weaObj.GetComponent<Weapon>() : null;
+            EquipComponent attackComp = weaComp ? weaComp.Comp : null;
             if (attackComp && sender.tag == Global.CHARACTER_TAG && buffPrefab == attackComp.affectBuff)
             {
                 int componentLV = DataCache.CurrentPlayerInfo.GetComponentLevel((int)attackComp.m_componentType, (int)UICharacterSelect.SelectCharacterType);
