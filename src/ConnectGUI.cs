@@ -182,7 +182,7 @@ public class ConnectGUI : MonoBehaviour
                 
                 // Each host's row sits at top + lineHigh * i, so entries stack down from the top
                 // of the screen.
-                GUI.Label(new Rect(space + buttonWidth, top + lineHigh * i, buttonWidth * 5, lineHigh), name + hostInfo + hostInfo + element.comment);
+                GUI.Label(new Rect(space + buttonWidth, top + lineHigh * i, buttonWidth * 5, lineHigh), name + hostInfo + element.comment);
 
                 if (GUI.Button(new Rect(space + buttonWidth * 3, top + lineHigh * i, buttonWidth, lineHigh), "Connect"))
                 {
