@@ -197,12 +197,12 @@ public class Enemy : BaseCharacterAi
 					{
 						string equipName = EnemySpawner.m_blueprint[i];
 						int equipNameId = EnemySpawner.m_blueprintNameId[i];
-						if (!LevelInfo.HasBlueprint(equipName))
+						if (!LevelInfo.HasBlueprint(equipName) && (!Global.IsNetWork || Network.isServer))
 						{
 							UserPack.Active.InitBlueprint(lastPos, equipName, equipNameId);
 						}
 
-						if (Global.IsNetWork)
+						if (Global.IsNetWork && Network.isServer)
 						{							
 							CallEnemyDropBlueprint(
 								lastPos,
@@ -239,7 +239,7 @@ public class Enemy : BaseCharacterAi
 					{
 						for (int i = 0; i < gemDrop; ++ i)
 						{
-							m_selectPosStartTime = Time.time;
+							m_selectPosStartTime = Time.realtimeSinceStartup;
 							Vector3 pos = SelectGemPos(lastPos);
 
 							if (!Global.IsNetWork)
@@ -259,10 +259,13 @@ public class Enemy : BaseCharacterAi
 					int coinDrop = EnemySpawner.GetEnemyCoinDrop();
 					if (coinDrop > 0)
 					{
-						UserPack.Active.InitCoin(lastPos, coinDrop);
-
-						if (Global.IsNetWork)
+						if (!Global.IsNetWork)
 						{
+							UserPack.Active.InitCoin(lastPos, coinDrop);
+						}
+						else if (Network.isServer)
+						{
+							UserPack.Active.InitCoin(lastPos, coinDrop);
 							CallEnemyDropMoney(lastPos, coinDrop);
 						}
 					}
@@ -310,6 +313,8 @@ public class Enemy : BaseCharacterAi
 
 		float[] xs = new float[2];
 		float[] zs = new float[2];
+		while (true)
+		{
 		xs[0] = UnityEngine.Random.Range(pos.x - xmax, pos.x - xmin);
 		xs[1] = UnityEngine.Random.Range(pos.x + xmin, pos.x + xmax);
 		zs[0] = UnityEngine.Random.Range(pos.z - xmax, pos.z - xmin);
@@ -322,12 +327,11 @@ public class Enemy : BaseCharacterAi
 			return newTarget;
 		}
 
-		if ((Time.time - m_selectPosStartTime) >= 0.5f)
+		if ((Time.realtimeSinceStartup - m_selectPosStartTime) >= 0.5f)
 		{
 			return pos;
 		}
-
-		return SelectGemPos(pos);
+		}
 	}
 	
 	public void CalculateEnemyKillNum()
@@ -403,7 +407,7 @@ public class Enemy : BaseCharacterAi
 
 		GameObject target = m_target;
 
-		List<GameObject> livingChars = LevelInfo.Active.m_currentCharObjects; 
+		List<GameObject> livingChars = new List<GameObject>(LevelInfo.Active.m_currentCharObjects); 
 		// Exclude invalid character;
 		if (livingChars.Contains(exception))
 		{

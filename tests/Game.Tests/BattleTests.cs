@@ -76,7 +76,13 @@ public class BattleTests : GameTest
 		player.SetWaveLevel((int)Global.CharIndex.Gunner, 2);
 		UIShop.SingleDiffLeve = 1;
 		Host.Start("Scene2_daytime");
-		FightTests.FirstEnemy();
+		Actor boss = FightTests.FirstEnemy();	// a boss falls where no cell around is walkable: its gem lies where it fell
+		GameObject bossObject = boss.gameObject;
+		boss.GetComponent<Enemy>().m_isBoss = true;
+		boss.LastPos = boss.transform.position = new Vector3(1000, 0, 1000);
+		boss.OnApplyDamage(100000);
+		Host.RunFrames(2);
+		Assert.DoesNotContain(bossObject, LevelInfo.Active.m_currentEnemyObjects);
 		EndlessLevel level = EndlessLevel.Active;
 		for (int i = 0; i < 1200 && level.CurrentWave < 2; i++)
 			Host.RunFrame();
