@@ -68,7 +68,7 @@ public class EnemyPool : MonoBehaviour
 						
                         GameObject enemyObject = (GameObject)Instantiate(enemyPrefab, Actor.INVALID_POS, Quaternion.identity);
 
-                        Actor activeEnemy = spawner.m_enemyPrefabs[i].GetComponent<Actor>();
+                        Actor activeEnemy = enemyObject.GetComponent<Actor>();
                         if (activeEnemy && activeEnemy.m_meshPrefab)
                         {
                             GameObject meshGo = (GameObject)Instantiate(activeEnemy.m_meshPrefab, Actor.INVALID_POS, Quaternion.identity);
