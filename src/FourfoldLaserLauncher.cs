@@ -517,6 +517,17 @@ public class FourfoldLaserLauncher : LaserLauncher
                 }
             }
         }
+
+        if (m_BulletPoolBomb != null)
+        {
+            for (int index = 0; index < m_BulletPoolBomb.Length; index++)
+            {
+                if (m_BulletPoolBomb[index] && !m_BulletPoolBomb[index].active)
+                {
+                    Destroy(m_BulletPoolBomb[index]);
+                }
+            }
+        }
     }
 
     //触发事件相关的网络逻辑，会按照周期发送
