@@ -423,8 +423,11 @@ public class GiantSpin : Giant
 					if(m_shootTimer <= 0)
 					{
 						m_shootTimer = m_shootInterval;
-						SendBullet(m_bulletPrefab,m_projectileTrans[m_currentProjectile].position,m_projectileTrans[m_currentProjectile].forward);
-						m_currentProjectile = (m_currentProjectile +1) % m_projectileTrans.Count;
+						if(m_projectileTrans.Count > 0)
+						{
+							SendBullet(m_bulletPrefab,m_projectileTrans[m_currentProjectile].position,m_projectileTrans[m_currentProjectile].forward);
+							m_currentProjectile = (m_currentProjectile +1) % m_projectileTrans.Count;
+						}
 					}
 				}
 				m_spinTimer -= Time.deltaTime;
@@ -596,7 +599,7 @@ public class GiantSpin : Giant
 					continue;
 				Actor actor = LevelInfo.Active.m_currentCharActors[i];
 				if(m_weaponTransform == null)
-						m_weaponTransform = actor.GetWeaponTransfrom();
+						m_weaponTransform = m_Actor.GetWeaponTransfrom();
 				Vector3 targetpos;
 				if(go.collider)
 					targetpos = go.collider.ClosestPointOnBounds(m_weaponTransform.position);
