@@ -30,7 +30,7 @@ public class HealInjector : RayWeaponOld
 
         StartEffect(effectObject, effectEmitter, target);
 
-        Actor actor = m_target.GetComponent<Actor>();
+        Actor actor = target.GetComponent<Actor>();
 
         if (actor && buffPrefab)
         {
@@ -44,7 +44,7 @@ public class HealInjector : RayWeaponOld
                 Buff.AddBuffViaWeapon(buffPrefab, m_owner, target);
                 foreach (GameObject ob in m_skillSendBuff)
                 {
-                    Buff.AddBuff(ob, m_owner, m_target);
+                    Buff.AddBuff(ob, m_owner, target);
                 }
             }
 
