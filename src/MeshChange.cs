@@ -21,11 +21,11 @@ public class MeshChange : MonoBehaviour {
 		Mesh orgMesh = org.GetComponent<SkinnedMeshRenderer>().sharedMesh;
 		Mesh targetMesh = target.GetComponent<SkinnedMeshRenderer>().sharedMesh;
 		
-		Vector3[] vectors = new Vector3[orgMesh.vertexCount];
-		Vector3[] orgvectors = new Vector3[targetMesh.vertexCount];
+		Vector3[] vectors = (Vector3[])orgVectors.Clone();
+		Vector3[] orgvectors = (Vector3[])targetVectors.Clone();
 		if(orgMesh)
 		{
-			for(int i = 0; i < orgMesh.vertexCount; i ++)
+			for(int i = 0; i < Mathf.Min(orgVectors.Length, targetVectors.Length); i ++)
 			{
 				vectors[i] = Vector3.Slerp(orgVectors[i], targetVectors[i], slerpTime);
 				orgvectors[i] = Vector3.Slerp(targetVectors[i], orgVectors[i], slerpTime);
