@@ -199,7 +199,7 @@ public class MissileLauncher : Launcher
 		{
 			for(int i = 0; i < m_BulletPool.Length; ++i)
 			{
-				if (!m_BulletPool[i].active)
+				if (m_BulletPool[i] && !m_BulletPool[i].active)
 				{
 					Destroy(m_BulletPool[i]);
 				}
