@@ -151,7 +151,7 @@ public class NativeCodeListener : MonoBehaviour
             }
         }
 
-        if (pause)
+        if (!pause)
             FlurryManager.LogEventWithPara("StartGameSession", Global.GetLocalHourTime(), "Enter Game");
     }
 
