@@ -458,6 +458,8 @@ public class NetworkLevelLoad : 	MonoBehaviour
 		}
         // StartCoroutine runs loadLevel synchronously up to its first yield, so the scene load is
         // already requested before IsNetWork is set.
+        m_hasRetreated = false;
+        m_partnerHasRetreated = false;
         StartCoroutine(loadLevel(level, levelPrefix));
 		Global.IsNetWork = true;
 		// A client that still has the shop active also withdraws its master-server registration.
