@@ -48,7 +48,7 @@ public class ParallelShotEnemy : Enemy {
 			transform.LookAt(m_target.transform.position);
 			transform.Rotate(Vector3.up, m_rotateAngle * 0.5f, Space.World);
 			m_fromDirection = transform.forward;
-			m_toDirection = Quaternion.Euler(new Vector3(0, -90, 0))*transform.forward;
+			m_toDirection = Quaternion.Euler(new Vector3(0, -m_rotateAngle, 0))*transform.forward;
 			m_rotateElapsedTime = 0;
 			m_currentShootIndex = 0;
 			break;
@@ -277,7 +277,7 @@ public class ParallelShotEnemy : Enemy {
 		{
 			for( int i = 0; i < m_BulletPool.Length; i++)
 			{
-				if(!m_BulletPool[i].active)
+				if(m_BulletPool[i] && !m_BulletPool[i].active)
 					Destroy(m_BulletPool[i]);
 			}
 		}
