@@ -736,6 +736,7 @@ public class PhotonClient : MonoBehaviour, IPhotonPeerListener
 
             CharactersEquip5 = returnValues[(byte)(GetCharacterinfoMessage.CharacterEquip5)].ToString();
             CharacterLevel = returnValues[(byte)(GetCharacterinfoMessage.CharacterLevel)].ToString();
+            GameCenter = Convert.ToString(returnValues[(byte)(GetCharacterinfoMessage.GameCenter)]);
 
             if (m_eventServerGetFreindInfoOk != null)
                 m_eventServerGetFreindInfoOk(GameCenter);

@@ -113,6 +113,7 @@ class LocalStriveServer
 			if (type < 0 || type > 3) return RequestResult.ParamError;
 			if (!characters.TryGetValue(gameCenter + "/" + type, out row)) return RequestResult.GetCharacterInfoIsNoExist;
 			foreach (DictionaryEntry e in row) result[e.Key] = e.Value;	// the Get keys equal the Update keys
+			result[(byte)GetCharacterinfoMessage.GameCenter] = gameCenter;
 			return RequestResult.GetCharacterInfoIsOk;
 
 		case ClientOpCode.UpdateBattlefield:
