@@ -416,8 +416,12 @@ public class PhtonClientTestUi :MonoBehaviour
 			}
 			else
 			{
-				int AddcostNum = int.Parse(StriveCost);
-				if(AddcostNum > 0)
+				int AddcostNum;
+				if(!int.TryParse(StriveCost, out AddcostNum))
+				{
+					ChangeMessage("You Need To Spend The right Num");
+				}
+				else if(AddcostNum > 0)
 				{
 					myPhotonClient.OpUpdateConsumerbehavior(gameCenter, AddcostNum);
 					uiState = StriveServer.Operations.OperationCodes.UnKown;
@@ -504,11 +508,14 @@ public class PhtonClientTestUi :MonoBehaviour
 			}
 			else
 			{
-				int addMmoney = int.Parse(AddMmoney);
-				int addExp1 = int.Parse(AddExp1);
-				int addExp2 = int.Parse(AddExp2);
-				int addExp3 = int.Parse(AddExp3);
-				int addExp4 = int.Parse(AddExp4);
+				int addMmoney, addExp1, addExp2, addExp3, addExp4;
+				if(!int.TryParse(AddMmoney, out addMmoney) || !int.TryParse(AddExp1, out addExp1)
+					|| !int.TryParse(AddExp2, out addExp2) || !int.TryParse(AddExp3, out addExp3)
+					|| !int.TryParse(AddExp4, out addExp4))
+				{
+					ChangeMessage("some thing is too large");
+					return;
+				}
 				int leavelWordType = int.Parse(LeavlWordType);
 				myPhotonClient.OpUpdateGameinteractive(gameCenter, AddUserName, addMmoney, addExp1, addExp2, addExp3, addExp4, leavelWordType);
 				uiState = StriveServer.Operations.OperationCodes.UnKown;
@@ -604,7 +611,7 @@ public class PhtonClientTestUi :MonoBehaviour
 		if(GUI.Button(new Rect(Screen.width/2-100, 450, 200, 30), "Send Request"))
 		{
 			if(gameCenter==string.Empty || CharacterType==string.Empty ||CharacterEquip1 == string.Empty ||CharacterEquip3 == string.Empty 
-				||CharacterEquip4 == string.Empty ||CharacterEquip5 == string.Empty||CharacterLevel == string.Empty)
+				||CharacterEquip2 == string.Empty ||CharacterEquip4 == string.Empty ||CharacterEquip5 == string.Empty||CharacterLevel == string.Empty)
 			{
 				ChangeMessage("some thing is null");
 			}
