@@ -115,6 +115,10 @@ public class Robot : MonoBehaviour {
                 {
                     isFindNearestEnemy = false;
                 }
+                else
+                {
+                    m_lastEnmey = null;
+                }
             }
             foreach (GameObject gobj in targetObjs)
             {
