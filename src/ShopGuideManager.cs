@@ -311,7 +311,7 @@ public class ShopGuideManager : MonoBehaviour
 	
 	private void EnableDialog (string text, GameObject prefab, ref GameObject obj)
 	{
-		if (prefab)
+		if (prefab && obj == null)
 		{
 			obj									= (GameObject)Instantiate(prefab);
 		}
