@@ -135,6 +135,11 @@ public class Splasher : Enemy
 
                     if (dis <= attackRadius * attackRadius)
                     {
+                        if(dis <= minAttackDistance * minAttackDistance)
+                        {
+                            m_Actor.SetActorStop(true);
+                        }
+
                         m_shootTimer += Time.deltaTime;
 
                         if(m_shootTimer >= m_Actor.GetActorAttr(Attribute.AttributeEnum.ATTACK_TAB))
@@ -167,6 +172,10 @@ public class Splasher : Enemy
                         if(dis <= minAttackDistance *minAttackDistance)
                         {
                             m_Actor.SetActorStop(true);
+                        }
+                        else if(m_Actor.IsActorMoveStop())
+                        {
+                            m_Actor.SetActorStop(false);
                         }
                     }
                 }
@@ -249,7 +258,7 @@ public class Splasher : Enemy
         {
             for (int i = 0; i < m_BulletPool.Length; i++)
             {
-                if (!m_BulletPool[i].active)
+                if (m_BulletPool[i] && !m_BulletPool[i].active)
                 {
                     Destroy(m_BulletPool[i]);
                 }
