@@ -363,12 +363,12 @@ public class TutorialManager : MonoBehaviour
 	private void EnableDialog (string text, TutorialIndex ti)
 	{
 
-		if (m_dialog)
+		if (m_dialog && m_dialogObject == null)
 		{
 			m_dialogObject						= (GameObject)Instantiate(m_dialog);
 			m_dialogObject.SetActiveRecursively(false);
 		}
-		if (m_dialogLow)
+		if (m_dialogLow && m_dialogObjectLow == null)
 		{
 			m_dialogObjectLow					= (GameObject)Instantiate(m_dialogLow);
 			m_dialogObjectLow.SetActiveRecursively(false);
@@ -445,7 +445,7 @@ public class TutorialManager : MonoBehaviour
 
 	private void EnableDialogDismiss (string text)
 	{
-		if (m_dialogDismiss)
+		if (m_dialogDismiss && m_dialogDismissObject == null)
 		{
 			m_dialogDismissObject				= (GameObject)Instantiate(m_dialogDismiss);
 		}
