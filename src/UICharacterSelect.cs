@@ -825,7 +825,7 @@ public class UICharacterSelect : MonoBehaviour {
         PackedSprite maskUp = m_SubmenuBG.transform.FindChild("MaskUp").GetComponent<PackedSprite>();
         maskDown.Start(); maskUp.Start();
         maskDown.PixelSize = new Vector2(Screen.width + 10, maskDown.ImageSize.y);
-        maskUp.PixelSize = new Vector2(Screen.width + 10, maskDown.ImageSize.y);
+        maskUp.PixelSize = new Vector2(Screen.width + 10, maskUp.ImageSize.y);
         m_SubmenuBG.SetActiveRecursively(false);
     }
     public void ChangeLanguageEn()
@@ -1887,7 +1887,7 @@ public class UICharacterSelect : MonoBehaviour {
     {
         WWW httpRequest = new WWW(Global.ServerDateUrl + "?t=" + UnityEngine.Random.Range(0, 1234567890));
         yield return httpRequest;
-        if (httpRequest.isDone)
+        if (httpRequest.isDone && string.IsNullOrEmpty(httpRequest.error) && !string.IsNullOrEmpty(httpRequest.text))
         {
             Global.ServerDateTime = httpRequest.text;
             Global.LocalTime = Time.time;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's WWW: a real HTTP GET (HttpClient), started when it is made. The coroutine
 // runner waits on its isDone, which waits for the request to end (all servers are on this machine), so
-// that it ends in the same frame on every run; a failed request (e.g. nothing listening) leaves text empty.
+// that it ends in the same frame on every run; a failed request (e.g. nothing listening) leaves text empty and
+// tells why in error.
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -15,5 +16,6 @@ namespace UnityEngine
 
 		public bool isDone { get { try { request.Wait(); } catch (System.AggregateException) { } return true; } }
 		public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
+		public string error { get { return request.IsFaulted ? request.Exception.GetBaseException().Message : null; } }
 	}
 }
