@@ -199,7 +199,7 @@ public class UIGameLogo : MonoBehaviour {
     {
 		WWW httpRequest = new WWW(Global.ServerDateUrl + "?t=" + Random.Range(0, 1234567890));
 		yield return httpRequest;
-		if (httpRequest.isDone)
+		if (httpRequest.isDone && string.IsNullOrEmpty(httpRequest.error))
 		{
 			Global.ServerDateTime = httpRequest.text;
 			Global.LocalTime = Time.time;
@@ -207,7 +207,7 @@ public class UIGameLogo : MonoBehaviour {
 		
 		httpRequest = new WWW(Global.ServerInfoUrl + "?t=" + Random.Range(0, 1234567890));
 		yield return httpRequest;
-		if (httpRequest.isDone)
+		if (httpRequest.isDone && string.IsNullOrEmpty(httpRequest.error))
 		{
 			string[] serverInfos = httpRequest.text.Split('\n');
 			Global.ServerInfoList.AddRange(serverInfos);

@@ -51,6 +51,8 @@ public class ServerTests : GameTest, IDisposable
 		Assert.False(StartToTheShop().m_DailyBonus.activeSelf);
 		Assert.Equal(-1, Global.DailyBonusIndex);
 		Assert.Equal(gold, DataCache.CurrentPlayerInfo.Gold);
+		Assert.Equal("0", Global.ServerDateTime);	// the failed requests leave the date unknown and list no server
+		Assert.Empty(Global.ServerInfoList);
 	}
 
 	[Fact]
