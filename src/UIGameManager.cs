@@ -401,7 +401,9 @@ public class UIGameManager : MonoBehaviour {
 	void Update(){
 		if(m_InitSkill == false){
 			InitSkillCollect();
-			Invoke("ModifySkillBoxcollider", 1.0F);
+			if(m_InitSkill){
+				Invoke("ModifySkillBoxcollider", 1.0F);
+			}
 		}
 		
 		UpdateWaveStartAnimation();
@@ -1240,7 +1242,7 @@ public class UIGameManager : MonoBehaviour {
 					break;
 				}
 				
-				if(TutorialManager.Active && !DataCache.CurrentPlayerInfo.m_tutorialStatus[(int)TutorialManager.TutorialIndex.Tutorial_Skill] && !JoystickCtrl.Active.ExistJoystick()){
+				if(TutorialManager.Active && !DataCache.CurrentPlayerInfo.m_tutorialStatus[(int)TutorialManager.TutorialIndex.Tutorial_Skill] && (JoystickCtrl.Active == null || !JoystickCtrl.Active.ExistJoystick())){
 					m_skillTutorialHanging = true;
 				}
 				
@@ -2785,16 +2787,19 @@ public class UIGameManager : MonoBehaviour {
 		GameObject ownerCharacter = null;
 		for(int i = 0 ; i < LevelInfo.Active.m_currentCharObjects.Count ;++i)
 		{
-			ownerCharacter = LevelInfo.Active.m_currentCharObjects[i];
-			if(Global.IsNetWork && ownerCharacter.networkView.isMine == false)
+			GameObject chracter = LevelInfo.Active.m_currentCharObjects[i];
+			if(chracter == null)
 			{
 				continue;
 			}
 			
-			if(ownerCharacter)
+			if(Global.IsNetWork && chracter.networkView.isMine == false)
 			{
-				break;
+				continue;
 			}
+			
+			ownerCharacter = chracter;
+			break;
 		}
 		
 		if(item){
@@ -3941,7 +3946,7 @@ public class UIGameManager : MonoBehaviour {
 			
 			if(waveLevel > Global.MAX_LEVEL){
 				WaveData waveFirst = DataTables.GetWaveData(waveLevel - Global.MAX_LEVEL);
-				gainNum *= (wave.m_GainMoney/waveFirst.m_GainMoney)/2;
+				gainNum = (int)(gainNum * ((float)wave.m_GainMoney / waveFirst.m_GainMoney) / 2);
 			}
 		}
 		
