@@ -371,6 +371,7 @@ public class UIRevive : MonoBehaviour
 
     public void HideConnectingIAP(bool succeeded)
     {
+        timer = 0.0f;
         m_loadingObject.SetActiveRecursively(false);
 
         ShowResult(succeeded);
