@@ -146,7 +146,7 @@ public partial class UIShop : MonoBehaviour {
 							
 							if(currentEquipComponentData != null){
 								if(currentEquipComponentData.m_atkPercent > 0f){
-									atkPowBase = atkPowBase + Mathf.CeilToInt(currentEquipComponentData.m_atkPercent / 100f);
+									atkPowBase = atkPowBase + Mathf.CeilToInt(weaponAtk * currentEquipComponentData.m_atkPercent / 100f);
 								}
 								
 								// The flat attack bonus is truncated to int before it is added.
@@ -168,7 +168,7 @@ public partial class UIShop : MonoBehaviour {
 							}
 							
 							if(currentComponentData.m_atkPercent > 0f){
-								atkPowPlus = atkPowPlus + Mathf.CeilToInt(currentComponentData.m_atkPercent / 100f);
+								atkPowPlus = atkPowPlus + Mathf.CeilToInt(weaponAtk * currentComponentData.m_atkPercent / 100f);
 							}
 							
 							if(currentComponentData.m_atkValue > 0f){
@@ -514,6 +514,7 @@ public partial class UIShop : MonoBehaviour {
 							buyRocksUse.SetActiveRecursively(false);
 						}else{
 							equipedText.Hide(true);
+							moneyText.Hide(false);
 							bool _hasEnoughMoney = false;
 							bool _isUseRock = false;
 							bool _showEquipBtn = false;

@@ -64,6 +64,10 @@ public class ShopTests : GameTest
 		string weapon = DataCache.m_stringWeapon[(int)who][0];
 		Press("TapWeaponItem " + weapon);
 		Press("ShowComponentPreview");
+		Press("ChooseComponent " + DataCache.m_stringComponent[(int)who][0]);	// its attack row adds a percentage of the weapon's attack
+		int[] attack = Scenes.Screen().Split('\n').Where(l => l.Contains("Num1_TEXT") || l.Contains("Num2_TEXT")).Take(2).Select(l => int.Parse(l.Split(": ")[1])).ToArray();
+		float percent = DataTables.GetComponentData(0, DataCache.CurrentPlayerInfo.GetComponentLevel(0, (int)who)).m_atkPercent;
+		Assert.Equal(attack[0] + Mathf.CeilToInt(attack[0] * percent / 100f), attack[1]);
 		string component = (string)JoystickCtrl.Active.menuBG.Cast<ButtonParams>().Last(b => b.method == "ChooseComponent").args;
 		Press("ChooseComponent " + component);
 		Press("ConfirmComponent");
