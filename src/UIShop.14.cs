@@ -338,6 +338,7 @@ public partial class UIShop : MonoBehaviour
 				{
 					component16.Hide(true);
 					component17.Hide(false);
+					component18.Hide(false);
 					component18.Text = componentData2.m_upgradeGemCost.ToString();
 					// When short of the gem cost, level-up is hidden and ButtonMoreRocks is
 					// offered instead.
@@ -362,6 +363,7 @@ public partial class UIShop : MonoBehaviour
 				{
 					component16.Hide(false);
 					component17.Hide(true);
+					component18.Hide(false);
 					component18.Text = componentData2.m_upgradeCoinCost.ToString();
 					// Same rule for coins, compared against GetRealGold; ButtonMoreCoins replaces
 					// level-up when short.
