@@ -485,9 +485,9 @@ public partial class UIShop : MonoBehaviour
 							
 							if(upperData != null)
 							{
-								if(upperData.m_damagePossibility > 0)
+								if(upperData.m_immunityPossibility > 0)
 								{
-									oldArmorExplodePossibility = upperData.m_damagePossibility;
+									oldArmorExplodePossibility = upperData.m_immunityPossibility;
 								}
 							}
 							
