@@ -113,6 +113,7 @@ public partial class UIShop : MonoBehaviour
                         {
                             moneyIcon.Hide(false);
                             hardMoneyIcon.Hide(true);
+                            moneyNumText.Hide(false);
                             moneyNumText.Text = nextData.m_upgradeCoinCost.ToString();
 
                             int ownMoney = DataCache.CurrentPlayerInfo.GetRealGold();
@@ -127,6 +128,7 @@ public partial class UIShop : MonoBehaviour
                         {
                             moneyIcon.Hide(true);
                             hardMoneyIcon.Hide(false);
+                            moneyNumText.Hide(false);
                             moneyNumText.Text = nextData.m_upgradeGemCost.ToString();
 
                             int ownMoney = DataCache.CurrentPlayerInfo.GetRealSilicon();
