@@ -90,7 +90,7 @@ public partial class UIShop : MonoBehaviour
     {
         DataCache.CurrentPlayerInfo.DelEquippedSkill(SelectCharacterType, index);
         int count = DataCache.CurrentPlayerInfo.GetEquippedSkillCount(SelectCharacterType);
-        if (count < Global.MAX_EQUIPPED_SKILL - 1)
+        if (count < Global.MAX_EQUIPPED_SKILL)
         {
             SetSelectSkillActiveButton(count);
         }   
@@ -347,15 +347,21 @@ public partial class UIShop : MonoBehaviour
     /// </summary>
     public void QuitGameCancell()
     {
-        JoystickCtrl.Active.ShowArrow();
+        if (JoystickCtrl.Active)
+        {
+            JoystickCtrl.Active.ShowArrow();
+        }
         PlayHideSubMenuAnimation(m_quieGameSubmenuObj);
         m_quieGameSubmenuObj.SetActiveRecursively(false);
         m_subMenuStatus = UIShop.SubMenuStatus.NONE;
-        JoystickCtrl.Active.ClearButtonGroup(JoystickCtrl.Active.menuBG);
-        JoystickCtrl.Active.curButton = JoystickCtrl.Active.prevButton;
-        JoystickCtrl.Active.curButtonGroup = JoystickCtrl.Active.prevButtonGroup;
-        JoystickCtrl.Active.curWindowState = JoystickCtrl.Active.prevWindowState;
-        JoystickCtrl.Active.ShowArrow();
+        if (JoystickCtrl.Active)
+        {
+            JoystickCtrl.Active.ClearButtonGroup(JoystickCtrl.Active.menuBG);
+            JoystickCtrl.Active.curButton = JoystickCtrl.Active.prevButton;
+            JoystickCtrl.Active.curButtonGroup = JoystickCtrl.Active.prevButtonGroup;
+            JoystickCtrl.Active.curWindowState = JoystickCtrl.Active.prevWindowState;
+            JoystickCtrl.Active.ShowArrow();
+        }
     }
 
     /// <summary>
@@ -364,7 +370,10 @@ public partial class UIShop : MonoBehaviour
     /// </summary>
     public void ShowQuitGameSubmenu()
     {
-        JoystickCtrl.Active.HideArrow();
+        if (JoystickCtrl.Active)
+        {
+            JoystickCtrl.Active.HideArrow();
+        }
         m_quieGameSubmenuObj.SetActiveRecursively(true);
         SpriteText messageText = m_quieGameSubmenuObj.transform.FindChild("BG/Text").GetComponent<SpriteText>();
         messageText.Text = DataTables.GetTextDataByID(286, LanguageType);
