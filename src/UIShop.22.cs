@@ -114,6 +114,8 @@ public partial class UIShop : MonoBehaviour {
 			tempUITextField.Text = m_lastPasswordName;
 		}
 		
+		tempUITextField.RemoveFocusDelegate(InputPasswordGetFouces);
+		tempUITextField.RemoveCommitDelegate(InputPasswordLostFouces);
 		tempUITextField.AddFocusDelegate(InputPasswordGetFouces);
 		tempUITextField.AddCommitDelegate(InputPasswordLostFouces);
 		tempUITextField.SetValidationDelegate(InputValidator);
@@ -142,7 +144,7 @@ public partial class UIShop : MonoBehaviour {
 	
 	private void InputPasswordLostFouces(IKeyFocusable control)
 	{
-		name = control.Content;
+		string name = control.Content;
 		if(name == null || name == string.Empty)
 		{
 			int cursor = 0;
@@ -567,6 +569,7 @@ public partial class UIShop : MonoBehaviour {
 			string[] tempString = hostDataArray[i].comment.Split(new char[] {'|'});
 			if(tempString.Length != 2)
 			{
+				Destroy(tempGameObject);
 				continue;
 			}
 			string password = tempString[0];

@@ -117,8 +117,10 @@ public class UITextField : AutoSpriteControlBase, IKeyFocusable
 	public string Content { get { return text; } }
 
 	public void AddFocusDelegate(FocusDelegate del) { focusDelegate += del; }
+	public void RemoveFocusDelegate(FocusDelegate del) { focusDelegate -= del; }
 	public void SetValidationDelegate(ValidationDelegate del) { validationDelegate = del; }
 	public void AddCommitDelegate(EZKeyboardCommitDelegate del) { commitDelegate += del; }
+	public void RemoveCommitDelegate(EZKeyboardCommitDelegate del) { commitDelegate -= del; }
 	public void SetCommitDelegate(EZKeyboardCommitDelegate del) { commitDelegate = del; }
 
 	public override void OnInput(ref POINTER_INFO ptr)
