@@ -646,7 +646,7 @@ public partial class UIShop : MonoBehaviour
     {
         WWW httpRequest = new WWW(Global.ServerDateUrl + "?t="+UnityEngine.Random.Range(0, 1234567890));
         yield return httpRequest;   //wait for request
-        if (httpRequest.isDone)       //the session is completed
+        if (httpRequest.isDone && string.IsNullOrEmpty(httpRequest.error))       //the session is completed
         {
             // The reply text is stored as the server time, paired with Time.time at arrival so
             // later code can measure time elapsed since the fetch.
@@ -799,6 +799,7 @@ public partial class UIShop : MonoBehaviour
                         //hide time tip.
                         halfCountDown.SetHideForScroll(true);
                         halfOff.SetHideForScroll(true);
+                        equipButton.ButtonParam = 0;
                     }
                 }
                 //not in half price part.
