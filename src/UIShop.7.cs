@@ -13,7 +13,7 @@ public partial class UIShop : MonoBehaviour
 		UIButton lan = m_SelectMap.transform.FindChild("Buttons/Button_MultiPlayer_Lan").GetComponent<UIButton>();
 		UIButton wan = m_SelectMap.transform.FindChild("Buttons/Button_MultiPlayer_Wan").GetComponent<UIButton>();
 		
-		switch (m_MapSelectState)
+		switch (selectState)
 		{
 		case MapSelectState.SINGLE_MAP_1:
 			m_MapSelectState = selectState;
