@@ -154,7 +154,7 @@ public class UserControlPlay : MonoBehaviour
 
         for (int i = 0; i < 2; i++)
         {
-            if (i == m_OnHoldIndex && GameInput.OnReleased(i) && !UIManager.instance.DidAnyPointerHitUI())
+            if (i == m_OnHoldIndex && GameInput.OnReleased(i))
             {
                 basePoints[i] = INVALID_POS;
                 currentPoints[i] = INVALID_POS;
