@@ -57,6 +57,7 @@ public class UserPack : MonoBehaviour {
         if (m_mpTimer > m_timePerMpIncrease[m_currentMpLevel])
         {
             m_mpTimer -= m_timePerMpIncrease[m_currentMpLevel];
+            m_itemMp++;
             if (m_itemMp > m_maxMp[m_currentMpLevel])
             {
                 m_itemMp = m_maxMp[m_currentMpLevel];
@@ -262,7 +263,7 @@ public class UserPack : MonoBehaviour {
     static public Item GetItem(Item.ItemType type)
     {
         int typeTmp = (int)type;
-        if (typeTmp >= 0 && typeTmp < m_ItemList.Length)
+        if (typeTmp >= 0 && typeTmp < m_ItemList.Length && m_ItemList[typeTmp])
         {
             Item script = m_ItemList[typeTmp].GetComponent(typeof(Item)) as Item;
             if (script)
@@ -277,6 +278,10 @@ public class UserPack : MonoBehaviour {
     {
         for(int i = 0; i < m_ItemList.Length; ++i)
         {
+            if (!m_ItemList[i])
+            {
+                continue;
+            }
             Item script = m_ItemList[i].GetComponent(typeof(Item)) as Item;
             if (script && script.UI_NAME == UIname)
             {
