@@ -85,7 +85,7 @@ public class RayWeaponOld : Weapon
 					m_energy = 1.0f;
 				}
 				
-				if (m_type == Type.EnergyUp)
+				if (m_type == Type.EnergyUp && m_effectObject)
                 {
 					InjectorRay injectorRay = m_effectObject.GetComponent<InjectorRay>();
 					Particle[] particles = injectorRay.particles;
@@ -439,7 +439,7 @@ public class Blade : Sword
 		}
         else
         {
-			posInGo = transform.position;
+			posInGo = go.transform.position;
 		}
 		Vector3 vecGo = posInGo - m_owner.transform.position;
 		float angle = Vector3.Angle(m_owner.transform.forward, vecGo);
@@ -513,6 +513,10 @@ public class MeleeHoldWeapon : Blade
 		}
 		
 		Transform weapon = ownerActor.GetWeaponTransfrom();
+		if (weapon == null)
+		{
+			weapon = m_owner.transform;
+		}
 		
 		// is object in attack range
 		Vector3 compareVec;
@@ -526,7 +530,7 @@ public class MeleeHoldWeapon : Blade
 		}
 		
 		float attackRadius = ownerActor.GetActorAttr(Attribute.AttributeEnum.ATTACK_RADIUS);
-		if ((compareVec - m_weaponTrans.position).sqrMagnitude <= attackRadius*attackRadius)
+		if ((compareVec - weapon.position).sqrMagnitude <= attackRadius*attackRadius)
 		{
 			AddObjAttacked(go);
 		}
