@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -115,13 +116,14 @@ public class DataTables : MonoBehaviour
 					CharacterTable[i].m_characterType = int.Parse(array2[1]);
 					CharacterTable[i].m_level = int.Parse(array2[2]);
 					CharacterTable[i].m_unlockWaveLevel = int.Parse(array2[3]);
-					CharacterTable[i].m_hp = float.Parse(array2[4]);
+					CharacterTable[i].m_hp = float.Parse(array2[4], CultureInfo.InvariantCulture);
 					CharacterTable[i].m_cost = int.Parse(array2[5]);
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -166,8 +168,9 @@ public class DataTables : MonoBehaviour
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -196,8 +199,9 @@ public class DataTables : MonoBehaviour
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -257,13 +261,14 @@ public class DataTables : MonoBehaviour
 					WeaponTable[i].m_unlockWaveLevel = int.Parse(array2[4]);
 					WeaponTable[i].m_cost = int.Parse(array2[5]);
 					WeaponTable[i].m_icon = array2[6];
-					WeaponTable[i].m_atkPow = float.Parse(array2[7]);
-					WeaponTable[i].m_atkInterval = float.Parse(array2[8]);
+					WeaponTable[i].m_atkPow = float.Parse(array2[7], CultureInfo.InvariantCulture);
+					WeaponTable[i].m_atkInterval = float.Parse(array2[8], CultureInfo.InvariantCulture);
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -314,8 +319,9 @@ public class DataTables : MonoBehaviour
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -376,20 +382,21 @@ public class DataTables : MonoBehaviour
 					SkillTable[i].m_level = int.Parse(array2[2]);
 					SkillTable[i].m_unlock_level = int.Parse(array2[3]);
 					SkillTable[i].m_upgrade_cost = int.Parse(array2[4]);
-					SkillTable[i].m_duration = float.Parse(array2[5]);
+					SkillTable[i].m_duration = float.Parse(array2[5], CultureInfo.InvariantCulture);
 					SkillTable[i].m_energy_orb_number = int.Parse(array2[6]);
 					SkillTable[i].m_valkyrie_number = int.Parse(array2[7]);
 					SkillTable[i].m_attack_power = int.Parse(array2[8]);
-					SkillTable[i].m_attack_interval = float.Parse(array2[9]);
-					SkillTable[i].m_radius = float.Parse(array2[10]);
-					SkillTable[i].m_slowTime = float.Parse(array2[11]);
+					SkillTable[i].m_attack_interval = float.Parse(array2[9], CultureInfo.InvariantCulture);
+					SkillTable[i].m_radius = float.Parse(array2[10], CultureInfo.InvariantCulture);
+					SkillTable[i].m_slowTime = float.Parse(array2[11], CultureInfo.InvariantCulture);
 					SkillTable[i].m_shieldHp = int.Parse(array2[12]);
-					SkillTable[i].m_skillCd = float.Parse(array2[13]);
+					SkillTable[i].m_skillCd = float.Parse(array2[13], CultureInfo.InvariantCulture);
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -438,27 +445,28 @@ public class DataTables : MonoBehaviour
 					ComponentTable[i].m_upgradeCoinCost = int.Parse(array2[4]);
 					ComponentTable[i].m_equipGemCost = int.Parse(array2[5]);
 					ComponentTable[i].m_upgradeGemCost = int.Parse(array2[6]);
-					ComponentTable[i].m_hpPercent = float.Parse(array2[7]);
-					ComponentTable[i].m_atkPercent = float.Parse(array2[8]);
-					ComponentTable[i].m_atkValue = float.Parse(array2[9]);
-					ComponentTable[i].m_upgradePossibility = float.Parse(array2[10]);
-					ComponentTable[i].m_dizzyPossibility = float.Parse(array2[11]);
-					ComponentTable[i].m_dizzyTime = float.Parse(array2[12]);
-					ComponentTable[i].m_damagePossibility = float.Parse(array2[13]);
-					ComponentTable[i].m_damagePercent = float.Parse(array2[14]);
-					ComponentTable[i].m_damageTime = float.Parse(array2[15]);
-					ComponentTable[i].m_damageIntervel = float.Parse(array2[16]);
-					ComponentTable[i].m_immunityPossibility = float.Parse(array2[17]);
-					ComponentTable[i].m_immunityPercent = float.Parse(array2[18]);
-					ComponentTable[i].m_revivePercent = float.Parse(array2[19]);
-					ComponentTable[i].m_reviveDizzyTime = float.Parse(array2[20]);
-					ComponentTable[i].m_speedPercent = float.Parse(array2[21]);
-					ComponentTable[i].m_radiusPercent = float.Parse(array2[22]);
+					ComponentTable[i].m_hpPercent = float.Parse(array2[7], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_atkPercent = float.Parse(array2[8], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_atkValue = float.Parse(array2[9], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_upgradePossibility = float.Parse(array2[10], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_dizzyPossibility = float.Parse(array2[11], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_dizzyTime = float.Parse(array2[12], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_damagePossibility = float.Parse(array2[13], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_damagePercent = float.Parse(array2[14], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_damageTime = float.Parse(array2[15], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_damageIntervel = float.Parse(array2[16], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_immunityPossibility = float.Parse(array2[17], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_immunityPercent = float.Parse(array2[18], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_revivePercent = float.Parse(array2[19], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_reviveDizzyTime = float.Parse(array2[20], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_speedPercent = float.Parse(array2[21], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_radiusPercent = float.Parse(array2[22], CultureInfo.InvariantCulture);
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -502,15 +510,16 @@ public class DataTables : MonoBehaviour
 					FacilitiesTable[i].m_unlockLevel = int.Parse(array2[3]);
 					FacilitiesTable[i].m_upgradeCost = int.Parse(array2[4]);
 					FacilitiesTable[i].m_hp = int.Parse(array2[5]);
-					FacilitiesTable[i].m_radius = float.Parse(array2[6]);
+					FacilitiesTable[i].m_radius = float.Parse(array2[6], CultureInfo.InvariantCulture);
 					FacilitiesTable[i].m_attackPow = int.Parse(array2[7]);
-					FacilitiesTable[i].m_attackInterval = float.Parse(array2[8]);
+					FacilitiesTable[i].m_attackInterval = float.Parse(array2[8], CultureInfo.InvariantCulture);
 					FacilitiesTable[i].m_attackNum = int.Parse(array2[9]);
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -561,14 +570,15 @@ public class DataTables : MonoBehaviour
 					BufferTable[i].m_nameID = int.Parse(array2[1]);
 					BufferTable[i].m_Type = int.Parse(array2[2]);
 					BufferTable[i].m_perfab = int.Parse(array2[3]);
-					BufferTable[i].m_param1 = float.Parse(array2[4]);
-					BufferTable[i].m_param2 = float.Parse(array2[5]);
-					BufferTable[i].m_param3 = float.Parse(array2[6]);
+					BufferTable[i].m_param1 = float.Parse(array2[4], CultureInfo.InvariantCulture);
+					BufferTable[i].m_param2 = float.Parse(array2[5], CultureInfo.InvariantCulture);
+					BufferTable[i].m_param3 = float.Parse(array2[6], CultureInfo.InvariantCulture);
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
@@ -605,19 +615,20 @@ public class DataTables : MonoBehaviour
 					ItemTable[i].m_Level = int.Parse(array2[2]);
 					ItemTable[i].m_UnLockWaveLevel = int.Parse(array2[3]);
 					ItemTable[i].m_UpgradeMoney = int.Parse(array2[4]);
-					ItemTable[i].m_Duration = float.Parse(array2[6]);
-					ItemTable[i].m_Radius = float.Parse(array2[8]);
+					ItemTable[i].m_Duration = float.Parse(array2[6], CultureInfo.InvariantCulture);
+					ItemTable[i].m_Radius = float.Parse(array2[8], CultureInfo.InvariantCulture);
 					ItemTable[i].m_Recovery = int.Parse(array2[5]);
-					ItemTable[i].m_shieldHp = float.Parse(array2[7]);
+					ItemTable[i].m_shieldHp = float.Parse(array2[7], CultureInfo.InvariantCulture);
 					ItemTable[i].m_attackPower = int.Parse(array2[9]);
-					ItemTable[i].m_slowTime = float.Parse(array2[10]);
-					ItemTable[i].m_attackInterval = float.Parse(array2[11]);
-					ItemTable[i].m_skillCd = float.Parse(array2[12]);
+					ItemTable[i].m_slowTime = float.Parse(array2[10], CultureInfo.InvariantCulture);
+					ItemTable[i].m_attackInterval = float.Parse(array2[11], CultureInfo.InvariantCulture);
+					ItemTable[i].m_skillCd = float.Parse(array2[12], CultureInfo.InvariantCulture);
 				}
 			}
 		}
-		catch
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
