@@ -405,8 +405,8 @@ public partial class UIShop : MonoBehaviour {
 								}
 								
 								if(ce_upper != null){
-									if(ce_upper.m_damagePossibility > 0){
-										damagePossibilityBase = ce_upper.m_damagePossibility;
+									if(ce_upper.m_immunityPossibility > 0){
+										damagePossibilityBase = ce_upper.m_immunityPossibility;
 									}
 								}
 								
