@@ -812,6 +812,8 @@ public partial class UIShop : MonoBehaviour
                 else
                 {
                     maxLevelTxt.Hide(true);
+                    moneyTxt.Hide(false);
+                    m_SotfMoneyIcon.Hide(false);
                     // Only the soft-currency balance is checked for upgrades, so the hard-currency
                     // top-up button stays hidden in both branches. When the player is short, the
                     // level-up button is disabled and hidden, the cost blinks red and the coin

@@ -303,6 +303,8 @@ public partial class UIShop : MonoBehaviour
 				} else {
 					// Hide max text, show level up button or more coins button when current skill level is not max level.
 					maxText.Hide(true);
+					levelupTxt.Hide(false);
+					moneyIcon.Hide(false);
 					// Compares GetRealGold with the next level's cost. If the player is short, the
 					// more-coins button replaces the level-up button and the price blinks red. The
 					// rocks button is hidden in both branches.

@@ -228,6 +228,7 @@ public partial class UIShop : MonoBehaviour
 					{
 						YellowGold.Hide(false);
 						Crystal.Hide(true);
+						money.Hide(false);
 						money.Text = currentComponentData.m_equipCoinCost.ToString();
 						
 						
@@ -241,6 +242,7 @@ public partial class UIShop : MonoBehaviour
 					{
 						YellowGold.Hide(true);
 						Crystal.Hide(false);
+						money.Hide(false);
 						money.Text = currentComponentData.m_equipGemCost.ToString();
 						
 						//判斷看看是否夠多金???
