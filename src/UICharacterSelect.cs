@@ -2271,6 +2271,7 @@ public class UICharacterSelect : MonoBehaviour {
         inCorrect.Hide(true);
 
         nameBar.Text = "";
+        nameBar.RemoveFocusDelegate(InputGetFouces);
         nameBar.AddFocusDelegate(InputGetFouces);
 
         PlayShowSubMenuAnimation(m_userInfoInputSubmenu);

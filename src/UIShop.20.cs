@@ -153,6 +153,8 @@ public partial class UIShop : MonoBehaviour {
 		component.Text = text;
 		// Focus clears the field, commit stores the name, and validation strips every character
 		// that is not an ASCII letter or digit.
+		component.RemoveFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
+		component.RemoveCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
 		component.AddFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
 		component.AddCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
 		component.SetValidationDelegate(new UITextField.ValidationDelegate(this.InputValidator));
@@ -369,6 +371,8 @@ public partial class UIShop : MonoBehaviour {
 		component3.Text = DataTables.GetTextDataByID(323, UIShop.LanguageType);
 		component4.Text = DataTables.GetTextDataByID(324, UIShop.LanguageType);
 		component.Text = text;
+		component.RemoveFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
+		component.RemoveCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
 		component.AddFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
 		component.AddCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
 		component.SetValidationDelegate(new UITextField.ValidationDelegate(this.InputValidator));
