@@ -93,7 +93,7 @@ public static class Scenes
 			s.m_shopGuideManager = Prefabs.Field("UIShop.m_shopGuideManager", go => Prefabs.Add<ShopGuideManager>(go));
 		});
 		shop.gameObject.AddComponent<NetworkView>();
-		// The tab's name sits in a panel beside its animated background "BG" (UIShop.3.cs, UIShop.8.cs).
+		// The tab's name sits in a panel beside its animated background "BG" (UIShop.SkillAndComponentLists.cs, UIShop.TabsAndUpdates.cs).
 		shop.m_TapNameText.transform.parent = new GameObject("TapName").transform;
 		Child(shop.m_TapNameText.transform.parent.gameObject, "BG").AddComponent<Animation>();
 		// Its intro plays in half a second: the new tab's panel comes in after it, within the second after which the

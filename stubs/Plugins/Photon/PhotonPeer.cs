@@ -78,7 +78,7 @@ namespace ExitGames.Client.Photon
 	}
 }
 
-// UIShop.11.cs keeps an unused alias to ExitGames.Client.Photon.Hashtable. This library version has
+// UIShop.PartPreview.cs keeps an unused alias to ExitGames.Client.Photon.Hashtable. This library version has
 // no such type (its listener takes System.Collections.Hashtable, and a type of that name here would
 // make PhotonClient's bare Hashtable ambiguous), so the name exists only as this empty namespace.
 namespace ExitGames.Client.Photon.Hashtable { }
