@@ -98,26 +98,26 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(CharacterTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				CharacterTable = new CharacterData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				CharacterTable = new CharacterData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					CharacterTable[i] = new CharacterData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					CharacterTable[i].m_ID = int.Parse(array2[0]);
-					CharacterTable[i].m_characterType = int.Parse(array2[1]);
-					CharacterTable[i].m_level = int.Parse(array2[2]);
-					CharacterTable[i].m_unlockWaveLevel = int.Parse(array2[3]);
-					CharacterTable[i].m_hp = float.Parse(array2[4], CultureInfo.InvariantCulture);
-					CharacterTable[i].m_cost = int.Parse(array2[5]);
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					CharacterTable[i].m_ID = int.Parse(cells[0]);
+					CharacterTable[i].m_characterType = int.Parse(cells[1]);
+					CharacterTable[i].m_level = int.Parse(cells[2]);
+					CharacterTable[i].m_unlockWaveLevel = int.Parse(cells[3]);
+					CharacterTable[i].m_hp = float.Parse(cells[4], CultureInfo.InvariantCulture);
+					CharacterTable[i].m_cost = int.Parse(cells[5]);
 				}
 			}
 		}
@@ -131,10 +131,10 @@ public class DataTables : MonoBehaviour
 	{
 		if (CharacterTable != null)
 		{
-			int num = (int)type;
+			int characterType = (int)type;
 			for (int i = 0; i < CharacterTable.Length; i++)
 			{
-				if (CharacterTable[i].m_characterType == num && CharacterTable[i].m_level == level)
+				if (CharacterTable[i].m_characterType == characterType && CharacterTable[i].m_level == level)
 				{
 					return CharacterTable[i];
 				}
@@ -148,23 +148,23 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(WaveTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				WaveTable = new WaveData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				WaveTable = new WaveData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					WaveTable[i] = new WaveData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					WaveTable[i].m_ID = int.Parse(array2[0]);
-					WaveTable[i].m_Level = int.Parse(array2[1]);
-					WaveTable[i].m_GainMoney = int.Parse(array2[2]);
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					WaveTable[i].m_ID = int.Parse(cells[0]);
+					WaveTable[i].m_Level = int.Parse(cells[1]);
+					WaveTable[i].m_GainMoney = int.Parse(cells[2]);
 				}
 			}
 		}
@@ -179,23 +179,23 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(MissionWaveTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				MissionWaveTable = new WaveData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				MissionWaveTable = new WaveData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					MissionWaveTable[i] = new WaveData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					MissionWaveTable[i].m_ID = int.Parse(array2[0]);
-					MissionWaveTable[i].m_Level = int.Parse(array2[1]);
-					MissionWaveTable[i].m_GainMoney = int.Parse(array2[2]);
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					MissionWaveTable[i].m_ID = int.Parse(cells[0]);
+					MissionWaveTable[i].m_Level = int.Parse(cells[1]);
+					MissionWaveTable[i].m_GainMoney = int.Parse(cells[2]);
 				}
 			}
 		}
@@ -240,29 +240,29 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(WeaponTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				WeaponTable = new WeaponData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				WeaponTable = new WeaponData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					WeaponTable[i] = new WeaponData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					WeaponTable[i].m_ID = int.Parse(array2[0]);
-					WeaponTable[i].m_characterType = int.Parse(array2[1]);
-					WeaponTable[i].m_weaponType = int.Parse(array2[2]);
-					WeaponTable[i].m_level = int.Parse(array2[3]);
-					WeaponTable[i].m_unlockWaveLevel = int.Parse(array2[4]);
-					WeaponTable[i].m_cost = int.Parse(array2[5]);
-					WeaponTable[i].m_icon = array2[6];
-					WeaponTable[i].m_atkPow = float.Parse(array2[7], CultureInfo.InvariantCulture);
-					WeaponTable[i].m_atkInterval = float.Parse(array2[8], CultureInfo.InvariantCulture);
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					WeaponTable[i].m_ID = int.Parse(cells[0]);
+					WeaponTable[i].m_characterType = int.Parse(cells[1]);
+					WeaponTable[i].m_weaponType = int.Parse(cells[2]);
+					WeaponTable[i].m_level = int.Parse(cells[3]);
+					WeaponTable[i].m_unlockWaveLevel = int.Parse(cells[4]);
+					WeaponTable[i].m_cost = int.Parse(cells[5]);
+					WeaponTable[i].m_icon = cells[6];
+					WeaponTable[i].m_atkPow = float.Parse(cells[7], CultureInfo.InvariantCulture);
+					WeaponTable[i].m_atkInterval = float.Parse(cells[8], CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -276,11 +276,11 @@ public class DataTables : MonoBehaviour
 	{
 		if (WeaponTable != null)
 		{
-			int num = (int)type;
-			int num2 = (int)weaponType;
+			int characterType = (int)type;
+			int weaponTypeIndex = (int)weaponType;
 			for (int i = 0; i < WeaponTable.Length; i++)
 			{
-				if (WeaponTable[i].m_characterType == num && WeaponTable[i].m_level == level && WeaponTable[i].m_weaponType == num2)
+				if (WeaponTable[i].m_characterType == characterType && WeaponTable[i].m_level == level && WeaponTable[i].m_weaponType == weaponTypeIndex)
 				{
 					return WeaponTable[i];
 				}
@@ -294,28 +294,28 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(TextTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				TextTable = new DirectorData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				TextTable = new DirectorData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					TextTable[i] = new DirectorData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					TextTable[i].m_ID = int.Parse(array2[0]);
-					TextTable[i].m_English = array2[1];
-					TextTable[i].m_Chinese = array2[2];
-					TextTable[i].m_Korea = array2[3];
-					TextTable[i].m_Turkey = array2[4];
-					TextTable[i].m_Arabic = array2[5];
-					TextTable[i].m_ChineseTra = array2[6];
-					TextTable[i].m_Japanese = array2[7];
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					TextTable[i].m_ID = int.Parse(cells[0]);
+					TextTable[i].m_English = cells[1];
+					TextTable[i].m_Chinese = cells[2];
+					TextTable[i].m_Korea = cells[3];
+					TextTable[i].m_Turkey = cells[4];
+					TextTable[i].m_Arabic = cells[5];
+					TextTable[i].m_ChineseTra = cells[6];
+					TextTable[i].m_Japanese = cells[7];
 				}
 			}
 		}
@@ -363,34 +363,34 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(SkillTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				SkillTable = new SkillData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				SkillTable = new SkillData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					SkillTable[i] = new SkillData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					SkillTable[i].m_id = int.Parse(array2[0]);
-					SkillTable[i].m_type = int.Parse(array2[1]);
-					SkillTable[i].m_level = int.Parse(array2[2]);
-					SkillTable[i].m_unlock_level = int.Parse(array2[3]);
-					SkillTable[i].m_upgrade_cost = int.Parse(array2[4]);
-					SkillTable[i].m_duration = float.Parse(array2[5], CultureInfo.InvariantCulture);
-					SkillTable[i].m_energy_orb_number = int.Parse(array2[6]);
-					SkillTable[i].m_valkyrie_number = int.Parse(array2[7]);
-					SkillTable[i].m_attack_power = int.Parse(array2[8]);
-					SkillTable[i].m_attack_interval = float.Parse(array2[9], CultureInfo.InvariantCulture);
-					SkillTable[i].m_radius = float.Parse(array2[10], CultureInfo.InvariantCulture);
-					SkillTable[i].m_slowTime = float.Parse(array2[11], CultureInfo.InvariantCulture);
-					SkillTable[i].m_shieldHp = int.Parse(array2[12]);
-					SkillTable[i].m_skillCd = float.Parse(array2[13], CultureInfo.InvariantCulture);
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					SkillTable[i].m_id = int.Parse(cells[0]);
+					SkillTable[i].m_type = int.Parse(cells[1]);
+					SkillTable[i].m_level = int.Parse(cells[2]);
+					SkillTable[i].m_unlock_level = int.Parse(cells[3]);
+					SkillTable[i].m_upgrade_cost = int.Parse(cells[4]);
+					SkillTable[i].m_duration = float.Parse(cells[5], CultureInfo.InvariantCulture);
+					SkillTable[i].m_energy_orb_number = int.Parse(cells[6]);
+					SkillTable[i].m_valkyrie_number = int.Parse(cells[7]);
+					SkillTable[i].m_attack_power = int.Parse(cells[8]);
+					SkillTable[i].m_attack_interval = float.Parse(cells[9], CultureInfo.InvariantCulture);
+					SkillTable[i].m_radius = float.Parse(cells[10], CultureInfo.InvariantCulture);
+					SkillTable[i].m_slowTime = float.Parse(cells[11], CultureInfo.InvariantCulture);
+					SkillTable[i].m_shieldHp = int.Parse(cells[12]);
+					SkillTable[i].m_skillCd = float.Parse(cells[13], CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -420,47 +420,47 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(ComponentTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				if (array.Length == 1)
+				if (lines.Length == 1)
 				{
-					array = textAsset.text.Split('\r');
+					lines = textAsset.text.Split('\r');
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				ComponentTable = new ComponentData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				ComponentTable = new ComponentData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					ComponentTable[i] = new ComponentData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					ComponentTable[i].m_id = int.Parse(array2[0]);
-					ComponentTable[i].m_type = int.Parse(array2[1]);
-					ComponentTable[i].m_level = int.Parse(array2[2]);
-					ComponentTable[i].m_equipCoinCost = int.Parse(array2[3]);
-					ComponentTable[i].m_upgradeCoinCost = int.Parse(array2[4]);
-					ComponentTable[i].m_equipGemCost = int.Parse(array2[5]);
-					ComponentTable[i].m_upgradeGemCost = int.Parse(array2[6]);
-					ComponentTable[i].m_hpPercent = float.Parse(array2[7], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_atkPercent = float.Parse(array2[8], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_atkValue = float.Parse(array2[9], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_upgradePossibility = float.Parse(array2[10], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_dizzyPossibility = float.Parse(array2[11], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_dizzyTime = float.Parse(array2[12], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_damagePossibility = float.Parse(array2[13], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_damagePercent = float.Parse(array2[14], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_damageTime = float.Parse(array2[15], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_damageIntervel = float.Parse(array2[16], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_immunityPossibility = float.Parse(array2[17], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_immunityPercent = float.Parse(array2[18], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_revivePercent = float.Parse(array2[19], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_reviveDizzyTime = float.Parse(array2[20], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_speedPercent = float.Parse(array2[21], CultureInfo.InvariantCulture);
-					ComponentTable[i].m_radiusPercent = float.Parse(array2[22], CultureInfo.InvariantCulture);
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					ComponentTable[i].m_id = int.Parse(cells[0]);
+					ComponentTable[i].m_type = int.Parse(cells[1]);
+					ComponentTable[i].m_level = int.Parse(cells[2]);
+					ComponentTable[i].m_equipCoinCost = int.Parse(cells[3]);
+					ComponentTable[i].m_upgradeCoinCost = int.Parse(cells[4]);
+					ComponentTable[i].m_equipGemCost = int.Parse(cells[5]);
+					ComponentTable[i].m_upgradeGemCost = int.Parse(cells[6]);
+					ComponentTable[i].m_hpPercent = float.Parse(cells[7], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_atkPercent = float.Parse(cells[8], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_atkValue = float.Parse(cells[9], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_upgradePossibility = float.Parse(cells[10], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_dizzyPossibility = float.Parse(cells[11], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_dizzyTime = float.Parse(cells[12], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_damagePossibility = float.Parse(cells[13], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_damagePercent = float.Parse(cells[14], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_damageTime = float.Parse(cells[15], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_damageIntervel = float.Parse(cells[16], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_immunityPossibility = float.Parse(cells[17], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_immunityPercent = float.Parse(cells[18], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_revivePercent = float.Parse(cells[19], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_reviveDizzyTime = float.Parse(cells[20], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_speedPercent = float.Parse(cells[21], CultureInfo.InvariantCulture);
+					ComponentTable[i].m_radiusPercent = float.Parse(cells[22], CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -490,30 +490,30 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(FacilitiesTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				FacilitiesTable = new FacilitiesData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				FacilitiesTable = new FacilitiesData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					FacilitiesTable[i] = new FacilitiesData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					FacilitiesTable[i].m_id = int.Parse(array2[0]);
-					FacilitiesTable[i].m_type = int.Parse(array2[1]);
-					FacilitiesTable[i].m_level = int.Parse(array2[2]);
-					FacilitiesTable[i].m_unlockLevel = int.Parse(array2[3]);
-					FacilitiesTable[i].m_upgradeCost = int.Parse(array2[4]);
-					FacilitiesTable[i].m_hp = int.Parse(array2[5]);
-					FacilitiesTable[i].m_radius = float.Parse(array2[6], CultureInfo.InvariantCulture);
-					FacilitiesTable[i].m_attackPow = int.Parse(array2[7]);
-					FacilitiesTable[i].m_attackInterval = float.Parse(array2[8], CultureInfo.InvariantCulture);
-					FacilitiesTable[i].m_attackNum = int.Parse(array2[9]);
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					FacilitiesTable[i].m_id = int.Parse(cells[0]);
+					FacilitiesTable[i].m_type = int.Parse(cells[1]);
+					FacilitiesTable[i].m_level = int.Parse(cells[2]);
+					FacilitiesTable[i].m_unlockLevel = int.Parse(cells[3]);
+					FacilitiesTable[i].m_upgradeCost = int.Parse(cells[4]);
+					FacilitiesTable[i].m_hp = int.Parse(cells[5]);
+					FacilitiesTable[i].m_radius = float.Parse(cells[6], CultureInfo.InvariantCulture);
+					FacilitiesTable[i].m_attackPow = int.Parse(cells[7]);
+					FacilitiesTable[i].m_attackInterval = float.Parse(cells[8], CultureInfo.InvariantCulture);
+					FacilitiesTable[i].m_attackNum = int.Parse(cells[9]);
 				}
 			}
 		}
@@ -546,33 +546,33 @@ public class DataTables : MonoBehaviour
 			{
 				string text;
 				ArrayList arrayList = new ArrayList();
-				int num = 0;
+				int lineIndex = 0;
 				while ((text = streamReader.ReadLine()) != null)
 				{
-					if (num > 1)
+					if (lineIndex > 1)
 					{
 						arrayList.Add(text);
 					}
-					num++;
+					lineIndex++;
 				}
-				string[] array = arrayList.ToArray(typeof(string)) as string[];
-				if (array == null)
+				string[] lines = arrayList.ToArray(typeof(string)) as string[];
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num2 = array.Length;
-				BufferTable = new BufferData[num2];
-				for (int i = 0; i < num2; i++)
+				int rowCount = lines.Length;
+				BufferTable = new BufferData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
 					BufferTable[i] = new BufferData();
-					string[] array2 = array[i].Split('\t');
-					BufferTable[i].m_ID = int.Parse(array2[0]);
-					BufferTable[i].m_nameID = int.Parse(array2[1]);
-					BufferTable[i].m_Type = int.Parse(array2[2]);
-					BufferTable[i].m_perfab = int.Parse(array2[3]);
-					BufferTable[i].m_param1 = float.Parse(array2[4], CultureInfo.InvariantCulture);
-					BufferTable[i].m_param2 = float.Parse(array2[5], CultureInfo.InvariantCulture);
-					BufferTable[i].m_param3 = float.Parse(array2[6], CultureInfo.InvariantCulture);
+					string[] cells = lines[i].Split('\t');
+					BufferTable[i].m_ID = int.Parse(cells[0]);
+					BufferTable[i].m_nameID = int.Parse(cells[1]);
+					BufferTable[i].m_Type = int.Parse(cells[2]);
+					BufferTable[i].m_perfab = int.Parse(cells[3]);
+					BufferTable[i].m_param1 = float.Parse(cells[4], CultureInfo.InvariantCulture);
+					BufferTable[i].m_param2 = float.Parse(cells[5], CultureInfo.InvariantCulture);
+					BufferTable[i].m_param3 = float.Parse(cells[6], CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -596,33 +596,33 @@ public class DataTables : MonoBehaviour
 		try
 		{
 			TextAsset textAsset = Resources.Load(ItemTablePath) as TextAsset;
-			if ((bool)textAsset)
+			if (textAsset)
 			{
-				string[] array = textAsset.text.Split('\n');
-				if (array == null)
+				string[] lines = textAsset.text.Split('\n');
+				if (lines == null)
 				{
 					throw new Exception();
 				}
-				int num = array.Length - DataTables.IndexOffSet;
-				ItemTable = new ItemData[num];
-				for (int i = 0; i < num; i++)
+				int rowCount = lines.Length - DataTables.IndexOffSet;
+				ItemTable = new ItemData[rowCount];
+				for (int i = 0; i < rowCount; i++)
 				{
-					array[i + DataTables.IndexOffSet] = array[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
+					lines[i + DataTables.IndexOffSet] = lines[i + DataTables.IndexOffSet].Replace("\r", string.Empty);
 					ItemTable[i] = new ItemData();
-					string[] array2 = array[i + DataTables.IndexOffSet].Split('\t');
-					ItemTable[i].m_ID = int.Parse(array2[0]);
-					ItemTable[i].m_Type = int.Parse(array2[1]);
-					ItemTable[i].m_Level = int.Parse(array2[2]);
-					ItemTable[i].m_UnLockWaveLevel = int.Parse(array2[3]);
-					ItemTable[i].m_UpgradeMoney = int.Parse(array2[4]);
-					ItemTable[i].m_Duration = float.Parse(array2[6], CultureInfo.InvariantCulture);
-					ItemTable[i].m_Radius = float.Parse(array2[8], CultureInfo.InvariantCulture);
-					ItemTable[i].m_Recovery = int.Parse(array2[5]);
-					ItemTable[i].m_shieldHp = float.Parse(array2[7], CultureInfo.InvariantCulture);
-					ItemTable[i].m_attackPower = int.Parse(array2[9]);
-					ItemTable[i].m_slowTime = float.Parse(array2[10], CultureInfo.InvariantCulture);
-					ItemTable[i].m_attackInterval = float.Parse(array2[11], CultureInfo.InvariantCulture);
-					ItemTable[i].m_skillCd = float.Parse(array2[12], CultureInfo.InvariantCulture);
+					string[] cells = lines[i + DataTables.IndexOffSet].Split('\t');
+					ItemTable[i].m_ID = int.Parse(cells[0]);
+					ItemTable[i].m_Type = int.Parse(cells[1]);
+					ItemTable[i].m_Level = int.Parse(cells[2]);
+					ItemTable[i].m_UnLockWaveLevel = int.Parse(cells[3]);
+					ItemTable[i].m_UpgradeMoney = int.Parse(cells[4]);
+					ItemTable[i].m_Duration = float.Parse(cells[6], CultureInfo.InvariantCulture);
+					ItemTable[i].m_Radius = float.Parse(cells[8], CultureInfo.InvariantCulture);
+					ItemTable[i].m_Recovery = int.Parse(cells[5]);
+					ItemTable[i].m_shieldHp = float.Parse(cells[7], CultureInfo.InvariantCulture);
+					ItemTable[i].m_attackPower = int.Parse(cells[9]);
+					ItemTable[i].m_slowTime = float.Parse(cells[10], CultureInfo.InvariantCulture);
+					ItemTable[i].m_attackInterval = float.Parse(cells[11], CultureInfo.InvariantCulture);
+					ItemTable[i].m_skillCd = float.Parse(cells[12], CultureInfo.InvariantCulture);
 				}
 			}
 		}
