@@ -51,11 +51,11 @@ public partial class UIShop : MonoBehaviour
 	{
 		int level = DataCache.CurrentPlayerInfo.GetFacilitiesLevel(type, (int)UICharacterSelect.SelectCharacterType);
 		FacilitiesData facilitiesData = DataTables.GetFacilitiesData(type, level);
-		FacilitiesData facilitiesData2 = DataTables.GetFacilitiesData(type, level + 1);
+		FacilitiesData nextFacilitiesData = DataTables.GetFacilitiesData(type, level + 1);
 		// Order matters: SubGold runs last, so gold is taken only when both rows exist. At the top
 		// level the level+1 row is missing and the method returns without charging. A failed
 		// SubGold also returns with no message and no change.
-		if (facilitiesData == null || facilitiesData2 == null || !DataCache.CurrentPlayerInfo.SubGold(facilitiesData2.m_upgradeCost))
+		if (facilitiesData == null || nextFacilitiesData == null || !DataCache.CurrentPlayerInfo.SubGold(nextFacilitiesData.m_upgradeCost))
 		{
 			return;
 		}
@@ -64,20 +64,20 @@ public partial class UIShop : MonoBehaviour
 		UpdateText();
 		HideFacilitiesUpgrade();
 		// The cost is logged as text built by concatenating it onto an empty string, e.g. "150".
-		FlurryManager.LogEventWithPara("SpendCoins", string.Empty + facilitiesData2.m_upgradeCost, "FacilityLevelUp");
+		FlurryManager.LogEventWithPara("SpendCoins", string.Empty + nextFacilitiesData.m_upgradeCost, "FacilityLevelUp");
 		// Each scroll item holds several facility buttons as children, and the one whose "Button"
 		// child carries ButtonParam equal to type is redrawn. The method returns after the first
 		// match. If the prefab or its FacilitiesBase is missing, the search simply goes on and
 		// nothing is redrawn.
 		for (int i = 0; i < m_facilitiesScroll.Count; i++)
 		{
-			GameObject gameObject = m_facilitiesScroll.GetItem(i).gameObject;
-			for (int j = 0; j < gameObject.transform.GetChildCount(); j++)
+			GameObject scrollItem = m_facilitiesScroll.GetItem(i).gameObject;
+			for (int j = 0; j < scrollItem.transform.GetChildCount(); j++)
 			{
-				GameObject gameObject2 = gameObject.transform.GetChild(j).gameObject;
+				GameObject facilityItem = scrollItem.transform.GetChild(j).gameObject;
 				// Assumes every child of every scroll item has a child named "Button" with a
 				// UIButton on it.
-				int buttonParam = gameObject2.transform.FindChild("Button").GetComponent<UIButton>().ButtonParam;
+				int buttonParam = facilityItem.transform.FindChild("Button").GetComponent<UIButton>().ButtonParam;
 				if (buttonParam != type)
 				{
 					continue;
@@ -85,10 +85,10 @@ public partial class UIShop : MonoBehaviour
 				GameObject facilitiesPerfab = FacilitiesManager.Active.GetFacilitiesPerfab(type);
 				if ((bool)facilitiesPerfab)
 				{
-					FacilitiesBase component = facilitiesPerfab.GetComponent<FacilitiesBase>();
-					if ((bool)component)
+					FacilitiesBase facilitiesBase = facilitiesPerfab.GetComponent<FacilitiesBase>();
+					if ((bool)facilitiesBase)
 					{
-						UpdateFacilitiesButton(component, gameObject2);
+						UpdateFacilitiesButton(facilitiesBase, facilityItem);
 						// The scroll is laid out again because the redrawn button may have changed
 						// its contents.
 						m_facilitiesScroll.PositionItems();
@@ -134,157 +134,157 @@ public partial class UIShop : MonoBehaviour
 		GameObject componentPerfabObject = Actor.GetComponentPerfabObject(componentName);
 		if ((bool)componentPerfabObject)
 		{
-			EquipComponent component = componentPerfabObject.GetComponent<EquipComponent>();
-			if ((bool)component)
+			EquipComponent equipComponent = componentPerfabObject.GetComponent<EquipComponent>();
+			if ((bool)equipComponent)
 			{
-				int componentLevel = DataCache.CurrentPlayerInfo.GetComponentLevel((int)component.m_componentType, (int)SelectCharacterType);
-				// num is the next level. A null componentData2 below marks the part as already at
+				int componentLevel = DataCache.CurrentPlayerInfo.GetComponentLevel((int)equipComponent.m_componentType, (int)SelectCharacterType);
+				// nextLevel is the next level. A null nextComponentData below marks the part as already at
 				// its top level, which drives the max-level branch of the price display.
-				int num = componentLevel + 1;
-				ComponentData componentData = DataTables.GetComponentData((int)component.m_componentType, componentLevel);
-				ComponentData componentData2 = DataTables.GetComponentData((int)component.m_componentType, num);
-				GameObject gameObject = m_componentSubMenu;
-				GameObject gameObject2 = m_componentCollect;
-				gameObject.SetActiveRecursively(true);
-				Transform obj = gameObject.transform.FindChild("NameTxt");
-				SpriteText component2 = obj.GetComponent<SpriteText>();
-				component2.Text = DataTables.GetTextDataByID(component.m_nameTextId, LanguageType);
-				Transform obj2 = gameObject.transform.FindChild("BGBlack/ScrollList/Mover/DescribeTxt1");
-				Transform obj3 = gameObject.transform.FindChild("BGBlack/ScrollList/Mover/DescribeTxt2");
-				SpriteText component3 = obj2.GetComponent<SpriteText>();
-				SpriteText component4 = obj3.GetComponent<SpriteText>();
+				int nextLevel = componentLevel + 1;
+				ComponentData componentData = DataTables.GetComponentData((int)equipComponent.m_componentType, componentLevel);
+				ComponentData nextComponentData = DataTables.GetComponentData((int)equipComponent.m_componentType, nextLevel);
+				GameObject subMenu = m_componentSubMenu;
+				GameObject componentCollect = m_componentCollect;
+				subMenu.SetActiveRecursively(true);
+				Transform nameTxtTransform = subMenu.transform.FindChild("NameTxt");
+				SpriteText nameTxt = nameTxtTransform.GetComponent<SpriteText>();
+				nameTxt.Text = DataTables.GetTextDataByID(equipComponent.m_nameTextId, LanguageType);
+				Transform describeTxt1Transform = subMenu.transform.FindChild("BGBlack/ScrollList/Mover/DescribeTxt1");
+				Transform describeTxt2Transform = subMenu.transform.FindChild("BGBlack/ScrollList/Mover/DescribeTxt2");
+				SpriteText describeTxt1 = describeTxt1Transform.GetComponent<SpriteText>();
+				SpriteText describeTxt2 = describeTxt2Transform.GetComponent<SpriteText>();
 				// Every listed type reads the same two description ids. A type not listed here
 				// keeps whatever description text the panel showed before.
-				switch (component.m_componentType)
+				switch (equipComponent.m_componentType)
 				{
 				case EquipComponent.ComponentType.ADDON_FROSTCLIP:
-					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
-					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
+					describeTxt1.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_1, LanguageType);
+					describeTxt2.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_2, LanguageType);
 					break;
 				case EquipComponent.ComponentType.ADDON_CURSECLIP:
-					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
-					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
+					describeTxt1.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_1, LanguageType);
+					describeTxt2.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_2, LanguageType);
 					break;
 				case EquipComponent.ComponentType.ADDON_STUNBULLET:
-					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
-					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
+					describeTxt1.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_1, LanguageType);
+					describeTxt2.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_2, LanguageType);
 					break;
 				case EquipComponent.ComponentType.ADDON_CURSEBULLET:
-					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
-					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
+					describeTxt1.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_1, LanguageType);
+					describeTxt2.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_2, LanguageType);
 					break;
 				case EquipComponent.ComponentType.ADDON_HECLIP:
-					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
-					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
+					describeTxt1.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_1, LanguageType);
+					describeTxt2.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_2, LanguageType);
 					break;
 				case EquipComponent.ComponentType.ADDON_GLASSES:
-					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
-					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
+					describeTxt1.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_1, LanguageType);
+					describeTxt2.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_2, LanguageType);
 					break;
 				case EquipComponent.ComponentType.ADDON_SHIELD:
-					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
-					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
+					describeTxt1.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_1, LanguageType);
+					describeTxt2.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_2, LanguageType);
 					break;
 				case EquipComponent.ComponentType.ADDON_SPEED:
-					component3.Text = DataTables.GetTextDataByID(component.m_describeId_1, LanguageType);
-					component4.Text = DataTables.GetTextDataByID(component.m_describeId_2, LanguageType);
+					describeTxt1.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_1, LanguageType);
+					describeTxt2.Text = DataTables.GetTextDataByID(equipComponent.m_describeId_2, LanguageType);
 					break;
 				}
-				Transform obj4 = gameObject.transform.FindChild("BGBlack/ICON/LevelTxt");
-				SpriteText component5 = obj4.GetComponent<SpriteText>();
+				Transform levelTxtTransform = subMenu.transform.FindChild("BGBlack/ICON/LevelTxt");
+				SpriteText levelTxt = levelTxtTransform.GetComponent<SpriteText>();
 				// Label text 46 followed by the level number, e.g. level 3 gives that text with
 				// "3" appended.
-				component5.Text = DataTables.GetTextDataByID(46, LanguageType) + componentLevel;
-				Transform obj5 = gameObject.transform.FindChild("BGBlack/ICON");
-				PackedSprite component6 = obj5.GetComponent<PackedSprite>();
+				levelTxt.Text = DataTables.GetTextDataByID(46, LanguageType) + componentLevel;
+				Transform iconTransform = subMenu.transform.FindChild("BGBlack/ICON");
+				PackedSprite iconSprite = iconTransform.GetComponent<PackedSprite>();
 				// The icon reuses the UVs of the sprite named UI_NAME under m_componentCollect, so
 				// that collection must contain a child with exactly that name.
-				Transform obj6 = gameObject2.transform.FindChild(component.UI_NAME);
-				PackedSprite component7 = obj6.GetComponent<PackedSprite>();
-				component6.SetUVs(component7.GetUVs());
-				Transform obj7 = gameObject.transform.FindChild("BGBlack/ICON/ChosenBG");
-				PackedSprite component8 = obj7.GetComponent<PackedSprite>();
-				component8.Hide(true);
-				Transform obj8 = m_componentSubMenu.transform.FindChild("BGBlack/ICON");
-				EZScreenPlacement component9 = obj8.GetComponent<EZScreenPlacement>();
+				Transform collectIconTransform = componentCollect.transform.FindChild(equipComponent.UI_NAME);
+				PackedSprite collectIconSprite = collectIconTransform.GetComponent<PackedSprite>();
+				iconSprite.SetUVs(collectIconSprite.GetUVs());
+				Transform chosenBGTransform = subMenu.transform.FindChild("BGBlack/ICON/ChosenBG");
+				PackedSprite chosenBG = chosenBGTransform.GetComponent<PackedSprite>();
+				chosenBG.Hide(true);
+				Transform iconPlacementTransform = m_componentSubMenu.transform.FindChild("BGBlack/ICON");
+				EZScreenPlacement iconPlacement = iconPlacementTransform.GetComponent<EZScreenPlacement>();
 				// The icon is moved to screen x -266, keeping its current y and z.
-				component9.PositionOnScreen(new Vector3(-266f, component9.screenPos.y, component9.screenPos.z));
-				Transform obj9 = gameObject.transform.FindChild("BGBlack/ICON_Arrow");
-				PackedSprite component10 = obj9.GetComponent<PackedSprite>();
-				component10.Hide(true);
-				Transform obj10 = gameObject.transform.FindChild("BGBlack/ICON_Gunner_Outfits");
-				PackedSprite component11 = obj10.GetComponent<PackedSprite>();
-				Transform obj11 = gameObject.transform.FindChild("BGBlack/ICON_Gunner_Weapon");
-				PackedSprite component12 = obj11.GetComponent<PackedSprite>();
-				Transform obj12 = gameObject.transform.FindChild("BGBlack/ICON_Explode_Outfits");
-				PackedSprite component13 = obj12.GetComponent<PackedSprite>();
-				Transform obj13 = gameObject.transform.FindChild("BGBlack/ICON_Explode_Weapon");
-				PackedSprite component14 = obj13.GetComponent<PackedSprite>();
-				Transform obj14 = gameObject.transform.FindChild("BGBlack/ICON_TargetBG");
-				PackedSprite component15 = obj14.GetComponent<PackedSprite>();
+				iconPlacement.PositionOnScreen(new Vector3(-266f, iconPlacement.screenPos.y, iconPlacement.screenPos.z));
+				Transform iconArrowTransform = subMenu.transform.FindChild("BGBlack/ICON_Arrow");
+				PackedSprite iconArrow = iconArrowTransform.GetComponent<PackedSprite>();
+				iconArrow.Hide(true);
+				Transform gunnerOutfitsTransform = subMenu.transform.FindChild("BGBlack/ICON_Gunner_Outfits");
+				PackedSprite gunnerOutfitsIcon = gunnerOutfitsTransform.GetComponent<PackedSprite>();
+				Transform gunnerWeaponTransform = subMenu.transform.FindChild("BGBlack/ICON_Gunner_Weapon");
+				PackedSprite gunnerWeaponIcon = gunnerWeaponTransform.GetComponent<PackedSprite>();
+				Transform explodeOutfitsTransform = subMenu.transform.FindChild("BGBlack/ICON_Explode_Outfits");
+				PackedSprite explodeOutfitsIcon = explodeOutfitsTransform.GetComponent<PackedSprite>();
+				Transform explodeWeaponTransform = subMenu.transform.FindChild("BGBlack/ICON_Explode_Weapon");
+				PackedSprite explodeWeaponIcon = explodeWeaponTransform.GetComponent<PackedSprite>();
+				Transform targetBGTransform = subMenu.transform.FindChild("BGBlack/ICON_TargetBG");
+				PackedSprite targetBG = targetBGTransform.GetComponent<PackedSprite>();
 				// These extra icons and the target background are hidden every time this panel is
 				// built.
-				component11.Hide(true);
-				component12.Hide(true);
-				component13.Hide(true);
-				component14.Hide(true);
-				component15.Hide(true);
-				Transform transform = gameObject.transform.FindChild("Money");
-				GameObject gameObject3 = transform.gameObject;
-				Transform obj15 = gameObject.transform.FindChild("Money/MoneyIcon");
-				PackedSprite component16 = obj15.GetComponent<PackedSprite>();
-				Transform obj16 = gameObject.transform.FindChild("Money/HardMoneyIcon");
-				PackedSprite component17 = obj16.GetComponent<PackedSprite>();
-				Transform obj17 = gameObject.transform.FindChild("Money/MoneyNumText");
-				SpriteText component18 = obj17.GetComponent<SpriteText>();
-				Transform transform2 = gameObject.transform.FindChild("MaxText");
-				SpriteText component19 = transform2.GetComponent<SpriteText>();
-				component19.Text = DataTables.GetTextDataByID(7, LanguageType);
-				component19.Hide(true);
-				Transform transform3 = gameObject.transform.FindChild("EquipedText");
-				SpriteText component20 = transform3.GetComponent<SpriteText>();
-				component20.Text = DataTables.GetTextDataByID(14, LanguageType);
-				component20.Hide(true);
-				Transform obj18 = gameObject.transform.FindChild("ButtonMoreCoins");
-				GameObject gameObject4 = obj18.gameObject;
-				Transform obj19 = gameObject.transform.FindChild("ButtonMoreRocks");
-				GameObject gameObject5 = obj19.gameObject;
-				EZScreenPlacement component21 = gameObject4.GetComponent<EZScreenPlacement>();
+				gunnerOutfitsIcon.Hide(true);
+				gunnerWeaponIcon.Hide(true);
+				explodeOutfitsIcon.Hide(true);
+				explodeWeaponIcon.Hide(true);
+				targetBG.Hide(true);
+				Transform moneyTransform = subMenu.transform.FindChild("Money");
+				GameObject moneyObject = moneyTransform.gameObject;
+				Transform moneyIconTransform = subMenu.transform.FindChild("Money/MoneyIcon");
+				PackedSprite moneyIcon = moneyIconTransform.GetComponent<PackedSprite>();
+				Transform hardMoneyIconTransform = subMenu.transform.FindChild("Money/HardMoneyIcon");
+				PackedSprite hardMoneyIcon = hardMoneyIconTransform.GetComponent<PackedSprite>();
+				Transform moneyNumTextTransform = subMenu.transform.FindChild("Money/MoneyNumText");
+				SpriteText moneyNumText = moneyNumTextTransform.GetComponent<SpriteText>();
+				Transform maxTextTransform = subMenu.transform.FindChild("MaxText");
+				SpriteText maxText = maxTextTransform.GetComponent<SpriteText>();
+				maxText.Text = DataTables.GetTextDataByID(7, LanguageType);
+				maxText.Hide(true);
+				Transform equipedTextTransform = subMenu.transform.FindChild("EquipedText");
+				SpriteText equipedText = equipedTextTransform.GetComponent<SpriteText>();
+				equipedText.Text = DataTables.GetTextDataByID(14, LanguageType);
+				equipedText.Hide(true);
+				Transform buttonMoreCoinsTransform = subMenu.transform.FindChild("ButtonMoreCoins");
+				GameObject buttonMoreCoins = buttonMoreCoinsTransform.gameObject;
+				Transform buttonMoreRocksTransform = subMenu.transform.FindChild("ButtonMoreRocks");
+				GameObject buttonMoreRocks = buttonMoreRocksTransform.gameObject;
+				EZScreenPlacement moreCoinsPlacement = buttonMoreCoins.GetComponent<EZScreenPlacement>();
 				// Both top-up buttons are placed at screen x 120; which of them shows is decided
 				// by the price branch below.
-				component21.PositionOnScreen(new Vector3(120f, component21.screenPos.y, component21.screenPos.z));
-				EZScreenPlacement component22 = gameObject5.GetComponent<EZScreenPlacement>();
-				component22.PositionOnScreen(new Vector3(120f, component22.screenPos.y, component22.screenPos.z));
-				Transform obj20 = gameObject.transform.FindChild("ButtonLevelUp");
-				GameObject gameObject6 = obj20.gameObject;
-				gameObject6.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
-				Transform obj21 = gameObject.transform.FindChild("ButtonLevelUp/UpgradeText");
-				SpriteText component23 = obj21.GetComponent<SpriteText>();
-				component23.Text = DataTables.GetTextDataByID(6, LanguageType);
-				UIButton component24 = gameObject6.GetComponent<UIButton>();
+				moreCoinsPlacement.PositionOnScreen(new Vector3(120f, moreCoinsPlacement.screenPos.y, moreCoinsPlacement.screenPos.z));
+				EZScreenPlacement moreRocksPlacement = buttonMoreRocks.GetComponent<EZScreenPlacement>();
+				moreRocksPlacement.PositionOnScreen(new Vector3(120f, moreRocksPlacement.screenPos.y, moreRocksPlacement.screenPos.z));
+				Transform buttonLevelUpTransform = subMenu.transform.FindChild("ButtonLevelUp");
+				GameObject buttonLevelUp = buttonLevelUpTransform.gameObject;
+				buttonLevelUp.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+				Transform upgradeTextTransform = subMenu.transform.FindChild("ButtonLevelUp/UpgradeText");
+				SpriteText upgradeText = upgradeTextTransform.GetComponent<SpriteText>();
+				upgradeText.Text = DataTables.GetTextDataByID(6, LanguageType);
+				UIButton levelUpButton = buttonLevelUp.GetComponent<UIButton>();
 				// The level-up button carries the component name.
 				// InitComponentUpgradeMenuButtonParams reads it back as the parameter of the
 				// gamepad "ComponentLevelUp" action.
-				component24.ButtonStrParam = componentName;
-				Transform obj22 = gameObject.transform.FindChild("ButtonYes");
-				GameObject gameObject7 = obj22.gameObject;
-				Transform obj23 = gameObject.transform.FindChild("ButtonNo");
-				GameObject gameObject8 = obj23.gameObject;
-				Transform obj24 = gameObject.transform.FindChild("ButtonYes/Text");
-				SpriteText component25 = obj24.GetComponent<SpriteText>();
-				Transform obj25 = gameObject.transform.FindChild("ButtonNo/Text");
-				SpriteText component26 = obj25.GetComponent<SpriteText>();
-				component25.Text = DataTables.GetTextDataByID(314, LanguageType);
-				component26.Text = DataTables.GetTextDataByID(313, LanguageType);
+				levelUpButton.ButtonStrParam = componentName;
+				Transform buttonYesTransform = subMenu.transform.FindChild("ButtonYes");
+				GameObject buttonYes = buttonYesTransform.gameObject;
+				Transform buttonNoTransform = subMenu.transform.FindChild("ButtonNo");
+				GameObject buttonNo = buttonNoTransform.gameObject;
+				Transform yesTextTransform = subMenu.transform.FindChild("ButtonYes/Text");
+				SpriteText yesText = yesTextTransform.GetComponent<SpriteText>();
+				Transform noTextTransform = subMenu.transform.FindChild("ButtonNo/Text");
+				SpriteText noText = noTextTransform.GetComponent<SpriteText>();
+				yesText.Text = DataTables.GetTextDataByID(314, LanguageType);
+				noText.Text = DataTables.GetTextDataByID(313, LanguageType);
 				// The Yes/No buttons get their labels but stay inactive in this view.
-				gameObject7.SetActiveRecursively(false);
-				gameObject8.SetActiveRecursively(false);
-				Transform obj26 = gameObject.transform.FindChild("ButtonEquip");
-				GameObject gameObject9 = obj26.gameObject;
-				gameObject9.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
-				Transform obj27 = gameObject.transform.FindChild("ButtonEquip/EquipText");
-				SpriteText component27 = obj27.GetComponent<SpriteText>();
-				component27.Text = DataTables.GetTextDataByID(568, LanguageType);
+				buttonYes.SetActiveRecursively(false);
+				buttonNo.SetActiveRecursively(false);
+				Transform buttonEquipTransform = subMenu.transform.FindChild("ButtonEquip");
+				GameObject buttonEquip = buttonEquipTransform.gameObject;
+				buttonEquip.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+				Transform equipTextTransform = subMenu.transform.FindChild("ButtonEquip/EquipText");
+				SpriteText equipText = equipTextTransform.GetComponent<SpriteText>();
+				equipText.Text = DataTables.GetTextDataByID(568, LanguageType);
 				string curEquipComponent = string.Empty;
 				m_curPreviewWeaponName = string.Empty;
 				m_curPreviewOutfitsName = string.Empty;
@@ -295,136 +295,136 @@ public partial class UIShop : MonoBehaviour
 				// An already equipped part shows the "equipped" label instead of the equip button.
 				if (componentName.Equals(curEquipComponent))
 				{
-					gameObject9.SetActiveRecursively(false);
-					component20.Hide(false);
+					buttonEquip.SetActiveRecursively(false);
+					equipedText.Hide(false);
 				}
 				else
 				{
-					gameObject9.SetActiveRecursively(true);
-					component20.Hide(true);
+					buttonEquip.SetActiveRecursively(true);
+					equipedText.Hide(true);
 				}
-				Transform obj28 = gameObject.transform.FindChild("ConfirmText");
-				SpriteText component28 = obj28.GetComponent<SpriteText>();
+				Transform confirmTextTransform = subMenu.transform.FindChild("ConfirmText");
+				SpriteText confirmText = confirmTextTransform.GetComponent<SpriteText>();
 				// When some component is already equipped, text 606 is prefixed to 607; the
 				// confirm text starts hidden either way.
 				if (!string.IsNullOrEmpty(curEquipComponent))
 				{
-					component28.Text = DataTables.GetTextDataByID(606, LanguageType) + DataTables.GetTextDataByID(607, LanguageType);
+					confirmText.Text = DataTables.GetTextDataByID(606, LanguageType) + DataTables.GetTextDataByID(607, LanguageType);
 				}
 				else
 				{
-					component28.Text = DataTables.GetTextDataByID(607, LanguageType);
+					confirmText.Text = DataTables.GetTextDataByID(607, LanguageType);
 				}
-				component28.Hide(true);
+				confirmText.Hide(true);
 				// Four price cases. With no next level, the max label shows and all buy buttons
 				// hide. A gem cost takes precedence over a coin cost, and only a zero gem cost
 				// falls through to coins. When both are zero the upgrade is free. Example: gem 0,
 				// coin 500 and gold 300 takes the coin branch, shows ButtonMoreCoins and blinks a
 				// red 500.
-				if (componentData2 == null)
+				if (nextComponentData == null)
 				{
-					component19.Hide(false);
+					maxText.Hide(false);
 					// The blink animation is stopped before hiding, because a blink started by an
 					// earlier opening of the reused panel may still be playing.
-					component18.gameObject.animation.Stop();
-					component16.Hide(true);
-					component17.Hide(true);
-					component18.Hide(true);
-					gameObject6.SetActiveRecursively(false);
-					gameObject4.SetActiveRecursively(false);
-					gameObject5.SetActiveRecursively(false);
+					moneyNumText.gameObject.animation.Stop();
+					moneyIcon.Hide(true);
+					hardMoneyIcon.Hide(true);
+					moneyNumText.Hide(true);
+					buttonLevelUp.SetActiveRecursively(false);
+					buttonMoreCoins.SetActiveRecursively(false);
+					buttonMoreRocks.SetActiveRecursively(false);
 				}
-				else if (componentData2.m_upgradeGemCost > 0)
+				else if (nextComponentData.m_upgradeGemCost > 0)
 				{
-					component16.Hide(true);
-					component17.Hide(false);
-					component18.Hide(false);
-					component18.Text = componentData2.m_upgradeGemCost.ToString();
+					moneyIcon.Hide(true);
+					hardMoneyIcon.Hide(false);
+					moneyNumText.Hide(false);
+					moneyNumText.Text = nextComponentData.m_upgradeGemCost.ToString();
 					// When short of the gem cost, level-up is hidden and ButtonMoreRocks is
 					// offered instead.
-					if (DataCache.CurrentPlayerInfo.GetRealSilicon() < componentData2.m_upgradeGemCost)
+					if (DataCache.CurrentPlayerInfo.GetRealSilicon() < nextComponentData.m_upgradeGemCost)
 					{
-						gameObject6.SetActiveRecursively(false);
-						gameObject4.SetActiveRecursively(false);
-						gameObject5.SetActiveRecursively(true);
-						component18.SetColor(MenuColorRed);
-						component18.gameObject.animation.Play(Global.Animation_Blink, PlayMode.StopAll);
+						buttonLevelUp.SetActiveRecursively(false);
+						buttonMoreCoins.SetActiveRecursively(false);
+						buttonMoreRocks.SetActiveRecursively(true);
+						moneyNumText.SetColor(MenuColorRed);
+						moneyNumText.gameObject.animation.Play(Global.Animation_Blink, PlayMode.StopAll);
 					}
 					else
 					{
-						gameObject6.SetActiveRecursively(true);
-						gameObject4.SetActiveRecursively(false);
-						gameObject5.SetActiveRecursively(false);
-						component18.SetColor(MenuColorWhite);
-						component18.gameObject.animation.Play(Global.Animation_Static, PlayMode.StopAll);
+						buttonLevelUp.SetActiveRecursively(true);
+						buttonMoreCoins.SetActiveRecursively(false);
+						buttonMoreRocks.SetActiveRecursively(false);
+						moneyNumText.SetColor(MenuColorWhite);
+						moneyNumText.gameObject.animation.Play(Global.Animation_Static, PlayMode.StopAll);
 					}
 				}
-				else if (componentData2.m_upgradeCoinCost > 0)
+				else if (nextComponentData.m_upgradeCoinCost > 0)
 				{
-					component16.Hide(false);
-					component17.Hide(true);
-					component18.Hide(false);
-					component18.Text = componentData2.m_upgradeCoinCost.ToString();
+					moneyIcon.Hide(false);
+					hardMoneyIcon.Hide(true);
+					moneyNumText.Hide(false);
+					moneyNumText.Text = nextComponentData.m_upgradeCoinCost.ToString();
 					// Same rule for coins, compared against GetRealGold; ButtonMoreCoins replaces
 					// level-up when short.
-					if (DataCache.CurrentPlayerInfo.GetRealGold() < componentData2.m_upgradeCoinCost)
+					if (DataCache.CurrentPlayerInfo.GetRealGold() < nextComponentData.m_upgradeCoinCost)
 					{
-						gameObject6.SetActiveRecursively(false);
-						gameObject4.SetActiveRecursively(true);
-						gameObject5.SetActiveRecursively(false);
-						component18.SetColor(MenuColorRed);
-						component18.gameObject.animation.Play(Global.Animation_Blink, PlayMode.StopAll);
+						buttonLevelUp.SetActiveRecursively(false);
+						buttonMoreCoins.SetActiveRecursively(true);
+						buttonMoreRocks.SetActiveRecursively(false);
+						moneyNumText.SetColor(MenuColorRed);
+						moneyNumText.gameObject.animation.Play(Global.Animation_Blink, PlayMode.StopAll);
 					}
 					else
 					{
-						gameObject6.SetActiveRecursively(true);
-						gameObject4.SetActiveRecursively(false);
-						gameObject5.SetActiveRecursively(false);
-						component18.SetColor(MenuColorWhite);
-						component18.gameObject.animation.Play(Global.Animation_Static, PlayMode.StopAll);
+						buttonLevelUp.SetActiveRecursively(true);
+						buttonMoreCoins.SetActiveRecursively(false);
+						buttonMoreRocks.SetActiveRecursively(false);
+						moneyNumText.SetColor(MenuColorWhite);
+						moneyNumText.gameObject.animation.Play(Global.Animation_Static, PlayMode.StopAll);
 					}
 				}
 				else
 				{
 					// A next level with no cost in either currency hides the price but keeps
 					// level-up available.
-					component18.gameObject.animation.Stop();
-					component16.Hide(true);
-					component17.Hide(true);
-					component18.Hide(true);
-					gameObject6.SetActiveRecursively(true);
-					gameObject4.SetActiveRecursively(false);
-					gameObject5.SetActiveRecursively(false);
+					moneyNumText.gameObject.animation.Stop();
+					moneyIcon.Hide(true);
+					hardMoneyIcon.Hide(true);
+					moneyNumText.Hide(true);
+					buttonLevelUp.SetActiveRecursively(true);
+					buttonMoreCoins.SetActiveRecursively(false);
+					buttonMoreRocks.SetActiveRecursively(false);
 				}
-				Transform obj29 = gameObject.transform.FindChild("BGBlack/ScrollList");
-				UIScrollList component29 = obj29.GetComponent<UIScrollList>();
+				Transform scrollListTransform = subMenu.transform.FindChild("BGBlack/ScrollList");
+				UIScrollList scrollList = scrollListTransform.GetComponent<UIScrollList>();
 				// The description scroll is laid out again for the new text and reset to the top.
-				component29.RepositionItems();
-				component29.ScrollToItem(0, 0f);
-				Transform obj30 = gameObject.transform.FindChild("BGBlack/Recoder1");
-				GameObject gameObject10 = obj30.gameObject;
-				Transform obj31 = gameObject.transform.FindChild("BGBlack/Recoder2");
-				GameObject gameObject11 = obj31.gameObject;
+				scrollList.RepositionItems();
+				scrollList.ScrollToItem(0, 0f);
+				Transform bgRecoder1Transform = subMenu.transform.FindChild("BGBlack/Recoder1");
+				GameObject bgRecoder1 = bgRecoder1Transform.gameObject;
+				Transform bgRecoder2Transform = subMenu.transform.FindChild("BGBlack/Recoder2");
+				GameObject bgRecoder2 = bgRecoder2Transform.gameObject;
 				// The stat rows inside BGBlack are always hidden here; only the four top-level
 				// Recoder rows are used.
-				gameObject10.SetActiveRecursively(false);
-				gameObject11.SetActiveRecursively(false);
-				Transform obj32 = gameObject.transform.FindChild("Recoder1");
-				GameObject gameObject12 = obj32.gameObject;
-				Transform obj33 = gameObject.transform.FindChild("Recoder2");
-				GameObject gameObject13 = obj33.gameObject;
-				Transform obj34 = gameObject.transform.FindChild("Recoder3");
-				GameObject gameObject14 = obj34.gameObject;
-				Transform obj35 = gameObject.transform.FindChild("Recoder4");
-				GameObject gameObject15 = obj35.gameObject;
-				// num2 counts how many of these rows the type switch below fills; the loop after
+				bgRecoder1.SetActiveRecursively(false);
+				bgRecoder2.SetActiveRecursively(false);
+				Transform recoder1Transform = subMenu.transform.FindChild("Recoder1");
+				GameObject recoder1 = recoder1Transform.gameObject;
+				Transform recoder2Transform = subMenu.transform.FindChild("Recoder2");
+				GameObject recoder2 = recoder2Transform.gameObject;
+				Transform recoder3Transform = subMenu.transform.FindChild("Recoder3");
+				GameObject recoder3 = recoder3Transform.gameObject;
+				Transform recoder4Transform = subMenu.transform.FindChild("Recoder4");
+				GameObject recoder4 = recoder4Transform.gameObject;
+				// shownRowCount counts how many of these rows the type switch below fills; the loop after
 				// it shows exactly that many.
-				List<GameObject> list = new List<GameObject>();
-				list.Add(gameObject12);
-				list.Add(gameObject13);
-				list.Add(gameObject14);
-				list.Add(gameObject15);
-				int num2 = 0;
+				List<GameObject> recoderList = new List<GameObject>();
+				recoderList.Add(recoder1);
+				recoderList.Add(recoder2);
+				recoderList.Add(recoder3);
+				recoderList.Add(recoder4);
+				int shownRowCount = 0;
 				// componentData is read without a null check, so a row for the current level must
 				// exist in the table.
 				float atkValue = componentData.m_atkValue;
@@ -442,113 +442,113 @@ public partial class UIShop : MonoBehaviour
 				float radiusPercent = componentData.m_radiusPercent;
 				// Next-level values default to the current ones. At the top level every stat row
 				// therefore shows the same value on both sides.
-				float atkValue2 = atkValue;
-				float atkPercent2 = atkPercent;
-				float hpPercent2 = hpPercent;
-				float dizzyPossibility2 = dizzyPossibility;
-				float dizzyTime2 = dizzyTime;
-				float damagePossibility2 = damagePossibility;
-				float damagePercent2 = damagePercent;
-				float damageTime2 = damageTime;
-				float damageIntervel2 = damageIntervel;
-				float immunityPossibility2 = immunityPossibility;
-				float immunityPercent2 = immunityPercent;
-				float speedPercent2 = speedPercent;
-				float radiusPercent2 = radiusPercent;
-				if (componentData2 != null)
+				float nextAtkValue = atkValue;
+				float nextAtkPercent = atkPercent;
+				float nextHpPercent = hpPercent;
+				float nextDizzyPossibility = dizzyPossibility;
+				float nextDizzyTime = dizzyTime;
+				float nextDamagePossibility = damagePossibility;
+				float nextDamagePercent = damagePercent;
+				float nextDamageTime = damageTime;
+				float nextDamageIntervel = damageIntervel;
+				float nextImmunityPossibility = immunityPossibility;
+				float nextImmunityPercent = immunityPercent;
+				float nextSpeedPercent = speedPercent;
+				float nextRadiusPercent = radiusPercent;
+				if (nextComponentData != null)
 				{
-					atkValue2 = componentData2.m_atkValue;
-					atkPercent2 = componentData2.m_atkPercent;
-					hpPercent2 = componentData2.m_hpPercent;
-					dizzyPossibility2 = componentData2.m_dizzyPossibility;
-					dizzyTime2 = componentData2.m_dizzyTime;
-					damagePossibility2 = componentData2.m_damagePossibility;
-					damagePercent2 = componentData2.m_damagePercent;
-					damageTime2 = componentData2.m_damageTime;
-					damageIntervel2 = componentData2.m_damageIntervel;
-					immunityPossibility2 = componentData2.m_immunityPossibility;
-					immunityPercent2 = componentData2.m_immunityPercent;
-					speedPercent2 = componentData2.m_speedPercent;
-					radiusPercent2 = componentData2.m_radiusPercent;
+					nextAtkValue = nextComponentData.m_atkValue;
+					nextAtkPercent = nextComponentData.m_atkPercent;
+					nextHpPercent = nextComponentData.m_hpPercent;
+					nextDizzyPossibility = nextComponentData.m_dizzyPossibility;
+					nextDizzyTime = nextComponentData.m_dizzyTime;
+					nextDamagePossibility = nextComponentData.m_damagePossibility;
+					nextDamagePercent = nextComponentData.m_damagePercent;
+					nextDamageTime = nextComponentData.m_damageTime;
+					nextDamageIntervel = nextComponentData.m_damageIntervel;
+					nextImmunityPossibility = nextComponentData.m_immunityPossibility;
+					nextImmunityPercent = nextComponentData.m_immunityPercent;
+					nextSpeedPercent = nextComponentData.m_speedPercent;
+					nextRadiusPercent = nextComponentData.m_radiusPercent;
 				}
-				// Each type fills its rows in order starting at Recoder1. num2 must be incremented
+				// Each type fills its rows in order starting at Recoder1. shownRowCount must be incremented
 				// once per filled row, or the loop below hides a filled row or shows an unfilled
 				// one.
-				switch (component.m_componentType)
+				switch (equipComponent.m_componentType)
 				{
 				case EquipComponent.ComponentType.ADDON_FROSTCLIP:
-					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkPercent, atkPercent2, true, "ShowComponentSubmenu");
-					num2++;
-					processRecodeShow(gameObject13, DataTables.GetTextDataByID(608, LanguageType), dizzyPossibility, dizzyPossibility2, true, "ShowComponentSubmenu");
-					num2++;
-					processRecodeShow(gameObject14, DataTables.GetTextDataByID(609, LanguageType), dizzyTime, dizzyTime2, false, "ShowComponentSubmenu");
-					num2++;
+					processRecodeShow(recoder1, DataTables.GetTextDataByID(594, LanguageType), atkPercent, nextAtkPercent, true, "ShowComponentSubmenu");
+					shownRowCount++;
+					processRecodeShow(recoder2, DataTables.GetTextDataByID(608, LanguageType), dizzyPossibility, nextDizzyPossibility, true, "ShowComponentSubmenu");
+					shownRowCount++;
+					processRecodeShow(recoder3, DataTables.GetTextDataByID(609, LanguageType), dizzyTime, nextDizzyTime, false, "ShowComponentSubmenu");
+					shownRowCount++;
 					break;
 				case EquipComponent.ComponentType.ADDON_STUNBULLET:
-					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkPercent, atkPercent2, true, "ShowComponentSubmenu");
-					num2++;
-					processRecodeShow(gameObject13, DataTables.GetTextDataByID(596, LanguageType), dizzyPossibility, dizzyPossibility2, true, "ShowComponentSubmenu");
-					num2++;
-					processRecodeShow(gameObject14, DataTables.GetTextDataByID(597, LanguageType), dizzyTime, dizzyTime2, false, "ShowComponentSubmenu");
-					num2++;
+					processRecodeShow(recoder1, DataTables.GetTextDataByID(594, LanguageType), atkPercent, nextAtkPercent, true, "ShowComponentSubmenu");
+					shownRowCount++;
+					processRecodeShow(recoder2, DataTables.GetTextDataByID(596, LanguageType), dizzyPossibility, nextDizzyPossibility, true, "ShowComponentSubmenu");
+					shownRowCount++;
+					processRecodeShow(recoder3, DataTables.GetTextDataByID(597, LanguageType), dizzyTime, nextDizzyTime, false, "ShowComponentSubmenu");
+					shownRowCount++;
 					break;
 				case EquipComponent.ComponentType.ADDON_CURSECLIP:
 				case EquipComponent.ComponentType.ADDON_CURSEBULLET:
-					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkPercent, atkPercent2, true, "ShowComponentSubmenu");
-					num2++;
-					processRecodeShow(gameObject13, DataTables.GetTextDataByID(598, LanguageType), damagePossibility, damagePossibility2, true, "ShowComponentSubmenu");
-					num2++;
+					processRecodeShow(recoder1, DataTables.GetTextDataByID(594, LanguageType), atkPercent, nextAtkPercent, true, "ShowComponentSubmenu");
+					shownRowCount++;
+					processRecodeShow(recoder2, DataTables.GetTextDataByID(598, LanguageType), damagePossibility, nextDamagePossibility, true, "ShowComponentSubmenu");
+					shownRowCount++;
 					// The third row shows a derived count, not a table value: (int)(damagePercent
 					// / damageIntervel) + 1. For example 2.5 / 1.0 truncates to 2, which shows as
 					// 3.
-					processRecodeShow(gameObject14, DataTables.GetTextDataByID(599, LanguageType), (int)(damagePercent / damageIntervel) + 1, (int)(damagePercent2 / damageIntervel2) + 1, true, "ShowComponentSubmenu");
-					num2++;
-					processRecodeShow(gameObject15, DataTables.GetTextDataByID(600, LanguageType), damageTime, damageTime2, false, "ShowComponentSubmenu");
-					num2++;
+					processRecodeShow(recoder3, DataTables.GetTextDataByID(599, LanguageType), (int)(damagePercent / damageIntervel) + 1, (int)(nextDamagePercent / nextDamageIntervel) + 1, true, "ShowComponentSubmenu");
+					shownRowCount++;
+					processRecodeShow(recoder4, DataTables.GetTextDataByID(600, LanguageType), damageTime, nextDamageTime, false, "ShowComponentSubmenu");
+					shownRowCount++;
 					break;
 				case EquipComponent.ComponentType.ADDON_HECLIP:
 					// ADDON_HECLIP shows the flat atkValue, while the clip and bullet types show atkPercent
 					// under the same label 594.
-					processRecodeShow(gameObject12, DataTables.GetTextDataByID(594, LanguageType), atkValue, atkValue2, false, "ShowComponentSubmenu");
-					num2++;
+					processRecodeShow(recoder1, DataTables.GetTextDataByID(594, LanguageType), atkValue, nextAtkValue, false, "ShowComponentSubmenu");
+					shownRowCount++;
 					break;
 				case EquipComponent.ComponentType.ADDON_GLASSES:
-					processRecodeShow(gameObject12, DataTables.GetTextDataByID(595, LanguageType), hpPercent, hpPercent2, true, "ChooseWeaponComponent");
-					num2++;
-					processRecodeShow(gameObject13, DataTables.GetTextDataByID(605, LanguageType), radiusPercent, radiusPercent2, true, "ChooseWeaponComponent");
-					num2++;
+					processRecodeShow(recoder1, DataTables.GetTextDataByID(595, LanguageType), hpPercent, nextHpPercent, true, "ChooseWeaponComponent");
+					shownRowCount++;
+					processRecodeShow(recoder2, DataTables.GetTextDataByID(605, LanguageType), radiusPercent, nextRadiusPercent, true, "ChooseWeaponComponent");
+					shownRowCount++;
 					break;
 				case EquipComponent.ComponentType.ADDON_SHIELD:
-					processRecodeShow(gameObject12, DataTables.GetTextDataByID(595, LanguageType), hpPercent, hpPercent2, true, "ChooseWeaponComponent");
-					num2++;
-					processRecodeShow(gameObject13, DataTables.GetTextDataByID(602, LanguageType), immunityPossibility, immunityPossibility2, true, "ChooseWeaponComponent");
-					num2++;
-					processRecodeShow(gameObject14, DataTables.GetTextDataByID(603, LanguageType), immunityPercent, immunityPercent2, true, "ChooseWeaponComponent");
-					num2++;
+					processRecodeShow(recoder1, DataTables.GetTextDataByID(595, LanguageType), hpPercent, nextHpPercent, true, "ChooseWeaponComponent");
+					shownRowCount++;
+					processRecodeShow(recoder2, DataTables.GetTextDataByID(602, LanguageType), immunityPossibility, nextImmunityPossibility, true, "ChooseWeaponComponent");
+					shownRowCount++;
+					processRecodeShow(recoder3, DataTables.GetTextDataByID(603, LanguageType), immunityPercent, nextImmunityPercent, true, "ChooseWeaponComponent");
+					shownRowCount++;
 					break;
 				case EquipComponent.ComponentType.ADDON_SPEED:
-					processRecodeShow(gameObject12, DataTables.GetTextDataByID(595, LanguageType), hpPercent, hpPercent2, true, "ChooseWeaponComponent");
-					num2++;
-					processRecodeShow(gameObject13, DataTables.GetTextDataByID(604, LanguageType), speedPercent, speedPercent2, true, "ChooseWeaponComponent");
-					num2++;
+					processRecodeShow(recoder1, DataTables.GetTextDataByID(595, LanguageType), hpPercent, nextHpPercent, true, "ChooseWeaponComponent");
+					shownRowCount++;
+					processRecodeShow(recoder2, DataTables.GetTextDataByID(604, LanguageType), speedPercent, nextSpeedPercent, true, "ChooseWeaponComponent");
+					shownRowCount++;
 					break;
 				}
-				// Rows past num2 are deactivated. For example ADDON_HECLIP fills one row, so Recoder2 to
-				// Recoder4 are hidden. A type not handled by the switch leaves num2 at 0 and hides
+				// Rows past shownRowCount are deactivated. For example ADDON_HECLIP fills one row, so Recoder2 to
+				// Recoder4 are hidden. A type not handled by the switch leaves shownRowCount at 0 and hides
 				// all four rows.
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < recoderList.Count; i++)
 				{
-					if (i < num2)
+					if (i < shownRowCount)
 					{
-						list[i].SetActiveRecursively(true);
+						recoderList[i].SetActiveRecursively(true);
 					}
 					else
 					{
-						list[i].SetActiveRecursively(false);
+						recoderList[i].SetActiveRecursively(false);
 					}
 				}
 				// The show animation starts only after all content and visibility are set.
-				PlayShowSubMenuAnimation(gameObject);
+				PlayShowSubMenuAnimation(subMenu);
 			}
 		}
 		// The status is set even when the prefab or its EquipComponent was missing and no panel
@@ -579,38 +579,38 @@ public partial class UIShop : MonoBehaviour
 		JoystickCtrl.Active.prevButton = JoystickCtrl.Active.curButton;
 		JoystickCtrl.Active.prevButtonGroup = JoystickCtrl.Active.curButtonGroup;
 		JoystickCtrl.Active.prevWindowState = JoystickCtrl.Active.curWindowState;
-		Transform obj = m_componentSubMenu.transform.FindChild("ButtonMoreCoins");
-		GameObject gameObject = obj.gameObject;
-		Transform obj2 = m_componentSubMenu.transform.FindChild("ButtonMoreRocks");
-		GameObject gameObject2 = obj2.gameObject;
-		Transform obj3 = m_componentSubMenu.transform.FindChild("ButtonLevelUp");
-		GameObject gameObject3 = obj3.gameObject;
-		Transform obj4 = m_componentSubMenu.transform.FindChild("ButtonEquip");
-		GameObject gameObject4 = obj4.gameObject;
+		Transform buttonMoreCoinsTransform = m_componentSubMenu.transform.FindChild("ButtonMoreCoins");
+		GameObject buttonMoreCoins = buttonMoreCoinsTransform.gameObject;
+		Transform buttonMoreRocksTransform = m_componentSubMenu.transform.FindChild("ButtonMoreRocks");
+		GameObject buttonMoreRocks = buttonMoreRocksTransform.gameObject;
+		Transform buttonLevelUpTransform = m_componentSubMenu.transform.FindChild("ButtonLevelUp");
+		GameObject buttonLevelUp = buttonLevelUpTransform.gameObject;
+		Transform buttonEquipTransform = m_componentSubMenu.transform.FindChild("ButtonEquip");
+		GameObject buttonEquip = buttonEquipTransform.gameObject;
 		// Only buttons active in the hierarchy are added, in the order coins, rocks, level-up,
 		// equip. A hidden button can therefore never receive gamepad focus.
-		if ((bool)gameObject && gameObject.activeInHierarchy)
+		if ((bool)buttonMoreCoins && buttonMoreCoins.activeInHierarchy)
 		{
-			string option = "TapBank";
-			JoystickCtrl.Active.AddToButtonGroup(gameObject, option, null, JoystickCtrl.Active.menuBG);
+			string coinsOption = "TapBank";
+			JoystickCtrl.Active.AddToButtonGroup(buttonMoreCoins, coinsOption, null, JoystickCtrl.Active.menuBG);
 		}
-		if ((bool)gameObject2 && gameObject2.activeInHierarchy)
+		if ((bool)buttonMoreRocks && buttonMoreRocks.activeInHierarchy)
 		{
-			string option2 = "TapBank";
-			JoystickCtrl.Active.AddToButtonGroup(gameObject2, option2, null, JoystickCtrl.Active.menuBG);
+			string rocksOption = "TapBank";
+			JoystickCtrl.Active.AddToButtonGroup(buttonMoreRocks, rocksOption, null, JoystickCtrl.Active.menuBG);
 		}
-		if ((bool)gameObject3 && gameObject3.activeInHierarchy)
+		if ((bool)buttonLevelUp && buttonLevelUp.activeInHierarchy)
 		{
 			// Passes the component name stored on the button, so the gamepad level-up targets the
 			// part shown in the panel.
-			object buttonStrParam = gameObject3.transform.GetComponent<UIButton>().ButtonStrParam;
-			string option3 = "ComponentLevelUp";
-			JoystickCtrl.Active.AddToButtonGroup(gameObject3, option3, buttonStrParam, JoystickCtrl.Active.menuBG);
+			object buttonStrParam = buttonLevelUp.transform.GetComponent<UIButton>().ButtonStrParam;
+			string levelUpOption = "ComponentLevelUp";
+			JoystickCtrl.Active.AddToButtonGroup(buttonLevelUp, levelUpOption, buttonStrParam, JoystickCtrl.Active.menuBG);
 		}
-		if ((bool)gameObject4 && gameObject4.activeInHierarchy)
+		if ((bool)buttonEquip && buttonEquip.activeInHierarchy)
 		{
-			string option4 = "EquipComponentQuickly";
-			JoystickCtrl.Active.AddToButtonGroup(gameObject4, option4, null, JoystickCtrl.Active.menuBG);
+			string equipOption = "EquipComponentQuickly";
+			JoystickCtrl.Active.AddToButtonGroup(buttonEquip, equipOption, null, JoystickCtrl.Active.menuBG);
 		}
 		JoystickCtrl.Active.SetButtonSequence(JoystickCtrl.Active.menuBG);
 		// The group can be empty, e.g. a part at its top level that is already equipped has no
