@@ -83,21 +83,21 @@ public partial class UIShop : MonoBehaviour {
 	/// the same global.
 	/// </summary>
 	private void UpdateLanLock() {
-		UIRadioBtn uIRadioBtn = this.m_SM_LanNaming.transform.FindChild("Lock").GetComponent<UIRadioBtn>();
+		UIRadioBtn lockRadioBtn = this.m_SM_LanNaming.transform.FindChild("Lock").GetComponent<UIRadioBtn>();
 		if(Global.RoomPassword == null || Global.RoomPassword == string.Empty) {
-			uIRadioBtn.SetState(1);
+			lockRadioBtn.SetState(1);
 			return;
 		}
-		uIRadioBtn.SetState(0);
+		lockRadioBtn.SetState(0);
 	}
 
 	private void UpdateWanLock() {
-		UIRadioBtn uIRadioBtn = this.m_SM_Naming.transform.FindChild("Lock").GetComponent<UIRadioBtn>();
+		UIRadioBtn lockRadioBtn = this.m_SM_Naming.transform.FindChild("Lock").GetComponent<UIRadioBtn>();
 		if(Global.RoomPassword == null || Global.RoomPassword == string.Empty) {
-			uIRadioBtn.SetState(1);
+			lockRadioBtn.SetState(1);
 			return;
 		}
-		uIRadioBtn.SetState(0);
+		lockRadioBtn.SetState(0);
 	}
 
 	/// <summary>
@@ -108,9 +108,9 @@ public partial class UIShop : MonoBehaviour {
 	private void PressLanButton() {
 		if(JoystickCtrl.Active && JoystickCtrl.Active.TurnOn) {
 			JoystickCtrl.Active.HideArrow();
-			int num = JoystickCtrl.Active.GetPosition("PressLanButton", null, JoystickCtrl.Active.mapBG);
-			if(num > -1) {
-				JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.mapBG[num];
+			int buttonIndex = JoystickCtrl.Active.GetPosition("PressLanButton", null, JoystickCtrl.Active.mapBG);
+			if(buttonIndex > -1) {
+				JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.mapBG[buttonIndex];
 			}
 			else {
 				JoystickCtrl.Active.curButton = null;
@@ -135,46 +135,46 @@ public partial class UIShop : MonoBehaviour {
 		this.PlayShowSubMenuAnimation(this.m_SM_LanNaming);
 		// A missing name is replaced and saved. Random.Range with int arguments excludes the upper
 		// bound, so the result runs from "Player1" to "Player9998", for example "Player4521".
-		string text = DataCache.CurrentPlayerInfo.GetPlayerName();
-		if(text == null || text == string.Empty) {
-			text = "Player" + UnityEngine.Random.Range(1, 9999);
-			DataCache.CurrentPlayerInfo.SetPlayerName(text);
+		string playerName = DataCache.CurrentPlayerInfo.GetPlayerName();
+		if(playerName == null || playerName == string.Empty) {
+			playerName = "Player" + UnityEngine.Random.Range(1, 9999);
+			DataCache.CurrentPlayerInfo.SetPlayerName(playerName);
 		}
 		// InputNameLostFouces puts this value back into the field when the player commits an empty
 		// name.
-		this.m_lastInputName = text;
-		UITextField component = this.m_SM_LanNaming.transform.FindChild("NameBar").GetComponent<UITextField>();
-		SpriteText component2 = this.m_SM_LanNaming.transform.FindChild("NameBar/Text_Title").GetComponent<SpriteText>();
-		SpriteText component3 = this.m_SM_LanNaming.transform.FindChild("Button_Host/Text").GetComponent<SpriteText>();
-		SpriteText component4 = this.m_SM_LanNaming.transform.FindChild("Button_Search/Text").GetComponent<SpriteText>();
-		component2.Text = DataTables.GetTextDataByID(322, UIShop.LanguageType);
-		component3.Text = DataTables.GetTextDataByID(323, UIShop.LanguageType);
-		component4.Text = DataTables.GetTextDataByID(324, UIShop.LanguageType);
-		component.Text = text;
+		this.m_lastInputName = playerName;
+		UITextField nameField = this.m_SM_LanNaming.transform.FindChild("NameBar").GetComponent<UITextField>();
+		SpriteText nameTitleText = this.m_SM_LanNaming.transform.FindChild("NameBar/Text_Title").GetComponent<SpriteText>();
+		SpriteText hostText = this.m_SM_LanNaming.transform.FindChild("Button_Host/Text").GetComponent<SpriteText>();
+		SpriteText searchText = this.m_SM_LanNaming.transform.FindChild("Button_Search/Text").GetComponent<SpriteText>();
+		nameTitleText.Text = DataTables.GetTextDataByID(322, UIShop.LanguageType);
+		hostText.Text = DataTables.GetTextDataByID(323, UIShop.LanguageType);
+		searchText.Text = DataTables.GetTextDataByID(324, UIShop.LanguageType);
+		nameField.Text = playerName;
 		// Focus clears the field, commit stores the name, and validation strips every character
 		// that is not an ASCII letter or digit.
-		component.RemoveFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
-		component.RemoveCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
-		component.AddFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
-		component.AddCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
-		component.SetValidationDelegate(new UITextField.ValidationDelegate(this.InputValidator));
-		GameObject gameObject = this.m_SM_LanNaming.transform.FindChild("Buttons").gameObject;
-		GameObject gameObject2 = this.m_SM_LanNaming.transform.FindChild("Mission").gameObject;
-		SpriteText component5 = gameObject2.transform.FindChild("Text_Mission").GetComponent<SpriteText>();
-		SpriteText component6 = gameObject2.transform.FindChild("Text_num").GetComponent<SpriteText>();
-		component5.Text = DataTables.GetTextDataByID(422, UIShop.LanguageType);
+		nameField.RemoveFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
+		nameField.RemoveCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
+		nameField.AddFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
+		nameField.AddCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
+		nameField.SetValidationDelegate(new UITextField.ValidationDelegate(this.InputValidator));
+		GameObject buttonsObj = this.m_SM_LanNaming.transform.FindChild("Buttons").gameObject;
+		GameObject missionObj = this.m_SM_LanNaming.transform.FindChild("Mission").gameObject;
+		SpriteText missionText = missionObj.transform.FindChild("Text_Mission").GetComponent<SpriteText>();
+		SpriteText missionNumText = missionObj.transform.FindChild("Text_num").GetComponent<SpriteText>();
+		missionText.Text = DataTables.GetTextDataByID(422, UIShop.LanguageType);
 		// The mission number is shown one-based, so SELECT_MISSION_INDEX 0 displays "1".
-		component6.Text = (UIShop.SELECT_MISSION_INDEX + 1).ToString();
+		missionNumText.Text = (UIShop.SELECT_MISSION_INDEX + 1).ToString();
 		// In the mission-select flow the difficulty buttons are hidden and the mission label is
 		// shown; otherwise it is the other way round. InitLanMenuButtonParams registers only
 		// active objects, so this choice also decides which buttons the gamepad can reach.
 		if(this.m_panelGroupState == UIShop.PanelGroupState.GROUP_MAP_TO_MISSON_SELECT) {
-			gameObject.SetActiveRecursively(false);
-			gameObject2.SetActiveRecursively(true);
+			buttonsObj.SetActiveRecursively(false);
+			missionObj.SetActiveRecursively(true);
 		}
 		else {
-			gameObject.SetActiveRecursively(true);
-			gameObject2.SetActiveRecursively(false);
+			buttonsObj.SetActiveRecursively(true);
+			missionObj.SetActiveRecursively(false);
 		}
 		this.ChangeMultiDiffUi();
 		this.UpdateLanLock();
@@ -195,46 +195,46 @@ public partial class UIShop : MonoBehaviour {
 		if(JoystickCtrl.Active && JoystickCtrl.Active.TurnOn) {
 			JoystickCtrl.Active.ClearButtonGroup(JoystickCtrl.Active.lanwanBG);
 			if(this.m_panelGroupState == UIShop.PanelGroupState.GROUP_MAP_TO_MISSON_SELECT) {
-				GameObject gameObject = this.m_SM_LanNaming.transform.FindChild("Lock").gameObject;
-				GameObject gameObject2 = this.m_SM_LanNaming.transform.FindChild("Button_Host").gameObject;
-				GameObject gameObject3 = this.m_SM_LanNaming.transform.FindChild("Button_Search").gameObject;
-				if(gameObject3 && gameObject3.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject3, "ShowLanSearch", null, JoystickCtrl.Active.lanwanBG);
+				GameObject missionLockObj = this.m_SM_LanNaming.transform.FindChild("Lock").gameObject;
+				GameObject missionHostBtn = this.m_SM_LanNaming.transform.FindChild("Button_Host").gameObject;
+				GameObject missionSearchBtn = this.m_SM_LanNaming.transform.FindChild("Button_Search").gameObject;
+				if(missionSearchBtn && missionSearchBtn.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(missionSearchBtn, "ShowLanSearch", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject2 && gameObject2.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject2, "ShowLanHostSetting", null, JoystickCtrl.Active.lanwanBG);
+				if(missionHostBtn && missionHostBtn.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(missionHostBtn, "ShowLanHostSetting", null, JoystickCtrl.Active.lanwanBG);
 				}
 				JoystickCtrl.Active.SetButtonSequence(JoystickCtrl.Active.lanwanBG);
 			}
 			else {
-				GameObject gameObject4 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button1").gameObject;
-				GameObject gameObject5 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button2").gameObject;
-				GameObject gameObject6 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button3").gameObject;
-				GameObject gameObject7 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button4").gameObject;
-				GameObject gameObject8 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button5").gameObject;
-				GameObject gameObject9 = this.m_SM_LanNaming.transform.FindChild("Lock").gameObject;
-				GameObject gameObject10 = this.m_SM_LanNaming.transform.FindChild("Button_Host").gameObject;
-				GameObject gameObject11 = this.m_SM_LanNaming.transform.FindChild("Button_Search").gameObject;
-				if(gameObject4 && gameObject4.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject4, "ChangeMultiDiffTo1", null, JoystickCtrl.Active.lanwanBG);
+				GameObject diffButton1 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button1").gameObject;
+				GameObject diffButton2 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button2").gameObject;
+				GameObject diffButton3 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button3").gameObject;
+				GameObject diffButton4 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button4").gameObject;
+				GameObject diffButton5 = this.m_SM_LanNaming.transform.FindChild("Buttons/Button5").gameObject;
+				GameObject lockObj = this.m_SM_LanNaming.transform.FindChild("Lock").gameObject;
+				GameObject hostBtn = this.m_SM_LanNaming.transform.FindChild("Button_Host").gameObject;
+				GameObject searchBtn = this.m_SM_LanNaming.transform.FindChild("Button_Search").gameObject;
+				if(diffButton1 && diffButton1.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton1, "ChangeMultiDiffTo1", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject5 && gameObject5.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject5, "ChangeMultiDiffTo2", null, JoystickCtrl.Active.lanwanBG);
+				if(diffButton2 && diffButton2.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton2, "ChangeMultiDiffTo2", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject6 && gameObject6.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject6, "ChangeMultiDiffTo3", null, JoystickCtrl.Active.lanwanBG);
+				if(diffButton3 && diffButton3.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton3, "ChangeMultiDiffTo3", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject7 && gameObject7.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject7, "ChangeMultiDiffTo4", null, JoystickCtrl.Active.lanwanBG);
+				if(diffButton4 && diffButton4.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton4, "ChangeMultiDiffTo4", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject8 && gameObject8.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject8, "ChangeMultiDiffTo5", null, JoystickCtrl.Active.lanwanBG);
+				if(diffButton5 && diffButton5.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton5, "ChangeMultiDiffTo5", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject10 && gameObject10.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject10, "ShowLanHostSetting", null, JoystickCtrl.Active.lanwanBG);
+				if(hostBtn && hostBtn.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(hostBtn, "ShowLanHostSetting", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject11 && gameObject11.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject11, "ShowLanSearch", null, JoystickCtrl.Active.lanwanBG);
+				if(searchBtn && searchBtn.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(searchBtn, "ShowLanSearch", null, JoystickCtrl.Active.lanwanBG);
 				}
 				JoystickCtrl.Active.SetButtonSequence(JoystickCtrl.Active.lanwanBG);
 			}
@@ -323,8 +323,8 @@ public partial class UIShop : MonoBehaviour {
 	private void InputNameLostFouces(IKeyFocusable control) {
 		this.name = control.Content;
 		if(this.name == null || this.name == string.Empty) {
-			int num = 0;
-			control.SetInputText(this.m_lastInputName, ref num);
+			int caretPos = 0;
+			control.SetInputText(this.m_lastInputName, ref caretPos);
 		}
 		this.m_lastInputName = control.Content;
 		DataCache.CurrentPlayerInfo.SetPlayerName(this.m_lastInputName);
@@ -337,9 +337,9 @@ public partial class UIShop : MonoBehaviour {
 	private void PressWanButton() {
 		if(JoystickCtrl.Active && JoystickCtrl.Active.TurnOn) {
 			JoystickCtrl.Active.HideArrow();
-			int num = JoystickCtrl.Active.GetPosition("PressWanButton", null, JoystickCtrl.Active.mapBG);
-			if(num > -1) {
-				JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.mapBG[num];
+			int buttonIndex = JoystickCtrl.Active.GetPosition("PressWanButton", null, JoystickCtrl.Active.mapBG);
+			if(buttonIndex > -1) {
+				JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.mapBG[buttonIndex];
 			}
 			else {
 				JoystickCtrl.Active.curButton = null;
@@ -357,38 +357,38 @@ public partial class UIShop : MonoBehaviour {
 			return;
 		}
 		this.PlayShowSubMenuAnimation(this.m_SM_Naming);
-		string text = DataCache.CurrentPlayerInfo.GetPlayerName();
-		if(text == null || text == string.Empty) {
-			text = "Player" + UnityEngine.Random.Range(1, 9999);
-			DataCache.CurrentPlayerInfo.SetPlayerName(text);
+		string playerName = DataCache.CurrentPlayerInfo.GetPlayerName();
+		if(playerName == null || playerName == string.Empty) {
+			playerName = "Player" + UnityEngine.Random.Range(1, 9999);
+			DataCache.CurrentPlayerInfo.SetPlayerName(playerName);
 		}
-		this.m_lastInputName = text;
-		UITextField component = this.m_SM_Naming.transform.FindChild("NameBar").GetComponent<UITextField>();
-		SpriteText component2 = this.m_SM_Naming.transform.FindChild("NameBar/Text_Title").GetComponent<SpriteText>();
-		SpriteText component3 = this.m_SM_Naming.transform.FindChild("Button_Host/Text").GetComponent<SpriteText>();
-		SpriteText component4 = this.m_SM_Naming.transform.FindChild("Button_Search/Text").GetComponent<SpriteText>();
-		component2.Text = DataTables.GetTextDataByID(322, UIShop.LanguageType);
-		component3.Text = DataTables.GetTextDataByID(323, UIShop.LanguageType);
-		component4.Text = DataTables.GetTextDataByID(324, UIShop.LanguageType);
-		component.Text = text;
-		component.RemoveFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
-		component.RemoveCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
-		component.AddFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
-		component.AddCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
-		component.SetValidationDelegate(new UITextField.ValidationDelegate(this.InputValidator));
-		GameObject gameObject = this.m_SM_Naming.transform.FindChild("Buttons").gameObject;
-		GameObject gameObject2 = this.m_SM_Naming.transform.FindChild("Mission").gameObject;
-		SpriteText component5 = gameObject2.transform.FindChild("Text_Mission").GetComponent<SpriteText>();
-		SpriteText component6 = gameObject2.transform.FindChild("Text_num").GetComponent<SpriteText>();
-		component5.Text = DataTables.GetTextDataByID(422, UIShop.LanguageType);
-		component6.Text = (UIShop.SELECT_MISSION_INDEX + 1).ToString();
+		this.m_lastInputName = playerName;
+		UITextField nameField = this.m_SM_Naming.transform.FindChild("NameBar").GetComponent<UITextField>();
+		SpriteText nameTitleText = this.m_SM_Naming.transform.FindChild("NameBar/Text_Title").GetComponent<SpriteText>();
+		SpriteText hostText = this.m_SM_Naming.transform.FindChild("Button_Host/Text").GetComponent<SpriteText>();
+		SpriteText searchText = this.m_SM_Naming.transform.FindChild("Button_Search/Text").GetComponent<SpriteText>();
+		nameTitleText.Text = DataTables.GetTextDataByID(322, UIShop.LanguageType);
+		hostText.Text = DataTables.GetTextDataByID(323, UIShop.LanguageType);
+		searchText.Text = DataTables.GetTextDataByID(324, UIShop.LanguageType);
+		nameField.Text = playerName;
+		nameField.RemoveFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
+		nameField.RemoveCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
+		nameField.AddFocusDelegate(new UITextField.FocusDelegate(this.InputNameGetFouces));
+		nameField.AddCommitDelegate(new EZKeyboardCommitDelegate(this.InputNameLostFouces));
+		nameField.SetValidationDelegate(new UITextField.ValidationDelegate(this.InputValidator));
+		GameObject buttonsObj = this.m_SM_Naming.transform.FindChild("Buttons").gameObject;
+		GameObject missionObj = this.m_SM_Naming.transform.FindChild("Mission").gameObject;
+		SpriteText missionText = missionObj.transform.FindChild("Text_Mission").GetComponent<SpriteText>();
+		SpriteText missionNumText = missionObj.transform.FindChild("Text_num").GetComponent<SpriteText>();
+		missionText.Text = DataTables.GetTextDataByID(422, UIShop.LanguageType);
+		missionNumText.Text = (UIShop.SELECT_MISSION_INDEX + 1).ToString();
 		if(this.m_panelGroupState == UIShop.PanelGroupState.GROUP_MAP_TO_MISSON_SELECT) {
-			gameObject.SetActiveRecursively(false);
-			gameObject2.SetActiveRecursively(true);
+			buttonsObj.SetActiveRecursively(false);
+			missionObj.SetActiveRecursively(true);
 		}
 		else {
-			gameObject.SetActiveRecursively(true);
-			gameObject2.SetActiveRecursively(false);
+			buttonsObj.SetActiveRecursively(true);
+			missionObj.SetActiveRecursively(false);
 		}
 		// The list is rebuilt each time the menu opens, and this also reapplies the remembered
 		// server's settings.
@@ -409,46 +409,46 @@ public partial class UIShop : MonoBehaviour {
 		if(JoystickCtrl.Active && JoystickCtrl.Active.TurnOn) {
 			JoystickCtrl.Active.ClearButtonGroup(JoystickCtrl.Active.lanwanBG);
 			if(this.m_panelGroupState == UIShop.PanelGroupState.GROUP_MAP_TO_MISSON_SELECT) {
-				GameObject gameObject = this.m_SM_Naming.transform.FindChild("Lock").gameObject;
-				GameObject gameObject2 = this.m_SM_Naming.transform.FindChild("Button_Host").gameObject;
-				GameObject gameObject3 = this.m_SM_Naming.transform.FindChild("Button_Search").gameObject;
-				if(gameObject3 && gameObject3.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject3, "ShowWanSearch", null, JoystickCtrl.Active.lanwanBG);
+				GameObject missionLockObj = this.m_SM_Naming.transform.FindChild("Lock").gameObject;
+				GameObject missionHostBtn = this.m_SM_Naming.transform.FindChild("Button_Host").gameObject;
+				GameObject missionSearchBtn = this.m_SM_Naming.transform.FindChild("Button_Search").gameObject;
+				if(missionSearchBtn && missionSearchBtn.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(missionSearchBtn, "ShowWanSearch", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject2 && gameObject2.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject2, "ShowWanHostSetting", null, JoystickCtrl.Active.lanwanBG);
+				if(missionHostBtn && missionHostBtn.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(missionHostBtn, "ShowWanHostSetting", null, JoystickCtrl.Active.lanwanBG);
 				}
 				JoystickCtrl.Active.SetButtonSequence(JoystickCtrl.Active.lanwanBG);
 			}
 			else {
-				GameObject gameObject4 = this.m_SM_Naming.transform.FindChild("Buttons/Button1").gameObject;
-				GameObject gameObject5 = this.m_SM_Naming.transform.FindChild("Buttons/Button2").gameObject;
-				GameObject gameObject6 = this.m_SM_Naming.transform.FindChild("Buttons/Button3").gameObject;
-				GameObject gameObject7 = this.m_SM_Naming.transform.FindChild("Buttons/Button4").gameObject;
-				GameObject gameObject8 = this.m_SM_Naming.transform.FindChild("Buttons/Button5").gameObject;
-				GameObject gameObject9 = this.m_SM_Naming.transform.FindChild("Lock").gameObject;
-				GameObject gameObject10 = this.m_SM_Naming.transform.FindChild("Button_Host").gameObject;
-				GameObject gameObject11 = this.m_SM_Naming.transform.FindChild("Button_Search").gameObject;
-				if(gameObject4 && gameObject4.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject4, "ChangeMultiDiffTo1", null, JoystickCtrl.Active.lanwanBG);
+				GameObject diffButton1 = this.m_SM_Naming.transform.FindChild("Buttons/Button1").gameObject;
+				GameObject diffButton2 = this.m_SM_Naming.transform.FindChild("Buttons/Button2").gameObject;
+				GameObject diffButton3 = this.m_SM_Naming.transform.FindChild("Buttons/Button3").gameObject;
+				GameObject diffButton4 = this.m_SM_Naming.transform.FindChild("Buttons/Button4").gameObject;
+				GameObject diffButton5 = this.m_SM_Naming.transform.FindChild("Buttons/Button5").gameObject;
+				GameObject lockObj = this.m_SM_Naming.transform.FindChild("Lock").gameObject;
+				GameObject hostBtn = this.m_SM_Naming.transform.FindChild("Button_Host").gameObject;
+				GameObject searchBtn = this.m_SM_Naming.transform.FindChild("Button_Search").gameObject;
+				if(diffButton1 && diffButton1.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton1, "ChangeMultiDiffTo1", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject5 && gameObject5.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject5, "ChangeMultiDiffTo2", null, JoystickCtrl.Active.lanwanBG);
+				if(diffButton2 && diffButton2.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton2, "ChangeMultiDiffTo2", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject6 && gameObject6.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject6, "ChangeMultiDiffTo3", null, JoystickCtrl.Active.lanwanBG);
+				if(diffButton3 && diffButton3.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton3, "ChangeMultiDiffTo3", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject7 && gameObject7.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject7, "ChangeMultiDiffTo4", null, JoystickCtrl.Active.lanwanBG);
+				if(diffButton4 && diffButton4.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton4, "ChangeMultiDiffTo4", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject8 && gameObject8.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject8, "ChangeMultiDiffTo5", null, JoystickCtrl.Active.lanwanBG);
+				if(diffButton5 && diffButton5.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(diffButton5, "ChangeMultiDiffTo5", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject10 && gameObject10.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject10, "ShowWanHostSetting", null, JoystickCtrl.Active.lanwanBG);
+				if(hostBtn && hostBtn.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(hostBtn, "ShowWanHostSetting", null, JoystickCtrl.Active.lanwanBG);
 				}
-				if(gameObject11 && gameObject11.activeInHierarchy) {
-					JoystickCtrl.Active.AddToButtonGroup(gameObject11, "ShowWanSearch", null, JoystickCtrl.Active.lanwanBG);
+				if(searchBtn && searchBtn.activeInHierarchy) {
+					JoystickCtrl.Active.AddToButtonGroup(searchBtn, "ShowWanSearch", null, JoystickCtrl.Active.lanwanBG);
 				}
 				JoystickCtrl.Active.SetButtonSequence(JoystickCtrl.Active.lanwanBG);
 			}
@@ -480,9 +480,9 @@ public partial class UIShop : MonoBehaviour {
 	/// string. Each row shows the name, one signal icon and a check mark on the remembered server.
 	/// </summary>
 	private void InitWanServerList() {
-		UIScrollList component = this.m_SM_Naming.transform.FindChild("ScrollList").GetComponent<UIScrollList>();
-		GameObject gameObject = (GameObject)Resources.Load("UI/SHOP/Item_Sever");
-		component.ClearList(true);
+		UIScrollList serverScroll = this.m_SM_Naming.transform.FindChild("ScrollList").GetComponent<UIScrollList>();
+		GameObject itemPrefab = (GameObject)Resources.Load("UI/SHOP/Item_Sever");
+		serverScroll.ClearList(true);
 		// An empty list gets a single default entry built from the global master and facilitator
 		// settings. For example, it is "Server1|0|ip|port|ip|port" with signal 0, which has the
 		// six fields the parsers require.
@@ -499,29 +499,29 @@ public partial class UIShop : MonoBehaviour {
 			});
 			Global.ServerInfoList.Add(item);
 		}
-		bool flag = false;
-		int num = 0;
-		// Strings that do not split into exactly six fields get no row. num counts only the
+		bool hasCheckedRow = false;
+		int rowIndex = 0;
+		// Strings that do not split into exactly six fields get no row. rowIndex counts only the
 		// accepted strings, so ButtonParam is the row's position in the scroll list, which can
 		// differ from i.
 		for(int i = 0; i < Global.ServerInfoList.Count; i++) {
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)gameObject);
-			UIButton component2 = gameObject2.transform.FindChild("Button").GetComponent<UIButton>();
-			PackedSprite component3 = gameObject2.transform.FindChild("CheckMark").GetComponent<PackedSprite>();
-			PackedSprite component4 = gameObject2.transform.FindChild("Signal/Bad").GetComponent<PackedSprite>();
-			PackedSprite component5 = gameObject2.transform.FindChild("Signal/Good").GetComponent<PackedSprite>();
-			PackedSprite component6 = gameObject2.transform.FindChild("Signal/Perfect").GetComponent<PackedSprite>();
-			SpriteText component7 = gameObject2.transform.FindChild("Text").GetComponent<SpriteText>();
-			string[] array = Global.ServerInfoList[i].Split(new char[] {
+			GameObject serverItem = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)itemPrefab);
+			UIButton itemButton = serverItem.transform.FindChild("Button").GetComponent<UIButton>();
+			PackedSprite checkMark = serverItem.transform.FindChild("CheckMark").GetComponent<PackedSprite>();
+			PackedSprite signalBad = serverItem.transform.FindChild("Signal/Bad").GetComponent<PackedSprite>();
+			PackedSprite signalGood = serverItem.transform.FindChild("Signal/Good").GetComponent<PackedSprite>();
+			PackedSprite signalPerfect = serverItem.transform.FindChild("Signal/Perfect").GetComponent<PackedSprite>();
+			SpriteText nameText = serverItem.transform.FindChild("Text").GetComponent<SpriteText>();
+			string[] serverFields = Global.ServerInfoList[i].Split(new char[] {
 				'|'
 			});
-			if(array.Length == 6) {
-				component2.ButtonStrParam = Global.ServerInfoList[i];
-				component2.ButtonParam = num;
-				string text = array[0];
+			if(serverFields.Length == 6) {
+				itemButton.ButtonStrParam = Global.ServerInfoList[i];
+				itemButton.ButtonParam = rowIndex;
+				string serverName = serverFields[0];
 				// int.Parse throws a FormatException on a non-numeric signal field, which stops
 				// the rest of the list from being built.
-				int num2 = int.Parse(array[1]);
+				int signal = int.Parse(serverFields[1]);
 				// Reapplying the remembered server here makes MasterServer and the NAT facilitator
 				// match the checked row whenever the list is rebuilt.
 				if(this.m_lastSelectServer == i) {
@@ -529,33 +529,33 @@ public partial class UIShop : MonoBehaviour {
 				}
 				// Signal 0 shows Perfect, 1 shows Good and 2 shows Bad. Any other value leaves the
 				// three icons as the prefab has them.
-				switch(num2) {
+				switch(signal) {
 				case 0:
-					component6.SetHideForScroll(false);
-					component5.SetHideForScroll(true);
-					component4.SetHideForScroll(true);
+					signalPerfect.SetHideForScroll(false);
+					signalGood.SetHideForScroll(true);
+					signalBad.SetHideForScroll(true);
 					break;
 				case 1:
-					component6.SetHideForScroll(true);
-					component5.SetHideForScroll(false);
-					component4.SetHideForScroll(true);
+					signalPerfect.SetHideForScroll(true);
+					signalGood.SetHideForScroll(false);
+					signalBad.SetHideForScroll(true);
 					break;
 				case 2:
-					component6.SetHideForScroll(true);
-					component5.SetHideForScroll(true);
-					component4.SetHideForScroll(false);
+					signalPerfect.SetHideForScroll(true);
+					signalGood.SetHideForScroll(true);
+					signalBad.SetHideForScroll(false);
 					break;
 				}
 				if(this.m_lastSelectServer == i) {
-					component3.SetHideForScroll(false);
-					flag = true;
+					checkMark.SetHideForScroll(false);
+					hasCheckedRow = true;
 				}
 				else {
-					component3.SetHideForScroll(true);
+					checkMark.SetHideForScroll(true);
 				}
-				component7.Text = text;
-				component.AddItem(gameObject2);
-				num++;
+				nameText.Text = serverName;
+				serverScroll.AddItem(serverItem);
+				rowIndex++;
 			}
 		}
 	}
@@ -566,19 +566,19 @@ public partial class UIShop : MonoBehaviour {
 	/// strParam. An indexParam outside the list clears every mark and changes nothing else.
 	/// </summary>
 	public void ChangeMasterServer(string strParam, int indexParam) {
-		UIScrollList component = this.m_SM_Naming.transform.FindChild("ScrollList").GetComponent<UIScrollList>();
-		if(component) {
-			for(int i = 0; i < component.Count; i++) {
-				IUIListObject item = component.GetItem(i);
+		UIScrollList serverScroll = this.m_SM_Naming.transform.FindChild("ScrollList").GetComponent<UIScrollList>();
+		if(serverScroll) {
+			for(int i = 0; i < serverScroll.Count; i++) {
+				IUIListObject item = serverScroll.GetItem(i);
 				if(item != null) {
-					PackedSprite component2 = item.transform.FindChild("CheckMark").GetComponent<PackedSprite>();
+					PackedSprite checkMark = item.transform.FindChild("CheckMark").GetComponent<PackedSprite>();
 					if(i == indexParam) {
 						this.m_lastSelectServer = i;
-						component2.SetHideForScroll(false);
+						checkMark.SetHideForScroll(false);
 						this.SetMasterServerInfo(strParam);
 					}
 					else {
-						component2.SetHideForScroll(true);
+						checkMark.SetHideForScroll(true);
 					}
 				}
 			}
@@ -594,21 +594,21 @@ public partial class UIShop : MonoBehaviour {
 	/// </summary>
 	private void SetMasterServerInfo(string info) {
 		if(info != null) {
-			string[] array = info.Split(new char[] {
+			string[] serverFields = info.Split(new char[] {
 				'|'
 			});
-			if(array.Length == 6) {
-				string text = array[0];
-				int index = int.Parse(array[1]);
-				string text2 = array[2];
-				int num = int.Parse(array[3]);
-				string text3 = array[4];
-				int num2 = int.Parse(array[5]);
-				MasterServer.ipAddress = text2;
-				MasterServer.port = num;
-				Network.natFacilitatorIP = text3;
-				Network.natFacilitatorPort = num2;
-				Global.ServerName = text;
+			if(serverFields.Length == 6) {
+				string serverName = serverFields[0];
+				int signal = int.Parse(serverFields[1]);
+				string masterIp = serverFields[2];
+				int masterPort = int.Parse(serverFields[3]);
+				string facilitatorIp = serverFields[4];
+				int facilitatorPort = int.Parse(serverFields[5]);
+				MasterServer.ipAddress = masterIp;
+				MasterServer.port = masterPort;
+				Network.natFacilitatorIP = facilitatorIp;
+				Network.natFacilitatorPort = facilitatorPort;
+				Global.ServerName = serverName;
 			}
 		}
 	}
@@ -634,9 +634,9 @@ public partial class UIShop : MonoBehaviour {
 		if(JoystickCtrl.Active && JoystickCtrl.Active.TurnOn) {
 			if(this.m_panelGroupState == UIShop.PanelGroupState.GROUP_MAP_TO_MISSON_SELECT) {
 				JoystickCtrl.Active.ClearButtonGroup(JoystickCtrl.Active.lanwanBG);
-				int num = JoystickCtrl.Active.GetPosition("PressStartButton", null, JoystickCtrl.Active.selectBG);
-				if(num > -1) {
-					JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.selectBG[num];
+				int startButtonIndex = JoystickCtrl.Active.GetPosition("PressStartButton", null, JoystickCtrl.Active.selectBG);
+				if(startButtonIndex > -1) {
+					JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.selectBG[startButtonIndex];
 				}
 				else {
 					JoystickCtrl.Active.curButton = null;
@@ -665,9 +665,9 @@ public partial class UIShop : MonoBehaviour {
 		if(JoystickCtrl.Active && JoystickCtrl.Active.TurnOn) {
 			if(this.m_panelGroupState == UIShop.PanelGroupState.GROUP_MAP_TO_MISSON_SELECT) {
 				JoystickCtrl.Active.ClearButtonGroup(JoystickCtrl.Active.lanwanBG);
-				int num = JoystickCtrl.Active.GetPosition("PressStartButton", null, JoystickCtrl.Active.selectBG);
-				if(num > -1) {
-					JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.selectBG[num];
+				int startButtonIndex = JoystickCtrl.Active.GetPosition("PressStartButton", null, JoystickCtrl.Active.selectBG);
+				if(startButtonIndex > -1) {
+					JoystickCtrl.Active.curButton = (ButtonParams)JoystickCtrl.Active.selectBG[startButtonIndex];
 				}
 				else {
 					JoystickCtrl.Active.curButton = null;
