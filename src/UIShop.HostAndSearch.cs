@@ -190,7 +190,7 @@ public partial class UIShop : MonoBehaviour {
 		}
 		else //第二種狀況為除房主外，使用者在加入服務器時發現此服務器需驗證密碼
 		{
-			if(m_lastPasswordName.ToUpper() == connectPassword.ToUpper())
+			if(m_MultiState == MultiState.WAN || m_lastPasswordName.ToUpper() == connectPassword.ToUpper())
 			{
 				StartSearchListToConnecting();
 				if(m_MultiState == MultiState.LAN)
@@ -266,11 +266,11 @@ public partial class UIShop : MonoBehaviour {
 				MasterServer.updateRate = 0;
 				if(m_MultiType == MultiType.ENDLESS)
 				{
-					MasterServer.RegisterHost(Global.GAMENAME + Global.VERSION, DataCache.CurrentPlayerInfo.GetPlayerName().ToUpper(), Global.RoomPassword + "|" + MultiDiffLeve);
+					MasterServer.RegisterHost(Global.GAMENAME + Global.VERSION, DataCache.CurrentPlayerInfo.GetPlayerName().ToUpper(), (Global.RoomPassword == string.Empty ? string.Empty : "1") + "|" + MultiDiffLeve);
 				}
 				else
 				{
-					MasterServer.RegisterHost(Global.GAMENAME + Global.VERSION + "MISSION" + SELECT_MISSION_INDEX, DataCache.CurrentPlayerInfo.GetPlayerName().ToUpper(), Global.RoomPassword + "|" + SELECT_MISSION_INDEX);
+					MasterServer.RegisterHost(Global.GAMENAME + Global.VERSION + "MISSION" + SELECT_MISSION_INDEX, DataCache.CurrentPlayerInfo.GetPlayerName().ToUpper(), (Global.RoomPassword == string.Empty ? string.Empty : "1") + "|" + SELECT_MISSION_INDEX);
 				}
 				Debug.Log("Global.GAMENAME:" + Global.GAMENAME + "Global.VERSION:" + Global.VERSION + "PlayerNmae:" + DataCache.CurrentPlayerInfo.GetPlayerName().ToUpper());
 			}
@@ -382,19 +382,21 @@ public partial class UIShop : MonoBehaviour {
 			MasterServer.ClearHostList();
 			if(m_isSearchName)
 			{
+				m_searchHostName = m_lastSearchName.ToUpper();
 				if(m_MultiType == MultiType.ENDLESS)
 				{
-					MasterServer.RequestHostList(Global.GAMENAME + Global.VERSION + "|" + m_lastSearchName.ToUpper());
+					MasterServer.RequestHostList(Global.GAMENAME + Global.VERSION);
 				}
 				else
 				{
-					MasterServer.RequestHostList(Global.GAMENAME + Global.VERSION + "MISSION" + SELECT_MISSION_INDEX + "|" + m_lastSearchName.ToUpper());
+					MasterServer.RequestHostList(Global.GAMENAME + Global.VERSION + "MISSION" + SELECT_MISSION_INDEX);
 				}
 				
 				Debug.Log("Global.GAMENAME:" + Global.GAMENAME + "Global.VERSION:" + Global.VERSION + "SearchName:" + m_lastSearchName.ToUpper());
 			}
 			else
 			{
+				m_searchHostName = string.Empty;
 				if(m_MultiType == MultiType.ENDLESS)
 				{
 					MasterServer.RequestHostList(Global.GAMENAME + Global.VERSION);
@@ -432,7 +434,7 @@ public partial class UIShop : MonoBehaviour {
 		}
 		else if(m_MultiState == MultiState.WAN)
 		{
-			if(MasterServer.PollHostList().Length > 0)
+			if(Array.Exists(MasterServer.PollHostList(), host => m_searchHostName == string.Empty || host.gameName == m_searchHostName))
 			{
 				InitWanSearchList();
 				StartWaittingToSearchList();
@@ -567,7 +569,7 @@ public partial class UIShop : MonoBehaviour {
 			ButtonJoin_Text.Text = DataTables.GetTextDataByID(350, LanguageType);
 			
 			string[] tempString = hostDataArray[i].comment.Split(new char[] {'|'});
-			if(tempString.Length != 2)
+			if(tempString.Length != 2 || (m_searchHostName != string.Empty && hostDataArray[i].gameName != m_searchHostName))
 			{
 				Destroy(tempGameObject);
 				continue;
@@ -910,6 +912,10 @@ public partial class UIShop : MonoBehaviour {
 		else if(error == NetworkConnectionError.CreateSocketOrThreadFailure)
 		{
 			ShowNetworkMessageMenu(DataTables.GetTextDataByID(369, LanguageType)); 
+		}
+		else if(error == NetworkConnectionError.InvalidPassword)
+		{
+			ShowNetworkMessageMenu(DataTables.GetTextDataByID(336, LanguageType)); 
 		}
 		else
 		{

@@ -321,8 +321,8 @@ public partial class UIShop : MonoBehaviour {
 	/// one the search sends (m_lastInputName).
 	/// </summary>
 	private void InputNameLostFouces(IKeyFocusable control) {
-		this.name = control.Content;
-		if(this.name == null || this.name == string.Empty) {
+		string name = control.Content;
+		if(name == null || name == string.Empty) {
 			int caretPos = 0;
 			control.SetInputText(this.m_lastInputName, ref caretPos);
 		}

@@ -384,6 +384,7 @@ public partial class UIShop : MonoBehaviour
 	public string m_lastInputName = "";
 	private string m_lastPasswordName = "1234";
 	private string m_lastSearchName = "Player";
+	private string m_searchHostName = string.Empty;		// the host an online search by name lists; empty: every host
 
 	#endregion
     

@@ -88,12 +88,11 @@ public sealed class GameServers
 		}
 	}
 
-	// The hosts registered with that game type; the game's search by name asks for "TYPE|NAME".
+	// The hosts registered with exactly that game type.
 	string[] List(string type)
 	{
-		string[] wanted = type.Split('|');
 		lock (hosts)
-			return hosts.Values.Where(h => h[0] == wanted[0] && (wanted.Length == 1 || h[1] == wanted[1])).Select(h => string.Join("\t", h)).ToArray();
+			return hosts.Values.Where(h => h[0] == type).Select(h => string.Join("\t", h)).ToArray();
 	}
 
 	// The web server's answers, in the forms their callers parse.

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -127,6 +128,44 @@ public class ServerTests : GameTest, IDisposable
 				other.Kill();
 			servers.Stop();
 		}
+	}
+
+	// The shop Online: a name typed in the naming panel; another device's room found by its host's name; this one's
+	// room, with a password, listed for every client without it.
+	[Fact]
+	public void AnOnlineRoomIsFoundByItsHostsNameAndListedWithoutItsPassword()
+	{
+		GameServers servers = new GameServers(port);
+		try
+		{
+			Host.Start(Global.ShopSceneName);
+			Host.RunFrames(3);
+			DataCache.CurrentPlayerInfo.MapLocked = false;		// the multiplayer map bought: a paid answer only a test gives
+			UIShop shop = UIShop.Active;
+			shop.SendMessage("PressWanButton");
+			foreach (string command in new[] { "frames 30", "press NameBar", "type hoster", "key Return" })
+				Program.Run(command);
+			Assert.Equal("hoster", DataCache.CurrentPlayerInfo.GetPlayerName());
+			Assert.Equal("UIShop", shop.name);
+
+			using (TcpClient other = new TcpClient("127.0.0.1", port))	// another device's room, as its master server link registers it
+			{
+				StreamWriter writer = new StreamWriter(other.GetStream()) { AutoFlush = true, NewLine = "\n" };
+				writer.WriteLine(string.Join("\t", "register", Global.GAMENAME + Global.VERSION, "OTHER", "|0", "127.0.0.3", "25000", "2", "1"));
+				new StreamReader(other.GetStream()).ReadLine();
+				shop.SendMessage("ShowSearchInput");
+				foreach (string command in new[] { "frames 30", "press NameBar", "type other", "key Return", "press OK", "frames 300" })
+					Program.Run(command);
+				Assert.Contains("Text_Name: OTHER", Scenes.Screen());
+			}
+
+			Global.RoomPassword = "secret";
+			shop.SendMessage("ShowWanHostSetting");
+			MasterServer.RequestHostList(Global.GAMENAME + Global.VERSION);
+			HostData room = MasterServer.PollHostList().Single(h => h.gameName == "HOSTER");
+			Assert.DoesNotContain("SECRET", room.comment.ToUpperInvariant());
+		}
+		finally { servers.Stop(); }
 	}
 
 	// The hosts that the master server lists for the lobby's game type, asked again for a while till there are that many.
