@@ -44,7 +44,8 @@ public class LANBroadcastService : MonoBehaviour
     }
 
     /// <summary>
-    /// Filled by the receive callback, then read and pruned by Update.
+    /// Filled by the receive callback, then read and pruned by Update; the callback runs on another
+    /// thread, so both hold the list's lock.
     /// </summary>
     List<ReceivedMessage> lstReceivedMessages = new List<ReceivedMessage>();
 
@@ -112,79 +113,82 @@ public class LANBroadcastService : MonoBehaviour
                 DiffcultLevel = UIShop.MultiDiffLeve;
             }
 		}
-        if ((currentState == enuState.Searching) || (currentState == enuState.Announcing))
+        lock (lstReceivedMessages)
         {
-            if (Time.time > fTimeLastMessageSent + fIntervalMessageSending)
+            if ((currentState == enuState.Searching) || (currentState == enuState.Announcing))
             {
-                string strServerState = currentState == enuState.Announcing ? strServerReady : strServerNotReady;
-                // Packet format, for example "host|PW|3|iamaserver"; the field order must match
-                // the split in EndAsyncReceive.
-                byte[] bytSend = Encoding.ASCII.GetBytes( HostName + "|" + Password + "|" + DiffcultLevel.ToString() + "|" + strServerState);
-                // Broadcasts to the same port this client is bound to, so only peers with the same
-                // version and mission offset hear each other.
-                objUDPClient.Send(bytSend, bytSend.Length, new IPEndPoint(IPAddress.Parse(Global.LANBroadcastAddress), 22043 + GetPortOffset()));
-                fTimeLastMessageSent = Time.time;
-
-                if (currentState == enuState.Searching)
+                if (Time.time > fTimeLastMessageSent + fIntervalMessageSending)
                 {
-                    bool bObsoleteRemoved = false;
-                    // Each foreach pass removes at most one expired entry and breaks out at once,
-                    // because removing invalidates the enumerator; the loop then restarts. It
-                    // stops when a pass reaches the last element without finding an expired entry.
-                    // Example: three entries with the first expired: pass one removes it, and pass
-                    // two reaches the fresh last entry and ends.
-                    while (!bObsoleteRemoved && (lstReceivedMessages.Count > 0))
+                    string strServerState = currentState == enuState.Announcing ? strServerReady : strServerNotReady;
+                    // Packet format, for example "host|PW|3|iamaserver"; the field order must match
+                    // the split in EndAsyncReceive.
+                    byte[] bytSend = Encoding.ASCII.GetBytes( HostName + "|" + Password + "|" + DiffcultLevel.ToString() + "|" + strServerState);
+                    // Broadcasts to the same port this client is bound to, so only peers with the same
+                    // version and mission offset hear each other.
+                    objUDPClient.Send(bytSend, bytSend.Length, new IPEndPoint(IPAddress.Parse(Global.LANBroadcastAddress), 22043 + GetPortOffset()));
+                    fTimeLastMessageSent = Time.time;
+
+                    if (currentState == enuState.Searching)
                     {
-                        foreach (ReceivedMessage message in lstReceivedMessages)
+                        bool bObsoleteRemoved = false;
+                        // Each foreach pass removes at most one expired entry and breaks out at once,
+                        // because removing invalidates the enumerator; the loop then restarts. It
+                        // stops when a pass reaches the last element without finding an expired entry.
+                        // Example: three entries with the first expired: pass one removes it, and pass
+                        // two reaches the fresh last entry and ends.
+                        while (!bObsoleteRemoved && (lstReceivedMessages.Count > 0))
                         {
-                            if (Time.time > message.fTime + fTimeMessagesLive)
+                            foreach (ReceivedMessage message in lstReceivedMessages)
                             {
-                                lstReceivedMessages.Remove(message);
-                                break;
-                            }
-                            else if (lstReceivedMessages[lstReceivedMessages.Count - 1].Equals(message))
-                            {
-                                bObsoleteRemoved = true;
+                                if (Time.time > message.fTime + fTimeMessagesLive)
+                                {
+                                    lstReceivedMessages.Remove(message);
+                                    break;
+                                }
+                                else if (lstReceivedMessages[lstReceivedMessages.Count - 1].Equals(message))
+                                {
+                                    bObsoleteRemoved = true;
+                                }
                             }
                         }
                     }
                 }
             }
-        }
 
-        if (currentState == enuState.Searching)
-        {
-            // Runs every frame for every ready entry, so subscribers see repeats until the entry
-            // expires.
-            foreach (ReceivedMessage message in lstReceivedMessages)
+            if (currentState == enuState.Searching)
             {
-                if (message.bIsReady)
-                {
-                    strMessage = "We will join";
-                    delWhenServerFound(message);
-                }
-            }
-
-            if ((currentState == enuState.Searching) && (Time.time > fTimeSearchStarted + fTimeToSearch))
-            {
-                string strMaxIP = Network.player.ipAddress;
+                // Runs every frame for every ready entry, so subscribers see repeats until the entry
+                // expires.
                 foreach (ReceivedMessage message in lstReceivedMessages)
                 {
-                    if (ScoreOfIP(message.strIP) > ScoreOfIP(strMaxIP))
-                        strMaxIP = message.strIP;
+                    if (message.bIsReady)
+                    {
+                        strMessage = "We will join";
+                        delWhenServerFound(message);
+                    }
                 }
 
-                if (strMaxIP == Network.player.ipAddress)
+                if ((currentState == enuState.Searching) && (Time.time > fTimeSearchStarted + fTimeToSearch))
                 {
-                    StopSearching();
-                    strMessage = "We will start server.";
-                    delWhenServerMustStarted();
-                }
-                else
-                {
-                    strMessage = "Found server. Waiting for server to get ready...";
-                    lstReceivedMessages.Clear();
-                    fTimeSearchStarted = Time.time;
+                    string strMaxIP = Network.player.ipAddress;
+                    foreach (ReceivedMessage message in lstReceivedMessages)
+                    {
+                        if (ScoreOfIP(message.strIP) > ScoreOfIP(strMaxIP))
+                            strMaxIP = message.strIP;
+                    }
+
+                    if (strMaxIP == Network.player.ipAddress)
+                    {
+                        StopSearching();
+                        strMessage = "We will start server.";
+                        delWhenServerMustStarted();
+                    }
+                    else
+                    {
+                        strMessage = "Found server. Waiting for server to get ready...";
+                        lstReceivedMessages.Clear();
+                        fTimeSearchStarted = Time.time;
+                    }
                 }
             }
         }
@@ -207,43 +211,46 @@ public class LANBroadcastService : MonoBehaviour
         try { bytReceived = ((UdpClient)objResult.AsyncState).EndReceive( objResult, ref objRemoteEndpoint); }
         catch (SocketException) { return; }
         catch (ObjectDisposedException) { return; }
-        if (bytReceived.Length > 0)
+        lock (lstReceivedMessages)
         {
-            bool bAllow = true;
-            String strIp = objRemoteEndpoint.Address.ToString();
-
-            // Rejects a sender that is already listed or that matches MyIp, so each IP holds at
-            // most one entry until it expires.
-            for (int i = 0; i < lstReceivedMessages.Count; i++)
+            if (bytReceived.Length > 0)
             {
-                if (strIp.Equals(lstReceivedMessages[i].strIP) || strIp.Equals(MyIp))
+                bool bAllow = true;
+                String strIp = objRemoteEndpoint.Address.ToString();
+
+                // Rejects a sender that is already listed or that matches MyIp, so each IP holds at
+                // most one entry until it expires.
+                for (int i = 0; i < lstReceivedMessages.Count; i++)
                 {
-                    bAllow = false;
+                    if (strIp.Equals(lstReceivedMessages[i].strIP) || strIp.Equals(MyIp))
+                    {
+                        bAllow = false;
+                    }
                 }
-            }
 
-            if (bAllow)
-            {
-                string strReceived = Encoding.ASCII.GetString(bytReceived);
-                
-                string[] param = strReceived.Split('|');
-                int diffcult;
-                // Packets with fewer than four fields or a non-integer difficulty are ignored.
-                if (param.Length >= 4 && int.TryParse(param[2], out diffcult))
+                if (bAllow)
                 {
-                    ReceivedMessage message;
+                    string strReceived = Encoding.ASCII.GetString(bytReceived);
+                
+                    string[] param = strReceived.Split('|');
+                    int diffcult;
+                    // Packets with fewer than four fields or a non-integer difficulty are ignored.
+                    if (param.Length >= 4 && int.TryParse(param[2], out diffcult))
+                    {
+                        ReceivedMessage message;
 
-                    message = new ReceivedMessage();
-                    message.fTime = curTime;
-                    message.strIP = objRemoteEndpoint.Address.ToString();
-                    message.hostName = param[0];
-                    message.password = param[1];
-                    message.diffcult = diffcult;
+                        message = new ReceivedMessage();
+                        message.fTime = curTime;
+                        message.strIP = objRemoteEndpoint.Address.ToString();
+                        message.hostName = param[0];
+                        message.password = param[1];
+                        message.diffcult = diffcult;
 
-                    string readstr = param[3];
-                    message.bIsReady = readstr == strServerReady ? true : false;
+                        string readstr = param[3];
+                        message.bIsReady = readstr == strServerReady ? true : false;
 
-                    lstReceivedMessages.Add(message);
+                        lstReceivedMessages.Add(message);
+                    }
                 }
             }
         }
@@ -273,7 +280,7 @@ public class LANBroadcastService : MonoBehaviour
 
     private void StartSearching()
     {
-        lstReceivedMessages.Clear();
+        lock (lstReceivedMessages) lstReceivedMessages.Clear();
 
         BeginAsyncReceive();
         fTimeSearchStarted = Time.time;
