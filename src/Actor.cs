@@ -1897,7 +1897,7 @@ public class Actor : Attribute
                 else
                 {
                     Enemy enemyEntity = gameObject.GetComponent<Enemy>();   
-                    if( enemyEntity  && enemyEntity.Attacker )
+                    if( enemyEntity )
 					{
 						if(enemyEntity.Attacker )
 						{

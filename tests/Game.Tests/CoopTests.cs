@@ -99,6 +99,12 @@ public class CoopTests : GameTest
 			Until(() => Network.connections.Length == 1, 60);
 			ShopTests.Press("PressStartButton");
 			Until(() => LevelInfo.Active && LevelInfo.Active.m_currentCharObjects.Count == 2);
+			// An enemy that no character has hit falls to what hurts it (a mine's blast, a turret's ray) all the same.
+			Actor unhit = null;
+			Until(() => (unhit = UnityEngine.Object.FindObjectsOfType(typeof(Enemy)).Cast<Enemy>().Where(e => !e.Attacker)
+				.Select(e => e.GetComponent<Actor>()).FirstOrDefault(a => !a.IsDead() && !a.IsVanishing())) != null);
+			unhit.OnApplyDamage(100000);
+			Assert.True(unhit.IsDead());
 			// This Player's character falls once it has fought; the partner revives it, and there it stands again.
 			Actor mine = LevelInfo.Active.m_currentCharObjects.Single(c => c.networkView.isMine).GetComponent<Actor>();
 			Actor partner = LevelInfo.Active.m_currentCharObjects.Single(c => !c.networkView.isMine).GetComponent<Actor>();
