@@ -1575,6 +1575,10 @@ public class Actor : Attribute
                                 m_buffList[i] = buff;
                                 m_buffList[i].InitBuff(sender, accepter);
                             }
+                            else
+                            {
+                                Destroy(buffobj);
+                            }
                             return m_buffList[i];
                         }
                         else if (
@@ -1598,10 +1602,15 @@ public class Actor : Attribute
                                         m_buffList[i].InitBuff(sender, accepter);
 
                                     }
+                                    else
+                                    {
+                                        Destroy(buffobj);
+                                    }
                                     return m_buffList[i];
                                 }
                                 else
                                 {
+                                    Destroy(buffobj);
                                     return null;
                                 }
                             }

@@ -30,6 +30,7 @@ public class FightTests : GameTest
 			AttributeBuff slow = go.AddComponent<AttributeBuff>();
 			slow.m_MoveSpeedPercentFix = -0.5f;
 			slow.m_buffTime = 0.5f;
+			slow.m_IsNeedToReplace = false;
 		});
 		StartWave(2);
 		Actor enemy = FirstEnemy();
@@ -47,6 +48,9 @@ public class FightTests : GameTest
 		float damage = hero.GetActorAttrOnlyBase(Attribute.AttributeEnum.ATTACK_POW) + prefabAtk + atkPow - enemy.GetActorAttr(Attribute.AttributeEnum.DEFENCE);
 		Assert.Equal(damage, hp - enemy.Hitpoint);
 		Assert.Equal(speed / 2, enemy.GetActorAttr(Attribute.AttributeEnum.MOVE_SPEED));
+		Buff.AddBuff(weapon.buffPrefab, hero.gameObject, enemy.gameObject);	// a second slow, while the first lasts: not taken, nothing left
+		Host.RunFrame();
+		Assert.Single(enemy.GetComponentsInChildren<AttributeBuff>());
 		weapon.buffPrefab = null;	// the next shots slow no more
 		Host.RunSeconds(0.6f);
 		Assert.Equal(speed, enemy.GetActorAttr(Attribute.AttributeEnum.MOVE_SPEED));
