@@ -481,6 +481,8 @@ public class UIRevive : MonoBehaviour
 		marsnum = 0;
 		switch(num)
 		{
+		case 0:
+		case 1:
 		case 2:
 			{
 				if(revivetime==0)

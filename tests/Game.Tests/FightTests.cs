@@ -99,7 +99,7 @@ public class FightTests : GameTest
 		FallAfterAFight();
 		Assert.True(Scenes.Press("Button_OK"));
 		Host.RunSeconds(1);
-		Assert.True(DataCache.CurrentPlayerInfo.Silicon < 50);
+		Assert.Equal(48, DataCache.CurrentPlayerInfo.Silicon);		// the first revive below wave 10: the cheapest price
 		int mines = Object.FindObjectsOfType(typeof(MineAi)).Length;
 		Assert.True(Scenes.Press("Skill_MINE"));
 		Host.RunFrames(5);
