@@ -67,8 +67,8 @@ public partial class UIShop : MonoBehaviour
 			
 				for( var j = 0; j < itemObjectList.Count ; j++ )
 				{
-					// index runs across all pages and advances only when a prefab is returned, so
-					// rows keep mapping to consecutive facility numbers starting at 1.
+					// index runs across all pages and advances with every row, so rows keep
+					// mapping to consecutive facility numbers starting at 1.
 					GameObject game = FacilitiesManager.Active.GetFacilitiesPerfab(index + 1);
 
 					if( game )
@@ -101,9 +101,9 @@ public partial class UIShop : MonoBehaviour
 															   boxCollider.size.z );
 							}
 						}
-
-						index++;
 					}
+
+					index++;
 				}
 				// The whole page, not each row, becomes one scroll list item.
 				m_facilitiesScroll.AddItem( scrollList );
