@@ -363,59 +363,62 @@ public partial class UIShop : MonoBehaviour
 	/// </summary>
 	void UpdateFacilitiesButton( int type )
 	{
-		// Each scroll item checked here is the object added by InitFacilities.
+		// Each scroll item checked here is a page added by InitFacilities, whose children are its rows.
 		for(int i = 0; i < m_facilitiesScroll.Count; i++)
 		{
 			IUIListObject obj = m_facilitiesScroll.GetItem(i);
 			if( obj != null )
 			{
-				UIButton button = obj.gameObject.transform.FindChild("Button").GetComponent<UIButton>();
-				GameObject facilitiesButton = obj.gameObject;
-				if( button != null && button.ButtonParam == type )
+				for(int j = 0; j < obj.gameObject.transform.GetChildCount(); j++)
 				{
-					// 取得 設施 icon
-					PackedSprite moneyIcon = facilitiesButton.transform.FindChild("MoneyIcon").GetComponent<PackedSprite>();
-					EZScreenPlacement moneyPlacement = moneyIcon.GetComponent<EZScreenPlacement>();
-					
-					// 取得 設施 level 訊息
-					SpriteText lvText = facilitiesButton.transform.FindChild("LV_TEXT").GetComponent<SpriteText>();
-					SpriteText MaxText = facilitiesButton.transform.FindChild("MaxText").GetComponent<SpriteText>();
-					SpriteText upgradeText = facilitiesButton.transform.FindChild("UpGradeText").GetComponent<SpriteText>();
-					SpriteText moneyText = facilitiesButton.transform.FindChild("MoneyText").GetComponent<SpriteText>();
-					
-					// 查詢 設施玩家等級 更新 LV
-					int currentFacilitiesLv = DataCache.CurrentPlayerInfo.GetFacilitiesLevel( type , ( int )UICharacterSelect.SelectCharacterType );
-					FacilitiesData facilitiesDataCation = DataTables.GetFacilitiesData( type , currentFacilitiesLv );
-					FacilitiesData facilitiesDataNextLevel = DataTables.GetFacilitiesData( type , currentFacilitiesLv + 1);
-					lvText.Text = DataTables.GetTextDataByID( 46 , LanguageType ) + currentFacilitiesLv.ToString();
-					
-					if( facilitiesDataCation != null )
+					GameObject facilitiesButton = obj.gameObject.transform.GetChild(j).gameObject;
+					UIButton button = facilitiesButton.transform.FindChild("Button").GetComponent<UIButton>();
+					if( button != null && button.ButtonParam == type )
 					{
-						// 還沒到最高級
-						if( facilitiesDataNextLevel != null )
+						// 取得 設施 icon
+						PackedSprite moneyIcon = facilitiesButton.transform.FindChild("MoneyIcon").GetComponent<PackedSprite>();
+						EZScreenPlacement moneyPlacement = moneyIcon.GetComponent<EZScreenPlacement>();
+					
+						// 取得 設施 level 訊息
+						SpriteText lvText = facilitiesButton.transform.FindChild("LV_TEXT").GetComponent<SpriteText>();
+						SpriteText MaxText = facilitiesButton.transform.FindChild("MaxText").GetComponent<SpriteText>();
+						SpriteText upgradeText = facilitiesButton.transform.FindChild("UpGradeText").GetComponent<SpriteText>();
+						SpriteText moneyText = facilitiesButton.transform.FindChild("MoneyText").GetComponent<SpriteText>();
+					
+						// 查詢 設施玩家等級 更新 LV
+						int currentFacilitiesLv = DataCache.CurrentPlayerInfo.GetFacilitiesLevel( type , ( int )UICharacterSelect.SelectCharacterType );
+						FacilitiesData facilitiesDataCation = DataTables.GetFacilitiesData( type , currentFacilitiesLv );
+						FacilitiesData facilitiesDataNextLevel = DataTables.GetFacilitiesData( type , currentFacilitiesLv + 1);
+						lvText.Text = DataTables.GetTextDataByID( 46 , LanguageType ) + currentFacilitiesLv.ToString();
+					
+						if( facilitiesDataCation != null )
 						{
-							moneyText.Text = facilitiesDataNextLevel.m_upgradeCost.ToString();
-							// Money icon is moved left by half the rendered width of the cost
-							// text. For example, a width of 40 moves it by -20.
-							int ScreenWidth =  (int)moneyText.GetScreenWidth( moneyText.Text );
-							moneyPlacement.PositionOnScreen(-ScreenWidth/2 , 0 , 0 );
+							// 還沒到最高級
+							if( facilitiesDataNextLevel != null )
+							{
+								moneyText.Text = facilitiesDataNextLevel.m_upgradeCost.ToString();
+								// Money icon is moved left by half the rendered width of the cost
+								// text. For example, a width of 40 moves it by -20.
+								int ScreenWidth =  (int)moneyText.GetScreenWidth( moneyText.Text );
+								moneyPlacement.PositionOnScreen(-ScreenWidth/2 , 0 , 0 );
 							
-							MaxText.IsNeedAlwayHide = true;
-							MaxText.Hide( true );
-						}
-						else
-						{
-							upgradeText.IsNeedAlwayHide = true;
-							upgradeText.Hide( true );
-							moneyText.IsNeedAlwayHide = true;
-							moneyText.Hide( true );
-							moneyIcon.IsNeedAlwayHide = true;
-							moneyIcon.Hide( true );
+								MaxText.IsNeedAlwayHide = true;
+								MaxText.Hide( true );
+							}
+							else
+							{
+								upgradeText.IsNeedAlwayHide = true;
+								upgradeText.Hide( true );
+								moneyText.IsNeedAlwayHide = true;
+								moneyText.Hide( true );
+								moneyIcon.IsNeedAlwayHide = true;
+								moneyIcon.Hide( true );
 							
-							// In contrast with the row builder, the max label's always-hide flag
-							// is cleared here so Hide(false) can show it.
-							MaxText.IsNeedAlwayHide = false;
-							MaxText.Hide( false );
+								// In contrast with the row builder, the max label's always-hide flag
+								// is cleared here so Hide(false) can show it.
+								MaxText.IsNeedAlwayHide = false;
+								MaxText.Hide( false );
+							}
 						}
 					}
 				}
