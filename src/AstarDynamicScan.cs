@@ -62,7 +62,7 @@ public class AstarDynamicScan : MonoBehaviour {
         }
         // Scans a copy for the same instance ID, so an object is registered at most once and a
         // repeat call does nothing.
-        NewDynamic[] _newDynamics = GetNewDynamics();
+        NewDynamic[] _newDynamics = GetEntries(typeof(NewDynamic)) as NewDynamic[];
         foreach (NewDynamic newDynamic in _newDynamics)
         {
             if (newDynamic.m_Id == go.GetInstanceID())
@@ -79,17 +79,17 @@ public class AstarDynamicScan : MonoBehaviour {
             AstarPath.active.SetNodes(false, go.collider.bounds, false);
         }
     }
-	private static NewDynamic[] GetNewDynamics()
+	private static Array GetEntries(Type type)
 	{
 		ArrayList result = new ArrayList();
 		foreach (object entry in m_list)
 		{
-			if (entry is NewDynamic)
+			if (entry.GetType() == type)
 			{
 				result.Add(entry);
 			}
 		}
-		return result.ToArray(typeof(NewDynamic)) as NewDynamic[];
+		return result.ToArray(type);
 	}
 	public static void RemoveDynamicScan(GameObject go)
 	{
@@ -98,7 +98,7 @@ public class AstarDynamicScan : MonoBehaviour {
         {
             return;
         }
-        NewDynamic[] _newDynamics = GetNewDynamics();
+        NewDynamic[] _newDynamics = GetEntries(typeof(NewDynamic)) as NewDynamic[];
         foreach (NewDynamic newDynamic in _newDynamics)
         {
             if (newDynamic.m_Id == go.GetInstanceID())
@@ -193,7 +193,7 @@ public class AstarDynamicScan : MonoBehaviour {
 	{
 		// Frees the boxes from the previous pass before rebuilding the list from stopped
 		// characters and enemies, so cells left by actors that started moving are released.
-		Bounds[] _lastBounds = m_list.ToArray(typeof(Bounds)) as Bounds[];
+		Bounds[] _lastBounds = GetEntries(typeof(Bounds)) as Bounds[];
 		foreach (Bounds bounds in _lastBounds)
 		{
 			if (AstarPath.active)
@@ -201,7 +201,7 @@ public class AstarDynamicScan : MonoBehaviour {
 				AstarPath.active.SetNodes(true, bounds, false);
 			}
 		}
-		m_list.RemoveRange(0, m_list.Count);
+		m_list = new ArrayList(GetEntries(typeof(NewDynamic)));
 		GameObject[] charObjects = LevelInfo.Active.m_currentCharObjects.ToArray();
 		GameObject[] enemyObjects = LevelInfo.Active.m_currentEnemyObjects.ToArray();
 		foreach (GameObject go in charObjects)
@@ -226,7 +226,7 @@ public class AstarDynamicScan : MonoBehaviour {
 				}
 			}
 		}
-		Bounds[] _currentBounds = m_list.ToArray(typeof(Bounds)) as Bounds[];
+		Bounds[] _currentBounds = GetEntries(typeof(Bounds)) as Bounds[];
 		foreach (Bounds bounds in _currentBounds)
 		{
 			if (AstarPath.active)
@@ -238,9 +238,9 @@ public class AstarDynamicScan : MonoBehaviour {
 	
 	public static void SetAllStopActorUnWalkable(GameObject me)
 	{
-		// Clears the list without releasing what it held. ResetLastOperation frees those cells and
-		// has to run first if earlier blocks should be lifted.
-		m_list.RemoveRange(0, m_list.Count);
+		// Drops the last batch's boxes without releasing them. ResetLastOperation frees those cells
+		// and has to run first if earlier blocks should be lifted. Registrations stay.
+		m_list = new ArrayList(GetEntries(typeof(NewDynamic)));
 		GameObject[] charObjects = LevelInfo.Active.m_currentCharObjects.ToArray();
 		GameObject[] enemyObjects = LevelInfo.Active.m_currentEnemyObjects.ToArray();
 		foreach (GameObject go in charObjects)
@@ -272,7 +272,7 @@ public class AstarDynamicScan : MonoBehaviour {
 				}
 			}
 		}
-		Bounds[] _currentBounds = m_list.ToArray(typeof(Bounds)) as Bounds[];
+		Bounds[] _currentBounds = GetEntries(typeof(Bounds)) as Bounds[];
 		foreach (Bounds bounds in _currentBounds)
 		{
 			if (AstarPath.active)
@@ -284,8 +284,9 @@ public class AstarDynamicScan : MonoBehaviour {
 
 	public static void ResetLastOperation()
 	{
-		// Undoes the last batch by releasing every stored box and then emptying the list.
-		Bounds[] _currentBounds = m_list.ToArray(typeof(Bounds)) as Bounds[];
+		// Undoes the last batch by releasing every stored box and then dropping the boxes from the
+		// list; registrations stay.
+		Bounds[] _currentBounds = GetEntries(typeof(Bounds)) as Bounds[];
 		foreach (Bounds bounds in _currentBounds)
 		{
 			if (AstarPath.active)
@@ -293,6 +294,6 @@ public class AstarDynamicScan : MonoBehaviour {
 				AstarPath.active.SetNodes(true, bounds, false);
 			}
 		}
-		m_list.RemoveRange(0, m_list.Count);
+		m_list = new ArrayList(GetEntries(typeof(NewDynamic)));
 	}
 }
