@@ -640,7 +640,7 @@ public partial class UIShop : MonoBehaviour
     /// refreshes text, and redraws that component's entry in the scroll list. It first closes the
     /// sub-menu through HideComponentUpgrade, which clears the preview fields, so from then on it
     /// works only from its componentName argument. Coins are tried before gems; when neither cost
-    /// is above zero, or there is no next level, nothing is charged and the level stays the same.
+    /// is above zero the level is raised free, and when there is no next level it stays the same.
     /// </summary>
     private void ComponentLevelUp(string componentName)
     {
@@ -673,6 +673,10 @@ public partial class UIShop : MonoBehaviour
                         {
                             subSucess = true;
                         }
+                    }
+                    else
+                    {
+                        subSucess = true;
                     }
 
                     if (subSucess)
