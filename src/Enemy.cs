@@ -836,7 +836,7 @@ public class Enemy : BaseCharacterAi
 			return calDefence;
 		}
 		else if (m_Actor) {
-			return m_Actor.m_attackPower;
+			return m_Actor.m_defence;
 		}
 		 
 		return -1;
