@@ -3620,7 +3620,7 @@ public class PlayerInfo
         cleanAllDictionary();
 		Load();
         Gold = Global.DefaultGold;
-		m_silicon = 0;
+		Silicon = 0;
 		m_combos = 0;
 		m_canSelectExpload = 0;
 		m_canAutoAddSkill = 1;
