@@ -242,7 +242,7 @@ public partial class UIShop : MonoBehaviour
         HideGroupStartButton();
 
         HideSelectmTurretSomething();
-        m_panelGroupState = PanelGroupState.GROUP_MAP_TO_EQUIP_TURRET;
+        m_panelGroupState = PanelGroupState.GROUP_EQUIP_TURRET_TO_MAP;
 
         SpriteText spEquipNameText = m_EquipNameText.GetComponent<SpriteText>() as SpriteText;
         spEquipNameText.Text = DataTables.GetTextDataByID(304, LanguageType);
