@@ -186,7 +186,7 @@ public class ConnectGUI : MonoBehaviour
 
                 if (GUI.Button(new Rect(space + buttonWidth * 3, top + lineHigh * i, buttonWidth, lineHigh), "Connect"))
                 {
-                    if (name == "Proxy")
+                    if (element.gameName == "Proxy")
                     {
                         Network.useProxy = true;
                     }
