@@ -3619,6 +3619,7 @@ public class PlayerInfo
 	{
         cleanAllDictionary();
 		Load();
+		InitAllCheafCode();
         Gold = Global.DefaultGold;
 		Silicon = 0;
 		m_combos = 0;
@@ -3720,6 +3721,7 @@ public class PlayerInfo
 			for (int j = 0; j < m_componentLevel.GetLength(1); j++)
 			{
 				m_componentLevel[i, j] = 0;
+				m_componentLevelCheafCode[i, j] = CHEAF_CODE_INIT;
 			}
 		}
 		TransformToServerEquipData();
