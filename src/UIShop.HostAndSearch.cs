@@ -434,7 +434,7 @@ public partial class UIShop : MonoBehaviour {
 		}
 		else if(m_MultiState == MultiState.WAN)
 		{
-			if(Array.Exists(MasterServer.PollHostList(), host => m_searchHostName == string.Empty || host.gameName == m_searchHostName))
+			if(Array.Exists(MasterServer.PollHostList(), IsSearchedHost))
 			{
 				InitWanSearchList();
 				StartWaittingToSearchList();
@@ -446,6 +446,12 @@ public partial class UIShop : MonoBehaviour {
 				ReturnGroup();
 			}
 		}
+	}
+	
+	// Every host, or after a search by name only the host of that name.
+	private bool IsSearchedHost(HostData host)
+	{
+		return m_searchHostName == string.Empty || host.gameName == m_searchHostName;
 	}
 	
 	private void InitLanSearchList()
@@ -569,7 +575,7 @@ public partial class UIShop : MonoBehaviour {
 			ButtonJoin_Text.Text = DataTables.GetTextDataByID(350, LanguageType);
 			
 			string[] tempString = hostDataArray[i].comment.Split(new char[] {'|'});
-			if(tempString.Length != 2 || (m_searchHostName != string.Empty && hostDataArray[i].gameName != m_searchHostName))
+			if(tempString.Length != 2 || !IsSearchedHost(hostDataArray[i]))
 			{
 				Destroy(tempGameObject);
 				continue;
